@@ -1,0 +1,14 @@
+namespace Configurator
+{
+    public enum DeviceType
+    {
+        fvc1,
+        fvc3,
+        fvc_m01,
+        fvc3_m01,
+        /// <summary>
+        /// Undefined makes the ConnectionHelper switches throw, while SetIndex treats it like fvc1.
+        /// </summary>
+        Undefined
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Builds the group label from device type and address, for example "Pump" and 5 give "Pump, Адрес:
+/// 5".
+/// </summary>
+public class ChangedData : modernFVC.Pages.Data, Configurator.Exporter.Data.IChangedParam
+{
+    public string GroupHeader { get; set; }
+    public ChangedData(string deviceType, int address)
+    {
+        GroupHeader = $"{deviceType}, Адрес: {address}";
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Xml;
+using Configurator;
+using modernFVC.Views;
+using modernFVC.Views.m01;
+using Jalmenex.Base;
+using Sentry;
+using MessageBox = System.Windows.MessageBox;
+
+namespace modernFVC.Common
+{
+    /// <summary>
+    /// Runs each operation in a modal progress dialog owned by the active window, or by no window
+    /// when none is active.
+    /// </summary>
+    public class RsOperations : Common.IOperations
+    {
+        public void Read(Device dev, System.Xml.XmlElement[] listElements)
+        {
+            // ShowDialog blocks until the dialog closes, so the transaction and its read span
+            // cover the whole read.
+            var transaction =
+                SentrySdk.StartTransaction("RsOperations", "Read");
+
+            var urlCall = transaction.StartChild("read");
+            bool detectfw1 = false;
+            // PR100, PR200 and PR200_11 are the only types given false. Every other type gets
+            // true.
+            switch (dev.DeviceType)
+            {
+                case DeviceType.PR100:
+                case DeviceType.PR200:
+                case DeviceType.PR200_11:
+                    detectfw1 = false;
+                    break;
+                default:
+                    detectfw1 = true;
+                    break;
+            }
+
+            var dialog = new ProgressWindow("Считывание параметров", detectfw1, dev, listElements, read: true,
+                new System.Threading.CancellationTokenSource())
+            {
+                Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
+            };
+            // An owner implementing IBlurEffected is passed to the ShowDialog overload that takes
+            // it.
+            if (dialog.Owner is IBlurEffected)
+            {
+                dialog.ShowDialog((IBlurEffected)dialog.Owner);
+            }
+            else
+            {
+                dialog.ShowDialog();
+            }
+
+            urlCall.Finish();
+
+            transaction.Finish();
+        }
+
+        public void Write(Device dev, System.Xml.XmlElement[] listElements)
+        {
+            // A null device ends the write without any message.
+            if (dev == null) return;
+            var oFeeder = dev.OpenFeeder();
+            if (oFeeder.IsError)
+            {
+                MessageBox.Show(oFeeder.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
+            DataFeeder feeder = oFeeder.Data;
+            if (feeder != null)
+            {
+                try
+                {
+                    // The write is refused while the drive runs. If the check itself throws, the
+                    // exception is ignored and the write goes ahead.
+                    if (DeviceHelper.CheckIfRunning(dev, feeder))
+                    {
+                        MessageWindow.Show("Привод работает. Запись невозможна.", "Ошибка", MessageBoxButton.OK,
+                            MessageBoxImage.Error);
+                        feeder.Uninit();
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                }
+
+                // The feeder is released here on every path that continues past the check.
+                feeder.Uninit();
+            }
+
+
+            bool detectfw1 = false;
+            switch (dev.DeviceType)
+            {
+                case DeviceType.PR100:
+                case DeviceType.PR200:
+                case DeviceType.PR200_11:
+                    detectfw1 = false;
+                    break;
+                default:
+                    detectfw1 = true;
+                    break;
+            }
+
+            var dialog = new ProgressWindow("Запись параметров", detectfw1, dev, listElements, read: false,
+                new System.Threading.CancellationTokenSource())
+            {
+                Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
+            };
+            if (dialog.Owner is IBlurEffected)
+            {
+                dialog.ShowDialog((IBlurEffected)dialog.Owner);
+            }
+            else
+            {
+                dialog.ShowDialog();
+            }
+        }
+    }
+}
