@@ -25,4 +25,11 @@ namespace Jalmenex.Base.Db
         Task<Result<T>> Do(Func<IDbRWManager<T, TId>, Result<T>> action);
         Task<Result<IEnumerable<T>>> Do(Func<IDbRWManager<T, TId>, Result<IEnumerable<T>>> action);
     }
+
+    /// <summary>
+    /// Marker base of the async managers, whatever their record type.
+    /// </summary>
+    public interface IDbAsyncManager
+    {
+    }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Jalmenex.Base.Db
 {
     /// <summary>
@@ -9,5 +11,12 @@ namespace Jalmenex.Base.Db
         bool IsClosed();
         Result<bool> Open();
         void Close();
+    }
+
+    /// <summary>
+    /// A manager that both holds a connection and reads/writes records of T keyed by TId.
+    /// </summary>
+    public interface IDbManager<T, TId> : IDbManager, IDbRWManager<T, TId> where T : IBaseData<TId> where TId : struct, IConvertible
+    {
     }
 }

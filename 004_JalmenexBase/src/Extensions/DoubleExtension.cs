@@ -48,10 +48,8 @@ namespace Jalmenex.Base.Extensions
         /// <summary>
         /// Converts the numeric value of this instance to its equivalent string.
         /// </summary>
-        public static string ToInvariantString(this float val)
+        public static string ToInvariantString(this double val)
         {
-            // Extends float although the class is for doubles; it exists in both classes with the
-            // same signature.
             return val.ToString(CultureInfo.InvariantCulture);
         }
 

@@ -64,33 +64,31 @@ namespace Jalmenex.Base.Extensions
         public static void WriteASCII(this MemoryStream stream, string content, int offset = 0)
         {
             var bytes = Encoding.ASCII.GetBytes(content);
-            // The offset indexes the encoded bytes, yet the count stays the full length, so any
-            // nonzero offset runs past the array.
-            stream.Write(bytes, offset, bytes.Length);
+            stream.Write(bytes, offset, bytes.Length - offset);
         }
 
         public static void WriteUTF7(this MemoryStream stream, string content, int offset = 0)
         {
             var bytes = Encoding.UTF7.GetBytes(content);
-            stream.Write(bytes, offset, bytes.Length);
+            stream.Write(bytes, offset, bytes.Length - offset);
         }
 
         public static void WriteUTF8(this MemoryStream stream, string content, int offset = 0)
         {
             var bytes = Encoding.UTF8.GetBytes(content);
-            stream.Write(bytes, offset, bytes.Length);
+            stream.Write(bytes, offset, bytes.Length - offset);
         }
 
         public static void WriteUTF32(this MemoryStream stream, string content, int offset = 0)
         {
             var bytes = Encoding.UTF32.GetBytes(content);
-            stream.Write(bytes, offset, bytes.Length);
+            stream.Write(bytes, offset, bytes.Length - offset);
         }
 
         public static void WriteUnicode(this MemoryStream stream, string content, int offset = 0)
         {
             var bytes = Encoding.Unicode.GetBytes(content);
-            stream.Write(bytes, offset, bytes.Length);
+            stream.Write(bytes, offset, bytes.Length - offset);
         }
     }
 }

@@ -7,10 +7,9 @@ namespace Jalmenex.Base.Extensions
         public static byte[] ReadBytes(this Stream stream, long offset = 0, SeekOrigin loc = SeekOrigin.Begin)
         {
             stream.Seek(offset, loc);
-            // Sizes the buffer from the full length even when the seek offset is not zero; one
-            // Read call is assumed to fill it.
-            var bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, (int) stream.Length);
+            // One Read call is assumed to fill the buffer.
+            var bytes = new byte[stream.Length - stream.Position];
+            stream.Read(bytes, 0, bytes.Length);
 
             return bytes;
         }
