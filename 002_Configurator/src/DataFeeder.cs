@@ -16,7 +16,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace Configurator
 {
-    public class DataFeeder
+    public class DataFeeder : IDisposable
     {
         public enum Protocol
         {
@@ -24,6 +24,11 @@ namespace Configurator
             ModbusRTU
         }
         public static IMessageBox MessageBox = new DefaultMessageBox();
+        /// <summary>
+        /// Set by the callers while a background poll runs; the link is then opened without error
+        /// messages.
+        /// </summary>
+        public static bool InBackground;
         private ModbusDriver _modbusDriver;
         private int slaveAddress;
 
@@ -38,8 +43,7 @@ namespace Configurator
 
         /// <summary>
         /// Always opens the FC protocol; returns false instead of throwing, showing the error
-        /// unless bSilent is set. timeout, retries and pauseAfterRetry are accepted but not used
-        /// here.
+        /// unless bSilent is set. timeout is accepted but not used here.
         /// </summary>
         public bool Init(
             string portname,
@@ -58,6 +62,8 @@ namespace Configurator
         {
             this.pauseTime = pauseTime;
             this.enableWriteSetupNumber = enableWriteSetupNumber;
+            Retries = retries;
+            WaitToRetry = pauseAfterRetry;
             if (string.IsNullOrEmpty(portname))
             {
                 if (bSilent == false)
@@ -100,6 +106,8 @@ namespace Configurator
         {
             this.pauseTime = pauseTime;
             this.enableWriteSetupNumber = enableWriteSetupNumber;
+            Retries = retries;
+            WaitToRetry = pauseAfterRetry;
             if (string.IsNullOrEmpty(portname))
             {
                 if (bSilent == false)
@@ -143,6 +151,11 @@ namespace Configurator
             {
                 MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
+        }
+
+        public void Dispose()
+        {
+            Uninit();
         }
 
         public bool EnableEepromWrite(string portname, int baud, Parity parity, int databits, StopBits stopbits, int address, int timeout)
@@ -222,10 +235,11 @@ namespace Configurator
         public bool ReadXmlData(
             XmlElement[] list,
             System.Threading.CancellationToken token,
-            bool IsSetup1 = true
+            bool IsSetup1 = true,
+            bool ignoreException = true
             )
         {
-            return ReadXmlData(list, null, IsSetup1, token);
+            return ReadXmlData(list, null, IsSetup1, token, ignoreException);
         }
 
         public static string GetItemAttribute(XmlElement element, string attribute)
@@ -260,7 +274,8 @@ namespace Configurator
             XmlElement[] list,
             IProgress<int> progress,
             bool isSetup1,
-            System.Threading.CancellationToken token
+            System.Threading.CancellationToken token,
+            bool ignoreException = true
             )
         {
             int Step = 0;
@@ -286,9 +301,9 @@ namespace Configurator
                 foreach (System.Xml.XmlElement item in list)
                 {
                     token.ThrowIfCancellationRequested();
-                    // Retries is 1 by default, so this loop makes one pass per item and the
-                    // per-item retry delay is only reached if Retries is raised; the typed reads
-                    // still retry three times on their own.
+                    // Each item is tried up to Retries times, WaitToRetry apart; the typed reads
+                    // still retry three times on their own. With ignoreException false the last
+                    // failure goes to the caller.
                     for (int i = 0; i < Retries; i++)
                         try
                         {
@@ -376,8 +391,9 @@ namespace Configurator
                             // list length may not reach its end when errors occur.
                             if (progress != null)
                                 progress.Report(++Step);
+                            break;
                         }
-                        catch (Exception e)
+                        catch (Exception e) when (ignoreException || i < Retries - 1)
                         {
                             if (i == Retries - 1)
                             {
@@ -405,7 +421,7 @@ namespace Configurator
                 // item loop, such as the setup-number write.
                 return true;
             }
-            catch (DeviceIsNotRespondingException e)
+            catch (DeviceIsNotRespondingException e) when (ignoreException)
             {
                 MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
@@ -414,7 +430,7 @@ namespace Configurator
                 Uninit();
                 throw new OperationCanceledException("Процесс отменён!");
             }
-            catch (Exception e)
+            catch (Exception e) when (ignoreException)
             {
                 MessageBox.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
@@ -667,6 +683,7 @@ namespace Configurator
                             System.Threading.Thread.Sleep(pauseTime);
                             if (progress != null)
                                 progress.Report(++Step);
+                            break;
                         }
                         catch (Exception e)
                         {

@@ -152,6 +152,14 @@ namespace Configurator {
             }
         }
 
+        /// <summary>
+        /// The port's "not offline"; the port must be set first.
+        /// </summary>
+        public bool IsOnline {
+            get { return !port.isOffline; }
+            set { port.isOffline = !value; }
+        }
+
         public IFVC McFvc {
             get { return mFvc; }
             set {
@@ -359,16 +367,20 @@ namespace Configurator {
             return OpenFeeder(feeder);
         }
 
-        public virtual DataFeeder OpenFeeder(DataFeeder d = null) {
+        /// <summary>
+        /// readAllSetup: the values read are common to all setups (polls of actual values), so no
+        /// setup number is written before a transfer.
+        /// </summary>
+        public virtual DataFeeder OpenFeeder(DataFeeder d = null, bool readAllSetup = false) {
             // A passed-in feeder is reused rather than replaced, so an EEPROM-enabled instance is
             // the one that gets initialized.
             var feeder = d ?? new DataFeeder();
             if (port.isOffline) return null;
             // The link uses TimeOut, Delay, Retry and RetryDelay (defaults 500, 5, 2 and 200). The
             // lowercase timeout is not passed. Callers must handle null, which means offline or a
-            // failed Init.
+            // failed Init. A background poll opens it without error messages.
             if (!feeder.Init(DeviceType, port.portname, port.baud, port.parity, port.databits, port.stopbits,
-                address, TimeOut, Delay, Retry, RetryDelay, ConnectionHelper.IsExistTwoSetups(this), ConnectionProtocol, false))
+                address, TimeOut, Delay, Retry, RetryDelay, ConnectionHelper.IsExistTwoSetups(this) && !readAllSetup, ConnectionProtocol, DataFeeder.InBackground))
                 return null;
             return feeder;
         }

@@ -9,6 +9,8 @@ namespace Configurator
         /// <summary>
         /// Undefined makes the ConnectionHelper switches throw, while SetIndex treats it like fvc1.
         /// </summary>
-        Undefined
+        Undefined,
+        fvc0_m01,
+        VFD1_m01
     }
 }

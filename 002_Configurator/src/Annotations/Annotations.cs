@@ -89,4 +89,17 @@ namespace Configurator.Annotations
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class SourceTemplateAttribute : Attribute { }
+
+    /// <summary>
+    /// Marks a value that is never null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property |
+        AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Marks the method that raises PropertyChanged for the property named in its argument.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
 }

@@ -70,7 +70,7 @@ namespace Configurator.Communications
 
             // The string flag is true here but false for numeric reads. The whole reply is decoded
             // as ASCII.
-            var t = Task.Run(() => _fc.ReadParameter((Byte)1, (Byte) 0, (UInt16)((startAddress+1)/10), true));
+            var t = Task.Run(() => _fc.ReadParameter((Byte)slaveAddress, index, (UInt16)((startAddress+1)/10), true));
             t.Wait();
             var data = (t.Result ?? new Byte[0]);
             return System.Text.Encoding.ASCII.GetString(data, 0, data.Length);

@@ -52,6 +52,8 @@ namespace Configurator.Communications
                 case DeviceType.fvc_m01:
                     return;
                 case DeviceType.fvc3_m01:
+                case DeviceType.fvc0_m01:
+                case DeviceType.VFD1_m01:
                     return;
                 default:
                     WriteByte(0x0008, 0, index);

@@ -394,12 +394,7 @@ namespace Configurator.Exporter
 
             var s = string.Join(string.Empty, rows);
 
-            // The text is encoded with the system default code page and written straight to the
-            // base stream, bypassing the writer's UTF-8 encoding. Any bytes the writer has
-            // buffered, such as a UTF-8 preamble, are flushed later and can land after this data.
-            var data = Text.Default.GetBytes(s);
-
-            sw.BaseStream.Write(data, 0, data.Length);
+            sw.Write(s);
         }
     }
 }

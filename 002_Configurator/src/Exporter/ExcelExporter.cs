@@ -68,7 +68,7 @@ namespace Configurator.Exporter
                 // A path without an extension gets ".xlsx" appended. A null path becomes ".xlsx"
                 // and Create then fails, which is returned as ExcelOpenError.
                 FileName = Path.HasExtension(path) ? path : $"{path}.{Type}"; // Путь + расширение
-                doc = OxP.SpreadsheetDocument.Create(FileName, OxP.SpreadsheetDocumentType.Workbook); // Заготовка редактируемого документа
+                doc = OxP.SpreadsheetDocument.Create(FileName, SpreadsheetDocumentType.Workbook); // Заготовка редактируемого документа
                 return new Result<bool, DALError>(true);
             }
             catch (Exception exc)
@@ -174,7 +174,7 @@ namespace Configurator.Exporter
                 // The document is written into the caller's stream. Export then disposes it
                 // through Close, which flushes the package, and only after that are Position and
                 // the byte count read.
-                doc = OxP.SpreadsheetDocument.Create(stream, OxP.SpreadsheetDocumentType.Workbook); //  Объект создается в памяти - не будет обратной связи
+                doc = OxP.SpreadsheetDocument.Create(stream, SpreadsheetDocumentType.Workbook); //  Объект создается в памяти - не будет обратной связи
 
                 var result = Export(data, conf);
                 if (result.IsError) return result;
@@ -536,6 +536,9 @@ namespace Configurator.Exporter
                     }
                 }
             }
+            if (IsProtect)
+                foreach (var part in workbookPart.WorksheetParts)
+                    part.Worksheet.Append(new OxS.SheetProtection { Password = hexConvertedPassword, Sheet = true });
         }
 
         private Row ConstructRowData(OxP.WorkbookStylesPart stylesPart)

@@ -46,6 +46,8 @@ namespace Configurator.Helpers
                 case DeviceType.fvc_m01:
                     return false;
                 case DeviceType.fvc3_m01:
+                case DeviceType.fvc0_m01:
+                case DeviceType.VFD1_m01:
                     return false;
                 default:
                     throw new Exception();

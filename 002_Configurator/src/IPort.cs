@@ -1,0 +1,9 @@
+namespace Configurator
+{
+    /// <summary>
+    /// Marks a serial-port record.
+    /// </summary>
+    public interface IPort
+    {
+    }
+}
