@@ -11,6 +11,7 @@ namespace Configurator
         /// </summary>
         Undefined,
         fvc0_m01,
-        VFD1_m01
+        VFD1_m01,
+        PR100, PR200, PR200_11
     }
 }

@@ -57,6 +57,21 @@ namespace Configurator.Helpers
             return int.Parse(hexStr.Substring(2), System.Globalization.NumberStyles.HexNumber).ToString();
         }
 
+        /// <summary>
+        /// A default written as "0x..." in the form the value is read: its digits as they stand for
+        /// a decimal-segment parameter ("0x0012" gives "12"), else the hex number ("0x0012" gives "18").
+        /// </summary>
+        public static string NormalizeSegmentedDefault(string hexStr, bool isDec)
+        {
+            return isDec ? int.Parse(hexStr.Substring(2)).ToString() : HexToDecString(hexStr);
+        }
+
+        /// <summary>The value with leading zeros to one digit per segment: "12" and 4 give "0012".</summary>
+        public static string FormatDecToDigits(string decValue, int digits)
+        {
+            return int.Parse(decValue).ToString("D" + digits);
+        }
+
 
     }
 }

@@ -1,4 +1,3 @@
-using FVC.Annotations;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

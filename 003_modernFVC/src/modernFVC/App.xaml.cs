@@ -60,6 +60,8 @@ namespace modernFVC
         {
             CatchErrors();
 
+            Analytics.Analytics.Init();
+
             StartDiagnosticsIfAsked();
 
             if (args.Length == 1)
@@ -173,8 +175,8 @@ namespace modernFVC
             try
             {
                 var updater = new Updater.Updater(@"https://updates.example/U_FVC/ru/ver.xml",Assembly.GetExecutingAssembly().GetName().Version, false);
-                updater.CheckUpdate();
                 updater.DownloadComplete += Updater_DownloadComplete;
+                updater.CheckUpdate();
 
 
             }

@@ -40,7 +40,7 @@ namespace modernFVC.Common
                     break;
             }
 
-            var dialog = new ProgressWindow("Считывание параметров", detectfw1, dev, listElements, read: true,
+            var dialog = new ProgressWindow("Считывание параметров", detectfw1, dev, listElements, isRead: true,
                 new System.Threading.CancellationTokenSource())
             {
                 Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
@@ -65,14 +65,9 @@ namespace modernFVC.Common
         {
             // A null device ends the write without any message.
             if (dev == null) return;
-            var oFeeder = dev.OpenFeeder();
-            if (oFeeder.IsError)
-            {
-                MessageBox.Show(oFeeder.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            DataFeeder feeder = dev.OpenFeeder();
+            if (feeder == null)
                 return;
-            }
-
-            DataFeeder feeder = oFeeder.Data;
             if (feeder != null)
             {
                 try
@@ -109,7 +104,7 @@ namespace modernFVC.Common
                     break;
             }
 
-            var dialog = new ProgressWindow("Запись параметров", detectfw1, dev, listElements, read: false,
+            var dialog = new ProgressWindow("Запись параметров", detectfw1, dev, listElements, isRead: false,
                 new System.Threading.CancellationTokenSource())
             {
                 Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)

@@ -3,16 +3,10 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using log4net;
 using modernFVC.Annotations;
-using modernFVC.McHelpers;
-using modernFVC.Views.m02;
-using modernFVC.Views.m03;
-using modernFVC.Views.m10;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using Unme.Common;
 using MessageBox = System.Windows.MessageBox;
 
 namespace modernFVC.Common

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml;
-using modernFVC.Utils;
 using modernFVC.ViewModels;
 
 namespace modernFVC.Models

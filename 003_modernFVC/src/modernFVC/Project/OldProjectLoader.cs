@@ -52,7 +52,7 @@ namespace modernFVC.Project
                 {
                     // Reuses a port element with this name if the query finds one, otherwise
                     // creates a new one.
-                    var xport = doc.SelectSingleNode("port[@name='" + port.portname + "']") as XmlElement;
+                    var xport = doc.SelectSingleNode("root/devices/port[@name='" + port.portname + "']") as XmlElement;
                     if (xport == null)
                     {
                         XmlNode devicesNode = doc.SelectSingleNode("root/devices");
@@ -91,7 +91,7 @@ namespace modernFVC.Project
                         // "plant_COM3_5.xml".
                         string fileName = Path.GetFileNameWithoutExtension(Path.GetFileName(filePath)) + "_" + dev.port.portname + "_" + dev.address + ".xml";
                         device?.SetAttribute("settings", fileName);
-                        dev.projectFileName = fileName;
+                        dev.projectFileName = filePath;
                         // A device whose settings are null gets the attribute but no file.
                         dev.settings?.Save(Path.GetDirectoryName(filePath) + "\\" + fileName);
                         device.SetAttribute("address", dev.address.ToString());
@@ -104,7 +104,7 @@ namespace modernFVC.Project
                         // Booleans are written as "True"/"False", which Convert.ToBoolean reads
                         // back.
                         device.SetAttribute("IsWork", dev.IsWork.ToString());
-                        device.SetAttribute("TimeOut", dev.timeout.ToString());
+                        device.SetAttribute("TimeOut", dev.TimeOut.ToString());
                         device.SetAttribute("Retry", dev.Retry.ToString());
                         device.SetAttribute("RetryDelay", dev.RetryDelay.ToString());
                         device.SetAttribute("Delay", dev.Delay.ToString());
@@ -155,14 +155,13 @@ namespace modernFVC.Project
                         foreach (XmlElement node in list)
                         {
 #pragma warning disable 618
-                            // The "timeout" attribute fills both timeout and TimeOut. The separate
-                            // "TimeOut" attribute written by Save is not read. Any type string
-                            // containing '3' selects version3 and template3.
+                            // TimeOut comes from its own attribute, or from "timeout" in files
+                            // without one. Any type string containing '3' selects version3.
                             Device device = new Device(filePath)
                             {
                                 address = Convert.ToInt32(node.GetAttribute("address")),
                                 timeout = Convert.ToInt32(node.GetAttribute("timeout")),
-                                TimeOut = Convert.ToInt32(node.GetAttribute("timeout")),
+                                TimeOut = Convert.ToInt32(ReplaceIfNull(node.GetAttribute("TimeOut"), node.GetAttribute("timeout"))),
                                 version3 = node.GetAttribute("type").Contains("3")
                             };
 
@@ -246,14 +245,31 @@ namespace modernFVC.Project
                             }
                             else
                             {
-                                // In this layout the template is chosen only by version3. Values
-                                // read from the loaded settings are copied onto the fresh
-                                // template, which then replaces them.
+                                // The template is chosen by DeviceType, and by version3 for the
+                                // others. Values read from the loaded settings are copied onto the
+                                // fresh template, which then replaces them.
                                 XmlDocument stationary = new XmlDocument();
-                                if (device.version3)
-                                    stationary.LoadXml(Resources.template3);
-                                else
-                                    stationary.LoadXml(Resources.template);
+                                switch (device.DeviceType)
+                                {
+                                    case DeviceType.fvc_m01:
+                                        stationary.LoadXml(Resources.template_m01);
+                                        break;
+                                    case DeviceType.fvc3_m01:
+                                        stationary.LoadXml(Resources.template3_m01);
+                                        break;
+                                    case DeviceType.fvc0_m01:
+                                        stationary.LoadXml(Resources.template0_m01);
+                                        break;
+                                    case DeviceType.VFD1_m01:
+                                        stationary.LoadXml(Resources.templateVfd1_m01);
+                                        break;
+                                    default:
+                                        if (device.version3)
+                                            stationary.LoadXml(Resources.template3);
+                                        else
+                                            stationary.LoadXml(Resources.template);
+                                        break;
+                                }
                                 XmlConfigHelper.CopyReadValues(device.settings, stationary);
                                 device.settings = stationary;
                                 // Must run after the replacement so defaults and pending writes

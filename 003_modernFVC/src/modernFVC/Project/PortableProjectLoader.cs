@@ -45,7 +45,7 @@ namespace modernFVC.Project
                     {
                         address = device.address,
                         timeout = device.timeout,
-                        TimeOut = device.timeout,
+                        TimeOut = device.TimeOut,
                         version3 = device.version3,
                         isMobile = device.isMobile,
                         settings = device.settings.OuterXml,
@@ -146,22 +146,22 @@ namespace modernFVC.Project
                         // default or pending-write values are applied afterwards.
                         switch (device.DeviceType)
                         {
-                            case DeviceType.U1_M01_1:
+                            case DeviceType.fvc1:
                                 stationary.LoadXml(Properties.Resources.template);
                                 break;
-                            case DeviceType.U1_M01_3:
+                            case DeviceType.fvc3:
                                 stationary.LoadXml(Properties.Resources.template3);
                                 break;
-                            case DeviceType.M01_0:
+                            case DeviceType.fvc0_m01:
                                 stationary.LoadXml(Properties.Resources.template0_m01);
                                 break;
-                            case DeviceType.M01_VFD_M01:
+                            case DeviceType.VFD1_m01:
                                 stationary.LoadXml(Properties.Resources.templateVfd1_m01);
                                 break;
-                            case DeviceType.M01_1:
+                            case DeviceType.fvc_m01:
                                 stationary.LoadXml(Properties.Resources.template_m01);
                                 break;
-                            case DeviceType.M01_3:
+                            case DeviceType.fvc3_m01:
                                 stationary.LoadXml(Properties.Resources.template3_m01);
                                 break;
                         }
@@ -274,17 +274,17 @@ namespace modernFVC.Project
             switch (dto.type)
             {
                 case "fvc1":
-                    return DeviceType.U1_M01_1;
+                    return DeviceType.fvc1;
                 case "fvc3":
-                    return DeviceType.U1_M01_3;
+                    return DeviceType.fvc3;
                 case "fvc_m01":
-                    return DeviceType.M01_1;
+                    return DeviceType.fvc_m01;
                 case "fvc3_m01":
-                    return DeviceType.M01_3;
+                    return DeviceType.fvc3_m01;
                 case "fvc0_m01":
-                    return DeviceType.M01_0;
+                    return DeviceType.fvc0_m01;
                 case "VFD1_m01":
-                    return DeviceType.M01_VFD_M01;
+                    return DeviceType.VFD1_m01;
                 default:
                     return DeviceType.Undefined;
             }
@@ -298,15 +298,17 @@ namespace modernFVC.Project
             switch (type)
             {
                 case "fvc1":
-                    return DeviceType.U1_M01_1;
+                    return DeviceType.fvc1;
                 case "fvc3":
-                    return DeviceType.U1_M01_3;
+                    return DeviceType.fvc3;
                 case "fvc_m01":
-                    return DeviceType.M01_1;
+                    return DeviceType.fvc_m01;
                 case "fvc3_m01":
-                    return DeviceType.M01_3;
+                    return DeviceType.fvc3_m01;
                 case "fvc0_m01":
-                    return DeviceType.M01_0;
+                    return DeviceType.fvc0_m01;
+                case "VFD1_m01":
+                    return DeviceType.VFD1_m01;
                 default:
                     return DeviceType.Undefined;
             }
@@ -320,17 +322,17 @@ namespace modernFVC.Project
         {
             switch (deviceType)
             {
-                case DeviceType.U1_M01_1:
+                case DeviceType.fvc1:
                     return "fvc1";
-                case DeviceType.U1_M01_3:
+                case DeviceType.fvc3:
                     return "fvc3";
-                case DeviceType.M01_1:
+                case DeviceType.fvc_m01:
                     return "fvc_m01";
-                case DeviceType.M01_3:
+                case DeviceType.fvc3_m01:
                     return "fvc3_m01";
-                case DeviceType.M01_0:
+                case DeviceType.fvc0_m01:
                     return "fvc0_m01";
-                case DeviceType.M01_VFD_M01:
+                case DeviceType.VFD1_m01:
                     return "VFD1_m01";
                 default:
                     return "undefined";

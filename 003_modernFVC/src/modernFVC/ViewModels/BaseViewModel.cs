@@ -1,5 +1,4 @@
 using Configurator;
-using Configurator.Common;
 using Configurator.Helpers;
 using modernFVC.Common;
 using modernFVC.Views;
@@ -255,7 +254,7 @@ namespace modernFVC.ViewModels
         {
             if (item.GetAttribute("errorcodes") == "vfd1" && int.TryParse(value, out int value1))
             {
-                var er = VFD1.Errors.GetErrorInfo(value1);
+                var er = Views.VFD1.Errors.GetErrorInfo(value1);
                 var st = FaultCodeText.Format(value, er.Description);
                 return st;
             }

@@ -36,6 +36,8 @@ namespace modernFVC.ViewModels
             return;
         }
 
+        protected void OnPropertyChanged(string name) => RaisePropertyChanged(name);
+
         public T Value
         {
             get { return _value; }
@@ -86,7 +88,7 @@ namespace modernFVC.ViewModels
             }
         }
 
-        public void Deserialize(string attribute)
+        public virtual void Deserialize(string attribute)
         {
             // With no element attached, both directions silently do nothing and Value keeps its
             // last value.
@@ -98,7 +100,7 @@ namespace modernFVC.ViewModels
             Value = Deserializer(XmlElement, attribute);
         }
 
-        public void Serialize(string attribute)
+        public virtual void Serialize(string attribute)
         {
             if (XmlElement == null)
                 return;

@@ -13,9 +13,9 @@ namespace modernFVC.Common.PLC
         public int EventId { get; set; } = -1;
         public int ActionId { get; set; } = -1;
 
-        public Models.XmlProperty<int> Operand { get; set; }
-        public Models.XmlProperty<int> Operator { get; set; }
-        public Models.XmlProperty<double> CompareValue { get; set; }
+        public ViewModels.XmlProperty<int> Operand { get; set; }
+        public ViewModels.XmlProperty<int> Operator { get; set; }
+        public ViewModels.XmlProperty<double> CompareValue { get; set; }
 
         /// <summary>
         /// The properties must be assigned before this call, or it throws.

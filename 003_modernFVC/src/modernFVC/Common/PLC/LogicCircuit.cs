@@ -12,11 +12,11 @@ namespace modernFVC.Common.PLC
         /// </summary>
         public int EventId { get; set; } = -1;
         public int ActionId { get; set; } = -1;
-        public Models.XmlProperty<int> Variable1 { get; set; }
-        public Models.XmlProperty<int> Operator1 { get; set; }
-        public Models.XmlProperty<int> Variable2 { get; set; }
-        public Models.XmlProperty<int> Operator2 { get; set; }
-        public Models.XmlProperty<int> Variable3 { get; set; }
+        public ViewModels.XmlProperty<int> Variable1 { get; set; }
+        public ViewModels.XmlProperty<int> Operator1 { get; set; }
+        public ViewModels.XmlProperty<int> Variable2 { get; set; }
+        public ViewModels.XmlProperty<int> Operator2 { get; set; }
+        public ViewModels.XmlProperty<int> Variable3 { get; set; }
 
         /// <summary>
         /// Every one of the five properties must be set before serializing or deserializing.

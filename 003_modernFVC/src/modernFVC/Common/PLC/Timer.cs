@@ -11,7 +11,7 @@ namespace modernFVC.Common.PLC
         /// <summary>
         /// Must be assigned before Serialize or Deserialize is called.
         /// </summary>
-        public Models.XmlProperty<double> TimeOut { get; set; }
+        public ViewModels.XmlProperty<double> TimeOut { get; set; }
 
         public void Serialize(string tag)
         {

@@ -104,7 +104,9 @@ namespace modernFVC.Views.VFD1 {
             }
         }
     }
+}
 
+namespace modernFVC {
     public class ActionCommand : ICommand
     {
         private readonly System.Action<object> _action;
@@ -131,11 +133,10 @@ namespace modernFVC.Views.VFD1 {
             _action(parameter);
         }
 
-        private System.Action<object> p;
-
         public ActionCommand(System.Action<object> p)
         {
-            this.p = p;
+            _action = p;
+            _canExecute = true;
         }
     }
 }

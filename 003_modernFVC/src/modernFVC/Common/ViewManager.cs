@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Configurator;
+using modernFVC.ViewModels;
+
+namespace modernFVC.Common
+{
+    /// <summary>
+    /// The pages (views) of a device, in the order the main window shows them.
+    /// </summary>
+    public static class ViewManager
+    {
+        /// <summary>Pages of a drive on a serial line, by its type.</summary>
+        public static IView[] GetViews(Device device, UiThread uiThread)
+        {
+            var views = new List<IView>();
+            switch (device.DeviceType)
+            {
+                case DeviceType.fvc_m01:
+                case DeviceType.fvc3_m01:
+                case DeviceType.fvc0_m01:
+                    break;
+                case DeviceType.VFD1_m01:
+                    break;
+                default:
+                    break;
+            }
+            return views.ToArray();
+        }
+
+        /// <summary>Pages of a drive reached over Wi-Fi (device.McFvc).</summary>
+        public static IView[] GetMobileViews(Device device, UiThread uiThread)
+        {
+            var views = new List<IView>();
+            return views.ToArray();
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Xml;
+
+namespace modernFVC.Common
+{
+    /// <summary>
+    /// Looks up parameter items ("item" elements with "number" and "regidx") in a device's settings
+    /// document.
+    /// </summary>
+    public static class XmlConfigHelper
+    {
+        static readonly string[] ValueAttributes = { "read", "read1", "write" };
+
+        /// <summary>
+        /// Copies the values of every parameter of <paramref name="from"/> (setup 1, setup 2 and a
+        /// pending write) onto the parameter with the same number and array index in
+        /// <paramref name="to"/>. Parameters that only one of the documents has are left alone.
+        /// </summary>
+        public static void CopyReadValues(XmlDocument from, XmlDocument to)
+        {
+            var source = new Dictionary<string, XmlElement>();
+            foreach (XmlElement item in from.SelectNodes("//item[@number]"))
+            {
+                var key = GetNumber(item) + "|" + GetArrayIndex(item);
+                if (!source.ContainsKey(key))
+                    source.Add(key, item);
+            }
+
+            foreach (XmlElement item in to.SelectNodes("//item[@number]"))
+            {
+                if (!source.TryGetValue(GetNumber(item) + "|" + GetArrayIndex(item), out var old))
+                    continue;
+                foreach (var attribute in ValueAttributes)
+                    if (old.HasAttribute(attribute))
+                        item.SetAttribute(attribute, old.GetAttribute(attribute));
+            }
+        }
+
+        /// <summary>The first parameter with this number and array index, or null.</summary>
+        public static XmlElement GetParam(XmlDocument doc, string number, int arrayIndex)
+        {
+            foreach (XmlElement item in doc.SelectNodes("//item[@number]"))
+                if (GetNumber(item) == number && GetArrayIndex(item) == arrayIndex)
+                    return item;
+            return null;
+        }
+
+        public static string GetNumber(XmlElement item)
+        {
+            return item.GetAttribute("number");
+        }
+
+        /// <summary>The "regidx" attribute; a parameter that is no array has index 0.</summary>
+        public static int GetArrayIndex(XmlElement item)
+        {
+            int.TryParse(item.GetAttribute("regidx"), out var index);
+            return index;
+        }
+    }
+}

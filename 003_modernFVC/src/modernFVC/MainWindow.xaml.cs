@@ -1,0 +1,354 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Effects;
+using System.Xml;
+using Configurator;
+using Microsoft.Win32;
+using modernFVC.Common;
+using modernFVC.Project;
+using modernFVC.ViewModels;
+using modernFVC.Views;
+
+namespace modernFVC
+{
+    /// <summary>
+    /// The main window: the project's device tree (project, ports, devices, parameter groups), the
+    /// pages of the selected device, and the Read and Write buttons the visible page answers.
+    /// </summary>
+    public partial class MainWindow : Window, IBlurEffected
+    {
+        /// <summary>The shared buttons; the visible page (BaseView) hooks their Click.</summary>
+        public static Button ReadParamsButton;
+        public static Button WriteParamsButton;
+
+        private string projectPath;
+        private Device shownDevice;
+
+        public Node SelectedNode { get; private set; }
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            ReadParamsButton = ReadButton;
+            WriteParamsButton = WriteButton;
+            NewDeviceType.ItemsSource = new[]
+            {
+                DeviceType.fvc1, DeviceType.fvc3, DeviceType.fvc_m01, DeviceType.fvc3_m01,
+                DeviceType.fvc0_m01, DeviceType.VFD1_m01
+            };
+        }
+
+        #region Project
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!string.IsNullOrEmpty(App.filePath))
+                OpenProject(App.filePath);
+            else
+                BuildTree();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            foreach (var device in App.devices)
+                device.CloseViews();
+        }
+
+        /// <summary>The XML layout for ".xml" files, the portable (BSON) layout otherwise.</summary>
+        private IProjectLoader LoaderFor(string path)
+        {
+            if (string.Equals(Path.GetExtension(path), ".xml", StringComparison.OrdinalIgnoreCase))
+                return new OldProjectLoader(Dispatcher);
+            return new PortableProjectLoader(Dispatcher);
+        }
+
+        private const string ProjectFilter = "Проект (*.xml)|*.xml|Переносимый проект (*.fvc)|*.fvc";
+
+        private void Open_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Filter = ProjectFilter };
+            SetInitialFolder(dialog);
+            if (dialog.ShowDialog(this) == true)
+                OpenProject(dialog.FileName);
+        }
+
+        public void OpenProject(string path)
+        {
+            var opened = new List<Device>();
+            if (!LoaderFor(path).Open(path, opened))
+            {
+                foreach (var device in opened)
+                    device.CloseViews();
+                MessageWindow.Show("Не удалось открыть проект " + path, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
+            ShowDevice(null);
+            foreach (var device in App.devices)
+                device.CloseViews();
+            App.devices.Clear();
+            App.devices.AddRange(opened);
+            SetProjectPath(path);
+            BuildTree();
+        }
+
+        private void Save_Click(object sender, RoutedEventArgs e)
+        {
+            if (projectPath == null)
+                SaveAs_Click(sender, e);
+            else
+                SaveProject(projectPath);
+        }
+
+        private void SaveAs_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new SaveFileDialog { Filter = ProjectFilter };
+            SetInitialFolder(dialog);
+            if (dialog.ShowDialog(this) == true)
+                SaveProject(dialog.FileName);
+        }
+
+        public void SaveProject(string path)
+        {
+            if (!LoaderFor(path).Save(path, App.devices))
+            {
+                MessageWindow.Show("Не удалось сохранить проект " + path, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+            SetProjectPath(path);
+            BuildTree();
+        }
+
+        private void SetProjectPath(string path)
+        {
+            projectPath = path;
+            App.projectFileName = path;
+            App.SettingsManager.Settings.LastProjectPath = path;
+        }
+
+        private void SetInitialFolder(FileDialog dialog)
+        {
+            var last = App.SettingsManager.Settings.LastProjectPath;
+            if (!string.IsNullOrEmpty(last))
+                dialog.InitialDirectory = Path.GetDirectoryName(last);
+        }
+
+        #endregion
+
+        #region Devices
+
+        private void AddDevice_Click(object sender, RoutedEventArgs e)
+        {
+            var type = (DeviceType)NewDeviceType.SelectedItem;
+            var port = SelectedNode?.Port ?? SelectedNode?.Device?.port ?? App.devices.FirstOrDefault()?.port;
+#pragma warning disable 618
+            var device = new Device(projectPath)
+            {
+                DeviceType = type,
+                version3 = type == DeviceType.fvc3 || type == DeviceType.fvc3_m01,
+                address = App.devices.Where(x => x.port == port).Select(x => x.address).DefaultIfEmpty(0).Max() + 1,
+                port = port ?? new Port { portname = "COM1", baud = 19200, parity = Parity.None, databits = 8, stopbits = StopBits.One },
+                IsWork = true,
+                settings = new XmlDocument()
+            };
+#pragma warning restore 618
+            device.Name = device.DevicetypeString;
+            device.settings.LoadXml(Template(type));
+            if (!EditDevice(device))
+                return;
+            device.InitViews(ViewManager.GetViews(device, new UiThread(Dispatcher)));
+            App.devices.Add(device);
+            BuildTree();
+        }
+
+        /// <summary>The template of a new device of this type.</summary>
+        private static string Template(DeviceType type)
+        {
+            switch (type)
+            {
+                case DeviceType.fvc3:
+                    return Properties.Resources.template3;
+                case DeviceType.fvc_m01:
+                    return Properties.Resources.template_m01;
+                case DeviceType.fvc3_m01:
+                    return Properties.Resources.template3_m01;
+                case DeviceType.fvc0_m01:
+                    return Properties.Resources.template0_m01;
+                case DeviceType.VFD1_m01:
+                    return Properties.Resources.templateVfd1_m01;
+                default:
+                    return Properties.Resources.template;
+            }
+        }
+
+        private void EditDevice_Click(object sender, RoutedEventArgs e)
+        {
+            if (SelectedNode?.Device != null && EditDevice(SelectedNode.Device))
+                BuildTree();
+        }
+
+        /// <summary>
+        /// Opens the device settings dialog; true when the user confirmed it. Until the settings
+        /// dialog is built, the device keeps the settings it has.
+        /// </summary>
+        private bool EditDevice(Device device)
+        {
+            return true;
+        }
+
+        private void RemoveDevice_Click(object sender, RoutedEventArgs e)
+        {
+            var device = SelectedNode?.Device;
+            if (device == null)
+                return;
+            if (MessageWindow.Show("Удалить прибор " + device.Name + "?", "Удаление", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                return;
+            ShowDevice(null);
+            device.CloseViews();
+            App.devices.Remove(device);
+            BuildTree();
+        }
+
+        #endregion
+
+        #region Tree and pages
+
+        /// <summary>Project, then its ports, their devices and each device's parameter groups.</summary>
+        private void BuildTree()
+        {
+            var selected = SelectedNode?.Device;
+            Tree.Items.Clear();
+            SelectedNode = null;
+            var project = new Node(projectPath != null ? Path.GetFileName(projectPath) : "Новый проект", null, null, null, true);
+            Tree.Items.Add(project);
+            foreach (var portDevices in App.devices.GroupBy(x => x.port?.portname))
+            {
+                var portNode = new Node(portDevices.Key, project, portDevices.First().port, null) { IsPort = true };
+                project.Items.Add(portNode);
+                foreach (var device in portDevices)
+                {
+                    var deviceNode = new Node($"{device.Name} ({device.DevicetypeString}, адрес {device.address})",
+                        portNode, device.port, device, false, null, false) { IsDevice = true };
+                    portNode.Items.Add(deviceNode);
+                    if (device.settings != null)
+                        foreach (XmlElement group in device.settings.SelectNodes("root/item"))
+                        {
+                            if (group.GetAttribute("id").Length != 0) continue;
+                            deviceNode.Items.Add(new Node(group.GetAttribute("name"), deviceNode, device.port, device,
+                                false, NodeToArray(group.SelectNodes("item"))));
+                        }
+                    if (device == selected)
+                        deviceNode.IsSelected = true;
+                }
+            }
+            ToggleGroupF3Visibility();
+        }
+
+        private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            SelectedNode = e.NewValue as Node;
+            if (SelectedNode == null)
+                return;
+            SelectedNode.IsSelectionChanged = !SelectedNode.IsSelectionChanged;
+            ShowDevice(SelectedNode.Device);
+        }
+
+        /// <summary>Shows the pages of the device (none for null) on the page it was left on.</summary>
+        private void ShowDevice(Device device)
+        {
+            if (device == shownDevice)
+                return;
+            shownDevice = null;
+            foreach (TabItem tab in Pages.Items)
+                tab.Content = null;
+            Pages.Items.Clear();
+            if (device?.Views != null)
+                foreach (var view in device.Views)
+                    Pages.Items.Add(new TabItem { Header = view.Title, Content = view });
+            shownDevice = device;
+            if (Pages.Items.Count > 0)
+                Pages.SelectedIndex = Math.Min(Math.Max(device.SelectedViewIndex, 0), Pages.Items.Count - 1);
+        }
+
+        private void Pages_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource == Pages && shownDevice != null && Pages.SelectedIndex >= 0)
+                shownDevice.SelectedViewIndex = Pages.SelectedIndex;
+        }
+
+        /// <summary>
+        /// Shows or hides the groups of "3." parameters of each device, as the parameter page shows
+        /// or hides those parameters.
+        /// </summary>
+        public static void ToggleGroupF3Visibility()
+        {
+            if (!(Application.Current?.MainWindow is MainWindow main))
+                return;
+            foreach (var group in main.Tree.Items.OfType<Node>().SelectMany(x => x.Visit(y => y.Items.OfType<Node>())))
+            {
+                if (group.Group == null || group.Group.Length == 0 || group.Device == null)
+                    continue;
+                if (group.Group.All(x => x.GetAttribute("number").StartsWith("3.")))
+                    group.Visibility = IsVectorControl(group.Device) && !IsOnePhase(group.Device)
+                        ? Visibility.Visible
+                        : Visibility.Collapsed;
+            }
+        }
+
+        #endregion
+
+        #region Helpers for the pages
+
+        public static XmlElement[] NodeToArray(XmlNodeList list)
+        {
+            return list.OfType<XmlElement>().ToArray();
+        }
+
+        /// <summary>
+        /// Whether the drive runs vector control: its control principle (1-01) is not U/f (0). A
+        /// drive without that parameter counts as vector-controlled.
+        /// </summary>
+        public static bool IsVectorControl(Device device)
+        {
+            var mode = device?.settings?.SelectSingleNode("//item[@number='1-01']") as XmlElement;
+            return mode == null || DataFeeder.GetItemAttribute(mode, "read") != "0";
+        }
+
+        /// <summary>Single-phase supply: no drive type of this program has one.</summary>
+        public static bool IsOnePhase(Device device)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The element of the device document whose attributes <paramref name="tag1"/> and
+        /// <paramref name="tag2"/> equal those of <paramref name="element"/>, or null.
+        /// </summary>
+        public XmlElement GetElementByTags(XmlDocument doc, XmlElement element, string tag1, string tag2)
+        {
+            return doc.SelectNodes("//item").OfType<XmlElement>().FirstOrDefault(x =>
+                x.GetAttribute(tag1) == element.GetAttribute(tag1) && x.GetAttribute(tag2) == element.GetAttribute(tag2));
+        }
+
+        #endregion
+
+        #region IBlurEffected
+
+        public void EnableBlur(int value)
+        {
+            Effect = new BlurEffect { Radius = value };
+        }
+
+        public void DisableBlur()
+        {
+            Effect = null;
+        }
+
+        #endregion
+    }
+}
