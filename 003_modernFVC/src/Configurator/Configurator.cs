@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
@@ -173,7 +174,7 @@ internal static class Program
             skipsplash = true;
 
         string filename = null;
-        if (args.Length != 0)
+        if (args.Length != 0 && !skipsplash)
             filename = args[0];
 
         Application.EnableVisualStyles();
@@ -202,6 +203,8 @@ internal static class Program
             if (Process.GetProcessesByName("Updater").Count() > 0) return;
 
             var tempFolder = Path.GetTempPath();
+            // The version file's address is the setting UpdateUrl (FVC.exe.config); a relative one is taken from the program's folder.
+            var updateUrl = new Uri(new Uri(AppDomain.CurrentDomain.BaseDirectory), ConfigurationManager.AppSettings["UpdateUrl"] ?? "ftp://203.0.113.10/ua/ver.xml");
             File.WriteAllBytes(tempFolder + "/Updater.exe", Resources.Updater);
 
             var p = new Process
@@ -210,7 +213,7 @@ internal static class Program
                 {
                     FileName = "Updater.exe",
                     WorkingDirectory = tempFolder,
-                    Arguments = $"\"{"ftp://203.0.113.10/ua/ver.xml"}\"  \"{Assembly.GetExecutingAssembly().GetName().Version}\"  \"{Directory.GetCurrentDirectory() + "/FVC.exe"}\""
+                    Arguments = $"\"{updateUrl}\"  \"{Assembly.GetExecutingAssembly().GetName().Version}\"  \"{Directory.GetCurrentDirectory() + "/FVC.exe"}\""
                 }
             };
 

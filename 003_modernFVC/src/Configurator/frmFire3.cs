@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
-using Configurator.Items;
-using OnDevice;
 using Label = System.Windows.Forms.Label;
 
 namespace Configurator

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using nsCommunicat;
 using System.ComponentModel;
 using System.Drawing;
 using System.Timers;

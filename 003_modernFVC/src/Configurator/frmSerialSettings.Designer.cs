@@ -228,7 +228,7 @@ namespace Configurator
             // 
             // portNameComboBox
             // 
-            this.portNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.portNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDown;
             this.portNameComboBox.Font = new System.Drawing.Font("Segoe UI", 11.25F);
             this.portNameComboBox.FormattingEnabled = true;
             this.portNameComboBox.Location = new System.Drawing.Point(117, 30);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 namespace Configurator
@@ -58,6 +59,8 @@ namespace Configurator
         {
             // открытие формы. Добавляем в комбобоксы элементы. Можно как добавить сразу, так и через массив.
             portNameComboBox.Items.AddRange(SerialPort.GetPortNames());
+            // Ports of the project that the system does not list (e.g. a pseudo-terminal) are offered too.
+            portNameComboBox.Items.AddRange(Program.ports.Select(p => p.portname).Except(SerialPort.GetPortNames()).ToArray());
             string[] baudRates = new string[] { "2400", "4800", "9600", "19200", "38400", "57600", "115200" };
             baudRateComboBox.Items.AddRange(baudRates);
             // благодаря методу GetNames собираем все имена перечислителя

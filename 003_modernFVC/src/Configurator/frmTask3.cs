@@ -3,11 +3,9 @@ using System.Globalization;
 using System.Media;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Microsoft.Office.Interop.Word;
 using ZedGraph;
 using System.Drawing;
 using Microsoft.Win32;
-using OsmModbusController;
 
 namespace Configurator
 {
@@ -158,25 +156,25 @@ namespace Configurator
                         // truncates: 12.34 / 0.01 gives 1233.999..., which rounds to 1234. Outside
                         // the Int16 range it throws OverflowException, and the presets already
                         // written stay written.
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask0.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask0.DecimalValue / 0.01));
                         feeder.WriteByte(8, 1);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask1.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask1.DecimalValue / 0.01));
                         feeder.WriteByte(8, 2);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask2.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask2.DecimalValue / 0.01));
                         feeder.WriteByte(8, 3);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask3.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask3.DecimalValue / 0.01));
                         feeder.WriteByte(8, 4);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask4.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask4.DecimalValue / 0.01));
                         feeder.WriteByte(8, 5);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask5.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask5.DecimalValue / 0.01));
                         feeder.WriteByte(8, 6);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask6.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask6.DecimalValue / 0.01));
                         feeder.WriteByte(8, 7);
-                        feeder.WriteInt16(3099, Convert.ToInt16(txtTask7.DecimalValue / 0.01));
+                        feeder.WriteInt16(3099, Convert.ToInt16((double)txtTask7.DecimalValue / 0.01));
 
                         // Min and max use thousandths in 32 bits: 50 is written as 50000.
-                        feeder.WriteInt32(3019, Convert.ToInt32(txtMinTask.DecimalValue / 0.001));
-                        feeder.WriteInt32(3029, Convert.ToInt32(txtMaxTask.DecimalValue / 0.001));
+                        feeder.WriteInt32(3019, Convert.ToInt32((double)txtMinTask.DecimalValue / 0.001));
+                        feeder.WriteInt32(3029, Convert.ToInt32((double)txtMaxTask.DecimalValue / 0.001));
                     }
                     catch (Exception ex)
                     {
@@ -210,14 +208,14 @@ namespace Configurator
                 x[6] = 6;
                 x[7] = 7;
 
-                y[0] = txtTask0.DecimalValue;
-                y[1] = txtTask1.DecimalValue;
-                y[2] = txtTask2.DecimalValue;
-                y[3] = txtTask3.DecimalValue;
-                y[4] = txtTask4.DecimalValue;
-                y[5] = txtTask5.DecimalValue;
-                y[6] = txtTask6.DecimalValue;
-                y[7] = txtTask7.DecimalValue;
+                y[0] = (double)txtTask0.DecimalValue;
+                y[1] = (double)txtTask1.DecimalValue;
+                y[2] = (double)txtTask2.DecimalValue;
+                y[3] = (double)txtTask3.DecimalValue;
+                y[4] = (double)txtTask4.DecimalValue;
+                y[5] = (double)txtTask5.DecimalValue;
+                y[6] = (double)txtTask6.DecimalValue;
+                y[7] = (double)txtTask7.DecimalValue;
 
                 pairs.Add(x[0], y[0]);
                 pairs.Add(x[1], y[1]);
