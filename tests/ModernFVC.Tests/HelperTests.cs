@@ -1,0 +1,48 @@
+using System.IO;
+using System.Xml;
+using modernFVC.Common;
+using modernFVC.UISettings;
+using Xunit;
+
+namespace ModernFVC.Tests
+{
+    public class HelperTests
+    {
+        [Fact]
+        public void ReadValuesGoToTheParameterOfTheSameNumberAndIndex()
+        {
+            var from = new XmlDocument();
+            from.LoadXml("<root><item><item number='1-20' read='5' read1='6' /><item number='5-13' regidx='1' read='8' /><item number='9-99' read='1' /></item></root>");
+            var to = new XmlDocument();
+            to.LoadXml("<root><item><item number='1-20' default='0' /><item number='5-13' regidx='0' /><item number='5-13' regidx='1' /></item></root>");
+
+            XmlConfigHelper.CopyReadValues(from, to);
+
+            Assert.Equal("5", XmlConfigHelper.GetParam(to, "1-20", 0).GetAttribute("read"));
+            Assert.Equal("6", XmlConfigHelper.GetParam(to, "1-20", 0).GetAttribute("read1"));
+            Assert.False(XmlConfigHelper.GetParam(to, "5-13", 0).HasAttribute("read"));
+            Assert.Equal("8", XmlConfigHelper.GetParam(to, "5-13", 1).GetAttribute("read"));
+            Assert.Null(XmlConfigHelper.GetParam(to, "9-99", 0));
+        }
+
+        [Fact]
+        public void SettingsSavedAreLoadedBack()
+        {
+            var path = Path.GetTempFileName();
+            var manager = new SettingsManager(path);
+            manager.Settings.LastProjectPath = "/data/plant.xml";
+            manager.SaveSettings();
+
+            Assert.Equal("/data/plant.xml", new SettingsManager(path).LoadSettings().LastProjectPath);
+        }
+
+        [Fact]
+        public void UnreadableSettingsGiveTheDefaults()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "{ broken");
+
+            Assert.Null(new SettingsManager(path).LoadSettings().LastProjectPath);
+        }
+    }
+}

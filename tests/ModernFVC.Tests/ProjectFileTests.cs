@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
+using System.Xml;
+using Configurator;
+using modernFVC.Project;
+using Xunit;
+
+namespace ModernFVC.Tests
+{
+    public class ProjectFileTests
+    {
+        static Device NewDevice(DeviceType type, int address, string settings)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(settings);
+            return new Device(null)
+            {
+                DeviceType = type,
+                address = address,
+                TimeOut = 700,
+                port = new Port { portname = "COM3", baud = 19200, parity = Parity.Even, databits = 8, stopbits = StopBits.One },
+                IsWork = true,
+                Name = "Насос " + address,
+                settings = doc
+            };
+        }
+
+        [Fact]
+        public void PortableProjectKeepsDevicesAndTheirReadValues()
+        {
+            var path = Path.GetTempFileName();
+            var devices = new List<Device>
+            {
+                NewDevice(DeviceType.fvc1, 1, "<root><item name='g'><item number='3-41' read='5' /></item></root>"),
+                NewDevice(DeviceType.fvc_m01, 2, "<root><item name='g'><item number='13.01' read='40' /></item></root>")
+            };
+
+            Assert.True(new PortableProjectLoader(null).Save(path, devices));
+            var opened = new List<Device>();
+            Assert.True(new PortableProjectLoader(null).Open(path, opened));
+
+            Assert.Equal(new[] { DeviceType.fvc1, DeviceType.fvc_m01 }, new[] { opened[0].DeviceType, opened[1].DeviceType });
+            Assert.Equal(700, opened[0].TimeOut);
+            Assert.Equal("Насос 2", opened[1].Name);
+            Assert.Equal("COM3", opened[1].port.portname);
+            // The values read come onto the template of the device's type.
+            Assert.Equal("5", ((XmlElement)opened[0].settings.SelectSingleNode("//item[@number='3-41']")).GetAttribute("read"));
+            Assert.Equal("40", ((XmlElement)opened[1].settings.SelectSingleNode("//item[@number='13.01']")).GetAttribute("read"));
+            Assert.NotNull(opened[1].settings.SelectSingleNode("//item[@number='13.00']"));
+        }
+
+        [Fact]
+        public void PortableProjectThatIsNoProjectIsRefused()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "not a project");
+            var opened = new List<Device> { new Device(null) };
+
+            Assert.False(new PortableProjectLoader(null).Open(path, opened));
+            Assert.Single(opened);
+        }
+
+        [Fact]
+        public void XmlProjectListsDevicesOfOnePortUnderOnePortElement()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, "plant.xml");
+            var devices = new List<Device>
+            {
+                NewDevice(DeviceType.fvc1, 1, "<root />"),
+                NewDevice(DeviceType.VFD1_m01, 5, "<root />")
+            };
+            devices[1].port = devices[0].port;
+
+            Assert.True(new OldProjectLoader(null).Save(path, devices));
+
+            var doc = new XmlDocument();
+            doc.Load(path);
+            var ports = doc.SelectNodes("root/devices/port");
+            Assert.Equal(1, ports.Count);
+            var second = (XmlElement)ports[0].SelectSingleNode("device[@address='5']");
+            Assert.Equal("VFD1_m01", second.GetAttribute("DeviceType"));
+            Assert.Equal("700", second.GetAttribute("TimeOut"));
+            Assert.Equal("plant_COM3_5.xml", second.GetAttribute("settings"));
+            Assert.Equal(path, devices[1].projectFileName);
+            Assert.Equal(DeviceType.VFD1_m01, second.GetAttribute("DeviceType").fromDto());
+        }
+    }
+}
