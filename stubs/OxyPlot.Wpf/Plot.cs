@@ -38,7 +38,13 @@ namespace OxyPlot.Wpf
         public Plot()
         {
             Axes.CollectionChanged += (s, e) => Rebuild();
-            Series.CollectionChanged += (s, e) => Rebuild();
+            Series.CollectionChanged += (s, e) =>
+            {
+                // Series become logical children, so their bindings see the plot's DataContext.
+                foreach (FrameworkElement series in (IEnumerable)e.NewItems ?? new object[0])
+                    AddLogicalChild(series);
+                Rebuild();
+            };
         }
 
         private void Rebuild()
@@ -110,7 +116,13 @@ namespace OxyPlot.Wpf
 
         public string Title { get; set; }
         public Color Color { get; set; }
-        public IEnumerable ItemsSource { get; set; }
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(Series));
+        public IEnumerable ItemsSource
+        {
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
 
         internal virtual void Synchronize()
         {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Configurator;
 using modernFVC.ViewModels;
+using modernFVC.Views;
 
 namespace modernFVC.Common
 {
@@ -22,6 +23,7 @@ namespace modernFVC.Common
                 case DeviceType.VFD1_m01:
                     break;
                 default:
+                    views.Add(new ScalarControlView(device));
                     break;
             }
             return views.ToArray();

@@ -39,11 +39,11 @@ namespace modernFVC.Views
             base.ReadClick(sender, e);
             var vm = ViewModel as ScalarControlViewModel;
             var cancelToken = new CancellationTokenSource();
-            // This view always reads setup SetupN.Variant_4. The progress range is 0–20, and
+            // This view always reads setup SetupN.Setup1. The progress range is 0–20, and
             // ReadData's integer reports set the window value directly.
             new ProgressWindow("Чтение данных", 0, 20, async window =>
             {
-                vm!.ReadData(SetupN.Variant_4, new Progress<int>(
+                vm!.ReadData(SetupN.Setup1, new Progress<int>(
                     i =>
                     {
                         window.Value = i;
@@ -64,7 +64,7 @@ namespace modernFVC.Views
             var cancelToken = new CancellationTokenSource();
             new ProgressWindow("Запись данных", 0, 20, async window =>
             {
-                vm!.WriteData(SetupN.Variant_4, new Progress<int>(
+                vm!.WriteData(SetupN.Setup1, new Progress<int>(
                     i =>
                     {
                         window.Value = i;
