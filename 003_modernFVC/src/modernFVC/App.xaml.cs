@@ -79,6 +79,7 @@ namespace modernFVC
             Task.Delay(2000).Wait();
 
             var app = new App();
+            DataFeeder.MessageBox = new Views.MessageBoxCross(new ViewModels.UiThread(app.Dispatcher));
             app.DispatcherUnhandledException += (sender, e) =>
             {
                 Write("окно программы", e.Exception, true);

@@ -12,6 +12,8 @@ namespace modernFVC
         public RoundRelay()
         {
             this.InitializeComponent();
+            _colorOn = ColorOn;
+            _colorOff = ColorOff;
 
             this.Loaded += RoundRelay_Loaded;
         }

@@ -30,6 +30,7 @@ namespace modernFVC.Common
             {
                 Console.WriteLine(ex);
                 MessageWindow.Show(ex.Message);
+                return;
             }
             var cts = new CancellationTokenSource();
             new ProgressWindow("Считывание параметров", 0, 100, async pw =>
@@ -64,11 +65,13 @@ namespace modernFVC.Common
             catch (OperationCanceledException)
             {
                 MessageWindow.Show("Процесс отменён!");
+                return;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
                 MessageWindow.Show(ex.Message);
+                return;
             }
             // Writing is allowed only while the drive reports state EO. Any other state, or no
             // device at all, is refused before anything is sent.
