@@ -48,7 +48,6 @@ namespace Configurator
             Controls.Add(tvProject);
             Controls.Add(tools);
 
-            if (frmtabs.IsDisposed) frmtabs = new frmTabs();
             if (!string.IsNullOrEmpty(fileName))
                 OpenProject(fileName);
             else
@@ -210,6 +209,8 @@ namespace Configurator
                 form.xml = FormXml(cfg, type);
                 cfg.forms[(int)type] = form;
             }
+            // The tab host is disposed when Config.CloseAllForms closes it before it was ever shown.
+            if (frmtabs.IsDisposed) frmtabs = new frmTabs();
             frmtabs.ShowForm(form);
             return form;
         }

@@ -37,8 +37,10 @@ namespace Configurator
                 page = new TabPage();
                 page.Controls.Add(form);
                 tabControl.TabPages.Add(page);
+                // The tab follows the caption, which the form sets as it loads: Config.CloseAllForms matches tabs by it.
+                var tab = page;
+                form.TextChanged += (s, e) => tab.Text = form.Text;
                 form.Show();
-                // The caption is taken after the form has loaded: Config.CloseAllForms matches tabs by it.
                 page.Text = form.Text;
             }
             tabControl.SelectedTab = page;

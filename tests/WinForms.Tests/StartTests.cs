@@ -1,0 +1,58 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Configurator;
+using Xunit;
+
+namespace WinForms.Tests
+{
+    public class StartTests : ProgramTest
+    {
+        public StartTests(DriveFixture fixture) : base(fixture)
+        {
+        }
+
+        [Fact]
+        public void ProjectFillsPortsDevicesAndSettings()
+        {
+            Assert.Same(Program.project, Cfg.xml.OwnerDocument);
+            Assert.Equal(Drive.PortName, Cfg.port.portname);
+            Assert.True(Cfg.version3);
+            Assert.NotNull(Cfg.settings.SelectSingleNode("//item[@id='remotecontrol']"));
+        }
+
+        [Fact]
+        public void EachFormOpensAsTab()
+        {
+            foreach (var type in frmStart.FormsFor(Cfg))
+            {
+                var form = Open<BaseForm>(type);
+                Assert.Same(form, Cfg.forms[(int)type]);
+                Assert.Equal(form.Text, ((TabPage)form.Parent).Text);
+                Assert.EndsWith("[ " + Drive.PortName + ", 1 ]", form.Text);
+            }
+            Assert.Equal(11, frmStart.frmtabs.tabControl.TabCount);
+            Assert.Empty(Ui.Messages);
+            Cfg.CloseAllForms();
+            Assert.Equal(0, frmStart.frmtabs.tabControl.TabCount);
+        }
+
+        [Fact]
+        public void DeviceAddedOfflineIsSavedAndReopened()
+        {
+            Ui.Run(() => Start.EditDevice(true), onDialog: f =>
+            {
+                Ui.Get<ComboBox>(f, "portNameComboBox").SelectedItem = Drive.PortName;
+                Ui.Get<TextBox>(f, "txtAddress").Text = "2";
+                Ui.Get<CheckBox>(f, "chkIgnore").Checked = true;
+                Ui.Get<Button>(f, "btnOK").PerformClick();
+            });
+            Start.SaveProject();
+            Assert.True(File.Exists(Path.Combine(Dir, "project_port_2.xml")));
+
+            Start.Dispose();
+            Start = new frmStart(ProjectFile);
+            Assert.Equal(new[] { 1, 2 }, Program.ports.Single().devices.Select(d => d.address));
+        }
+    }
+}
