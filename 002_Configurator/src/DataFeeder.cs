@@ -23,7 +23,10 @@ namespace Configurator
             FC,
             ModbusRTU
         }
-        public static IMessageBox MessageBox = new DefaultMessageBox();
+        // Made on first use, so the parts of the class that show nothing also load where there is
+        // no WPF (tests under Mono).
+        private static IMessageBox messageBox;
+        public static IMessageBox MessageBox { get => messageBox ?? (messageBox = new DefaultMessageBox()); set => messageBox = value; }
         /// <summary>
         /// Set by the callers while a background poll runs; the link is then opened without error
         /// messages.

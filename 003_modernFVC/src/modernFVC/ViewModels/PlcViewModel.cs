@@ -13,6 +13,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
+using Timer = modernFVC.Common.PLC.Timer;
 
 namespace modernFVC.ViewModels
 {
@@ -355,6 +356,9 @@ namespace modernFVC.ViewModels
                 // A block counts as enabled only while its action is non-zero; IsNoBlocks stays
                 // true when every block is empty.
                 item.IsEnable = item.Action.Value != 0;
+                // Values move between blocks when the list is compacted, so the links follow them.
+                item.Event.Logic = CheckEventLogicType(item.Event.Items[item.Event.Value].Value);
+                item.Action.Logic = CheckActionLogicType(item.Action.Items[item.Action.Value].Value);
 
                 if (item.IsEnable)
                     IsNoBlocks = false;
@@ -685,9 +689,7 @@ namespace modernFVC.ViewModels
         /// </summary>
         public bool Reset()
         {
-            Result<DataFeeder> result = this.dev.OpenFeeder(null, false, false);
-            if (result.IsError) return false;
-            DataFeeder feeder = result.Data;
+            DataFeeder feeder = this.dev.OpenFeeder();
 
             bool resetStatus = false;
             if (feeder != null)
@@ -696,14 +698,17 @@ namespace modernFVC.ViewModels
                 {
                     // The reset parameter is set to 1 only for the write and then put back to 0 in
                     // the XML, so later saves do not carry the reset request.
-                    ResetPlc.Value = 1;
-                    ResetPlc.Serialize("read");
+                    if (!Views.m01.DeviceHelper.CheckAndHandleRunningState(dev, feeder))
+                    {
+                        ResetPlc.Value = 1;
+                        ResetPlc.Serialize("read");
 
-                    feeder.WriteXmlData(new[] { ResetPlc.XmlElement }, new CancellationTokenSource().Token, null, true);
-                    ResetPlc.Value = 0;
-                    ResetPlc.Serialize("read");
+                        feeder.WriteXmlData(new[] { ResetPlc.XmlElement }, new CancellationTokenSource().Token, null, true);
+                        ResetPlc.Value = 0;
+                        ResetPlc.Serialize("read");
 
-                    resetStatus = true;
+                        resetStatus = true;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -718,12 +723,10 @@ namespace modernFVC.ViewModels
 
         public void ReadData(SetupN setupNumber, Progress<int> progress, CancellationToken token)
         {
-            Result<DataFeeder> result = this.dev.OpenFeeder(null, false, false);
-            if (result.IsError) return;
-            DataFeeder feeder = result.Data;
+            DataFeeder feeder = this.dev.OpenFeeder();
 
             // Setup 1 uses the "read" tag and any other setup uses "read1".
-            string xmlTag = setupNumber == SetupN.No1 ? "read" : "read1";
+            string xmlTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -743,7 +746,7 @@ namespace modernFVC.ViewModels
 
                     // Only blocks and the general settings are read from the device; comparators,
                     // timers and logic gates keep their current values.
-                    feeder.ReadXmlData(elements.ToArray(), progress, setupNumber == SetupN.No1, token);
+                    feeder.ReadXmlData(elements.ToArray(), progress, setupNumber == SetupN.Setup1, token);
 
                     foreach (var item in Blocks)
                     {
@@ -773,11 +776,9 @@ namespace modernFVC.ViewModels
 
         public void WriteData(SetupN setupNumber, Progress<int> progress, CancellationToken token)
         {
-            Result<DataFeeder> result = this.dev.OpenFeeder(null, false, false);
-            if (result.IsError) return;
-            DataFeeder feeder = result.Data;
+            DataFeeder feeder = this.dev.OpenFeeder();
 
-            string xmlTag = setupNumber == SetupN.No1 ? "read" : "read1";
+            string xmlTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -803,7 +804,8 @@ namespace modernFVC.ViewModels
                     elements.Add(StopEvent.XmlElement);
 
                     // The reset setting is not included; it is only sent through Reset.
-                    feeder.WriteXmlData(elements.ToArray(), progress, setupNumber == SetupN.No1, token, null);
+                    if (!Views.m01.DeviceHelper.CheckAndHandleRunningState(dev, feeder))
+                        feeder.WriteXmlData(elements.ToArray(), progress, setupNumber == SetupN.Setup1, token, null);
                     
                 }
                 catch (Exception ex)

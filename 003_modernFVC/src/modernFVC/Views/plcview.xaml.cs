@@ -36,7 +36,7 @@ namespace modernFVC.Views
                 { 
                     // There is no setup selector here. Reading always uses the first setup, and so
                     // does writing.
-                    vm.ReadData(Configurator.SetupN.First, new Progress<int>(i => window.Value = i), source.Token ); 
+                    vm.ReadData(Configurator.SetupN.Setup1, new Progress<int>(i => window.Value = i), source.Token ); 
                     // ReadData is called without await. The delegate waits 100 ms before it
                     // completes. Progress runs from 0 to 40.
                     await Task.Delay(100);
@@ -56,7 +56,7 @@ namespace modernFVC.Views
                 async window => 
                 { 
 
-                    vm.WriteData(Configurator.SetupN.First, new Progress<int>(i => window.Value = i), source.Token ); 
+                    vm.WriteData(Configurator.SetupN.Setup1, new Progress<int>(i => window.Value = i), source.Token ); 
                     await Task.Delay(100);
                 },
                 source);
@@ -77,7 +77,7 @@ namespace modernFVC.Views
                         // Reset runs first in the same progress window. The read that follows
                         // reloads the list with the values after the reset.
                         vm.Reset();
-                        vm.ReadData(Configurator.SetupN.First, new Progress<int>(i => window.Value = i), source.Token ); 
+                        vm.ReadData(Configurator.SetupN.Setup1, new Progress<int>(i => window.Value = i), source.Token ); 
                         await Task.Delay(100);
                     },
                     source);
