@@ -211,7 +211,8 @@ internal static class Program
             {
                 StartInfo =
                 {
-                    FileName = "Updater.exe",
+                    // A full path: Mono does not look for the file in WorkingDirectory.
+                    FileName = Path.Combine(tempFolder, "Updater.exe"),
                     WorkingDirectory = tempFolder,
                     Arguments = $"\"{updateUrl}\"  \"{Assembly.GetExecutingAssembly().GetName().Version}\"  \"{Directory.GetCurrentDirectory() + "/FVC.exe"}\""
                 }

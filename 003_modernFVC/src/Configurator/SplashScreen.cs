@@ -27,6 +27,7 @@ namespace splashscreen
         public static void BeginDisplay()
         {
             Instance.Show();
+            Application.DoEvents();
             Instance.Refresh();
         }
 
