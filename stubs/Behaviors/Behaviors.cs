@@ -4,6 +4,10 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/xaml/behaviors", "Microsoft.Xaml.Behaviors")]
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/xaml/behaviors", "Microsoft.Xaml.Behaviors.Core")]
 
 namespace Microsoft.Xaml.Behaviors
 {
