@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using System.Xml;
 using Configurator;
 using modernFVC.Views;
@@ -25,7 +26,7 @@ namespace modernFVC.ViewModels.m01
         protected Device cfg;
         protected DataFeeder df;
         protected Task task;
-        private bool isDev3 => cfg.DeviceType == DeviceType.Dev3;
+        private bool isDev3 => cfg.DeviceType == DeviceType.fvc3_m01;
 
         /// <summary>
         /// The pulse input sits on a different terminal on Dev3, so the heading follows the device
@@ -37,10 +38,33 @@ namespace modernFVC.ViewModels.m01
         public ObservableCollection<RelayModel> OutputRelays { get; } = new ObservableCollection<RelayModel>();
         private readonly List<string> missingParams = new List<string>();
 
+        public ICommand WriteComboItemCommand { get; }
+
+        public ICommand WriteExtendedSettingsCommand { get; }
+
         public DigitalViewModel(Device cfg, UiThread uiThread) : base(uiThread)
         {
             this.cfg = cfg;
+            WriteExtendedSettingsCommand = new ActionCommand(obj => _ = WriteExtendedSettings(), true);
+            WriteComboItemCommand = new ActionCommand(obj => WriteData(obj as RelayModel1), true);
             InitRelays();
+            // The polling period for relay states and plot points is two seconds.
+            UpdateTime = TimeSpan.FromSeconds(2.0);
+        }
+
+        protected override void VisibleChanged(bool visible)
+        {
+            base.VisibleChanged(visible);
+            if (!visible)
+                return;
+            // When the page becomes visible, the combo boxes are refreshed from the XML. An
+            // unparsable or missing "read" value becomes 0, and when no item matches,
+            // SelectedItem is null.
+            foreach (var relay in Relays)
+            {
+                int.TryParse(relay.XmlElement.GetAttribute("read"), out var result);
+                relay.SelectedItem = relay.Items.FirstOrDefault(x => x.Value == result);
+            }
         }
 
         public RelayModel1 PlotRelay
@@ -157,7 +181,7 @@ namespace modernFVC.ViewModels.m01
         protected virtual bool UpdateRelaysState(CancellationToken token)
         {
             var res = false;
-            if (SetupNumber == SetupN.undefined)
+            if (SetupNumber == SetupN.Undefined)
                 return res;
             df = cfg.OpenFeeder();
             if (df != null)
@@ -184,7 +208,7 @@ namespace modernFVC.ViewModels.m01
                 }
                 catch (Exception ex)
                 {
-                    MessageWindow.Show(ex.Message, "Ошибка", icon: MessageBoxImage.Hand);
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 finally
                 {
@@ -222,7 +246,7 @@ namespace modernFVC.ViewModels.m01
             UpdaterStop();
 
             SetupNumber = setupNumber;
-            if (SetupNumber == SetupN.undefined)
+            if (SetupNumber == SetupN.Undefined)
             {
                 return;
             }
@@ -235,11 +259,11 @@ namespace modernFVC.ViewModels.m01
                     var xmlArray = new List<XmlElement>();
                     foreach (var relay in Relays)
                         xmlArray.Add(relay.XmlElement);
-                    df.ReadXmlData(xmlArray.ToArray(), progress, setupNumber == SetupN.setup1, token);
+                    df.ReadXmlData(xmlArray.ToArray(), progress, setupNumber == SetupN.Setup1, token);
 
                     // Setup 1 values land in the "read" attribute and the other setup's values in
                     // "read1".
-                    var suffix = setupNumber == SetupN.setup1 ? "read" : "read1";
+                    var suffix = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
                     for (var i = 0; i < xmlArray.Count; ++i)
                     {
@@ -260,7 +284,7 @@ namespace modernFVC.ViewModels.m01
                 }
                 catch (Exception ex)
                 {
-                    MessageWindow.Show(ex.Message, "Ошибка", icon: MessageBoxImage.Hand);
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 finally
                 {
@@ -277,7 +301,7 @@ namespace modernFVC.ViewModels.m01
             UpdaterStop();
 
             SetupNumber = setupNumber;
-            if (SetupNumber == SetupN.undefined)
+            if (SetupNumber == SetupN.Undefined)
             {
                 return;
             }
@@ -302,9 +326,9 @@ namespace modernFVC.ViewModels.m01
                     progress.Report(1);
                     // The elements are filled with the device's current data before the selected
                     // values overwrite the setup attribute.
-                    df.ReadXmlData(xmlArray.ToArray(), token, setupNumber == SetupN.setup1);
+                    df.ReadXmlData(xmlArray.ToArray(), token, setupNumber == SetupN.Setup1);
 
-                    var suffix = setupNumber == SetupN.setup1 ? "read" : "read1";
+                    var suffix = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
                     for (var i = 0; i < xmlArray.Count; ++i)
                         xmlArray[i].SetAttribute(suffix, Relays[i].SelectedItem?.Value.ToString());
@@ -312,7 +336,7 @@ namespace modernFVC.ViewModels.m01
                     // A fresh token is never cancelled, so once the write starts it cannot be
                     // stopped from the caller.
                     df.WriteXmlData(xmlArray.ToArray(), new CancellationToken(), progress,
-                        setupNumber == SetupN.setup1);
+                        setupNumber == SetupN.Setup1);
 
 
                     if (PlotRelay?.ExtendedSettings != null)
@@ -330,7 +354,7 @@ namespace modernFVC.ViewModels.m01
                 }
                 catch (Exception ex)
                 {
-                    MessageWindow.Show(ex.Message, "Ошибка", icon: MessageBoxImage.Hand);
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 finally
                 {
@@ -338,6 +362,72 @@ namespace modernFVC.ViewModels.m01
                 }
 
 
+            UpdaterStart(UpdateTime);
+        }
+
+        /// <summary>
+        /// Writes the selection of one relay (setup 1).
+        /// </summary>
+        public void WriteData(RelayModel1 relayModel1)
+        {
+            UpdaterStop();
+            SetupNumber = SetupN.Setup1;
+            df = cfg.OpenFeeder();
+            if (df != null)
+                try
+                {
+                    if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
+                    {
+                        UpdaterStart(UpdateTime);
+                        return;
+                    }
+                    // A missing selection is stored as an empty string, not as null.
+                    relayModel1.XmlElement.SetAttribute("read", relayModel1.SelectedItem?.Value.ToString() ?? "");
+                    df.WriteXmlData(new[] { relayModel1.XmlElement }, default(CancellationToken), new Progress<int>(), true);
+                }
+                catch (Exception ex)
+                {
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
+                finally
+                {
+                    df?.Uninit();
+                }
+            UpdaterStart(UpdateTime);
+        }
+
+        /// <summary>
+        /// Writes the pulse-input line (5.31–5.34) to its registers, as WriteData does.
+        /// </summary>
+        public async Task WriteExtendedSettings()
+        {
+            UpdaterStop();
+            SetupNumber = SetupN.Setup1;
+            df = cfg.OpenFeeder();
+            if (df != null)
+                try
+                {
+                    if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
+                    {
+                        UpdaterStart(UpdateTime);
+                        return;
+                    }
+                    if (PlotRelay?.ExtendedSettings != null)
+                    {
+                        df.WriteUInt16(0x051F, (ushort) Math.Round(PlotRelay.ExtendedSettings.Frequency1 / 0.01), 0);
+                        df.WriteUInt16(0x0521, (ushort) Math.Round(PlotRelay.ExtendedSettings.Frequency2 / 0.01), 0);
+                        df.WriteUInt16(0x0520, (ushort) Math.Round(PlotRelay.ExtendedSettings.Setup1 / 0.01), 0);
+                        df.WriteUInt16(0x0522, (ushort) Math.Round(PlotRelay.ExtendedSettings.Setup2 / 0.01), 0);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
+                finally
+                {
+                    df?.Uninit();
+                }
             UpdaterStart(UpdateTime);
         }
     }

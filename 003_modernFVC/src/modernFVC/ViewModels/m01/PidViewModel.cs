@@ -257,6 +257,63 @@ namespace modernFVC.ViewModels.m01
 
         private ObservableCollection<DataPoint> taskPoints = new ObservableCollection<DataPoint>();
 
+        private bool isStartCommandEnable;
+        private bool isStopCommandEnable;
+        private ComboModel commandMode;
+        private ComboModel frequenceSourceMode;
+
+        public bool IsStartCommandEnable
+        {
+            get { return isStartCommandEnable; }
+            set
+            {
+                if (isStartCommandEnable == value) return;
+                isStartCommandEnable = value;
+                OnPropertyChanged("IsStartCommandEnable");
+            }
+        }
+
+        public bool IsStopCommandEnable
+        {
+            get { return isStopCommandEnable; }
+            set
+            {
+                if (isStopCommandEnable == value) return;
+                isStopCommandEnable = value;
+                OnPropertyChanged("IsStopCommandEnable");
+            }
+        }
+
+        /// <summary>Источник команд пуска (1.01)</summary>
+        public ComboModel CommandMode
+        {
+            get { return commandMode; }
+            private set
+            {
+                if (Equals(commandMode, value)) return;
+                commandMode = value;
+                OnPropertyChanged("CommandMode");
+            }
+        }
+
+        /// <summary>Источник задания частоты (1.02)</summary>
+        public ComboModel FrequenceSourceMode
+        {
+            get { return frequenceSourceMode; }
+            private set
+            {
+                if (Equals(frequenceSourceMode, value)) return;
+                frequenceSourceMode = value;
+                OnPropertyChanged("FrequenceSourceMode");
+            }
+        }
+
+        public ICommand WriteComboItemCommand { get; }
+
+        public ICommand WriteXmlComboCommand { get; }
+
+        public ICommand WriteXmlTextCommand { get; }
+
         public ObservableCollection<DataPoint> ReferencePoints
         {
             get { return referencePoints; }
@@ -279,6 +336,22 @@ namespace modernFVC.ViewModels.m01
             this.plot = plot;
 
             Title = "ПИД-регулятор";
+
+            // The three edit commands write one item of the first setup and cannot be cancelled.
+            WriteComboItemCommand = new ActionCommand(obj =>
+            {
+                WriteXmlItem((obj as ComboModel).XmlElement, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
+            }, true);
+
+            WriteXmlComboCommand = new ActionCommand(obj =>
+            {
+                WriteXmlItem((obj as XmlPropertyCombo).XmlElement, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
+            }, true);
+
+            WriteXmlTextCommand = new ActionCommand(obj =>
+            {
+                WriteXmlItem((obj as XmlProperty<double>).XmlElement, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
+            }, true);
         }
 
         /// <summary>
@@ -297,6 +370,24 @@ namespace modernFVC.ViewModels.m01
 
             StartCommand = InitStartCommand();
             StopCommand = InitStopCommand();
+
+            // Start and Stop are enabled only while 1.01 selects value 2 and 1.02 selects value 8.
+            CommandMode = InitCombo("1.01");
+            CommandMode.PropertyChanged += CommandMode_PropertyChanged;
+            FrequenceSourceMode = InitCombo("1.02");
+            FrequenceSourceMode.PropertyChanged += CommandMode_PropertyChanged;
+        }
+
+        private void CommandMode_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            bool res = (CommandMode.SelectedItem.Value == 2) && (FrequenceSourceMode.SelectedItem.Value == 8);
+            IsStartCommandEnable = res;
+            IsStopCommandEnable = res;
+        }
+
+        protected virtual ComboModel InitCombo(string paramNumber)
+        {
+            return new ComboModel((XmlElement)cfg.settings.SelectSingleNode(@"//item[@number='" + paramNumber + @"']"), XmlSerializers.IntSerializer, XmlSerializers.IntDeserializer);
         }
 
         /// <summary>
@@ -726,6 +817,8 @@ namespace modernFVC.ViewModels.m01
                     (item as XmlProperty<double>).Deserialize(setupRead);
                 }
             }
+            CommandMode.Deserialize("read");
+            FrequenceSourceMode.Deserialize("read");
         }
 
         /// <summary>Чтение данных ПИД-регулятора из устройства</summary>
@@ -752,6 +845,8 @@ namespace modernFVC.ViewModels.m01
                         if (item is XmlProperty<int>) xmlList.Add((item as XmlProperty<int>).XmlElement);
                         else if (item is XmlProperty<double>) xmlList.Add((item as XmlProperty<double>).XmlElement);
                     }
+                    xmlList.Add(CommandMode.XmlElement);
+                    xmlList.Add(FrequenceSourceMode.XmlElement);
 
                     // Actual values and settings are fetched in one bulk call, with the flag
                     // selecting the first or second settings set.
@@ -800,6 +895,8 @@ namespace modernFVC.ViewModels.m01
                             (item as XmlProperty<double>).Deserialize(setupRead);
                         }
                     }
+                    CommandMode.Deserialize("read");
+                    FrequenceSourceMode.Deserialize("read");
                 }
                 catch (Exception x)
                 {
@@ -860,8 +957,13 @@ namespace modernFVC.ViewModels.m01
                         }
                     }
 
-                    // Only the Settings items are written; actual values and the four advisory
-                    // registers are never sent from here.
+                    CommandMode.Serialize("read");
+                    FrequenceSourceMode.Serialize("read");
+                    xmlList.Add(CommandMode.XmlElement);
+                    xmlList.Add(FrequenceSourceMode.XmlElement);
+
+                    // Only the Settings items and the two combos are written; actual values and
+                    // the four advisory registers are never sent from here.
                     feeder.WriteXmlData(xmlList.ToArray(), progress, setupNumber == SetupN.Setup1, token);
                 }
                 catch (Exception x)
@@ -871,6 +973,45 @@ namespace modernFVC.ViewModels.m01
                 finally { feeder.Uninit(); } 
             }
 
+            UpdaterStart(UpdateTime);
+        }
+
+        /// <summary>Запись одного параметра (13.01 в режиме 6 уставку не меняет: для неё WriteSetpointCommand)</summary>
+        public void WriteXmlItem(XmlElement item, SetupN setupNumber, Progress<int> progress, CancellationToken token)
+        {
+            UpdaterStop();
+            SetupNumber = setupNumber;
+            DataFeeder feeder = cfg.OpenFeeder();
+            string param = setupNumber == SetupN.Setup1 ? "read" : "read1";
+            if (feeder != null)
+            {
+                try
+                {
+                    if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
+                    {
+                        UpdaterStart(UpdateTime);
+                        return;
+                    }
+
+                    // Every setting is serialized into its XML element before the write, but only
+                    // the edited item is sent to the device.
+                    foreach (var ite in Settings)
+                    {
+                        if (ite is XmlProperty<int> p)
+                            p.Serialize(param);
+                        else if (ite is XmlProperty<double> pd)
+                            pd.Serialize(param);
+                    }
+                    CommandMode.Serialize("read");
+                    FrequenceSourceMode.Serialize("read");
+                    feeder.WriteXmlData(new[] { item }, progress, setupNumber == SetupN.Setup1, token);
+                }
+                catch (Exception ex)
+                {
+                    MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+                finally { feeder.Uninit(); }
+            }
             UpdaterStart(UpdateTime);
         }
     }

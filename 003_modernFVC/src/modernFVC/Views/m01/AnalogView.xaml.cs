@@ -6,6 +6,7 @@ using Configurator;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using modernFVC.ViewModels.m01;
+using AnalogViewModel = modernFVC.ViewModels.m01.fvc3.AnalogViewModel;
 
 namespace modernFVC.Views.m01 {
     /// <summary>
@@ -35,10 +36,10 @@ namespace modernFVC.Views.m01 {
             base.ReadClick(sender, e);
             var vm = ViewModel as AnalogViewModel;
             var cts = new CancellationTokenSource();
-            // Progress runs from 0 to 20 on setup S2. The dialog shares the token source with
+            // Progress runs from 0 to 20 on setup 1. The dialog shares the token source with
             // ReadData so it can cancel the read.
             var progress = new ProgressWindow("Чтение данных", 0, 20, async window => {
-                vm.ReadData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.ReadData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
 
                 await Task.Delay(100);
             }, cts) {
@@ -53,7 +54,7 @@ namespace modernFVC.Views.m01 {
             var cts = new CancellationTokenSource();
             // A write uses the same range, setup and cancellation wiring as a read.
             var progress = new ProgressWindow("Запись данных", 0, 20,  async window => {
-                vm.WriteData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.WriteData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
                 await Task.Delay(100);
             },cts) {
                 Owner = Window.GetWindow(this)

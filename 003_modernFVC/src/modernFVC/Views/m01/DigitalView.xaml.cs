@@ -5,6 +5,7 @@ using Configurator;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using modernFVC.ViewModels.m01;
+using DigitalViewModel = modernFVC.ViewModels.m01.DigitalViewModel;
 using System.Threading;
 
 namespace modernFVC.Views.m01 {
@@ -32,7 +33,7 @@ namespace modernFVC.Views.m01 {
         protected override async void ReadClick(object sender, EventArgs e){
             var vm = (DigitalViewModel)ViewModel;
             base.ReadClick(sender, e);
-            var setupNumber = SetupN.S2;
+            var setupNumber = SetupN.Setup1;
             var cts = new CancellationTokenSource();
             // A read shows 0 to 5 and a write 0 to 10. Here ReadData is awaited, so the dialog's
             // delegate finishes only when the read does. Cancelling the dialog signals the same
@@ -51,7 +52,7 @@ namespace modernFVC.Views.m01 {
             base.WriteClick(sender, e);
             base.ReadClick(sender, e);
 
-            var setupNumber = SetupN.S2;
+            var setupNumber = SetupN.Setup1;
             var cts = new CancellationTokenSource();
             // WriteData is awaited, so the delegate finishes only when the write completes or the
             // token stops it.

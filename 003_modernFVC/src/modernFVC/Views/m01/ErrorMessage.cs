@@ -15,8 +15,8 @@ namespace modernFVC.Views.m01
         {
             var result = new List<ErrorMessage>();
 
-            // Only AC800 gets errors_m01; every other device type falls back to errors_m01_3.
-            string xmlContent = deviceType == DeviceType.AC800 ? Properties.Resources.errors_m01 : Properties.Resources.errors_m01_3;
+            // Only fvc_m01 gets errors_m01; every other device type falls back to errors_m01_3.
+            string xmlContent = deviceType == DeviceType.fvc_m01 ? Properties.Resources.errors_m01 : Properties.Resources.errors_m01_3;
 
             var doc = new XmlDocument();
             doc.LoadXml(xmlContent);
@@ -115,6 +115,8 @@ namespace modernFVC.Views.m01
             return $"{Code}: {Description}";
         }
     }
+
+    public enum MessageType { Alarm, Warning }
 
     public class Cause
     {

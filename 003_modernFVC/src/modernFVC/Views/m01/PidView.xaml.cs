@@ -7,6 +7,7 @@ using Configurator;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using modernFVC.ViewModels.m01;
+using PidViewModel = modernFVC.ViewModels.m01.PidViewModel;
 
 namespace modernFVC.Views.m01
 {
@@ -19,6 +20,8 @@ namespace modernFVC.Views.m01
         {
             InitializeComponent();
             var vm = new PidViewModel(Plot, dev, thread);
+            TaskSeries.ItemsSource = vm.TaskPoints;
+            ReferenceSeries.ItemsSource = vm.ReferencePoints;
             Title     = vm.Title;
             ViewModel = vm;
             vm.Init();

@@ -1,20 +1,23 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Configurator;
-using FVC.Classes;
-using FVC.ViewModels.M01;
+using modernFVC.Views.VFD1;
 using modernFVC.Common;
 
 namespace modernFVC.Views.m01
 {
     public partial class RemoteControlView : BaseView
     {
+        private readonly Device dev;
+
         public RemoteControlView(Device dev)
         {
+            this.dev = dev;
             InitializeComponent();
             Title = "Удаленное управление";
             var modelView = new RemoteControlViewModel(dev);
@@ -43,7 +46,7 @@ namespace modernFVC.Views.m01
 
 
             }, _cts)
-            {Owner = GetWindow(this)};
+            {Owner = Window.GetWindow(this)};
             prw.ShowDialog(App.GetLastWindow());
         }
 
@@ -101,6 +104,20 @@ namespace modernFVC.Views.m01
         private void MouseUpClick(object sender, MouseButtonEventArgs e)
         {
             (ViewModel as RemoteControlViewModel).SliderValueChanged();
+        }
+
+        /// <summary>
+        /// Shows the drive's fault from the M01 error list; a code missing there gets the general
+        /// message of the view model.
+        /// </summary>
+        private void ErrorClick(object sender, RoutedEventArgs e)
+        {
+            var vm = (RemoteControlViewModel)ViewModel;
+            var message = ErrorMessages.Load(dev.DeviceType).FirstOrDefault(m => m.Id == vm.XmlErrorValue.Value);
+            if (message == null)
+                vm.ShowErrorInfo.Execute(null);
+            else
+                new ErrorWindow(message) { Owner = Window.GetWindow(this) }.ShowDialog(App.GetLastWindow());
         }
     }
 }

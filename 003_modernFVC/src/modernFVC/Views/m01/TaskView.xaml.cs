@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Configurator;
 using modernFVC.Common;
-using modernFVC.Views.m01.Common;
 
 namespace modernFVC.Views.m01
 {
@@ -48,7 +47,7 @@ namespace modernFVC.Views.m01
                     {
                         // Progress<T> posts each report to the context captured when it is
                         // created, so window.Value is set there.
-                        vm.ReadData(SetupN.First,
+                        vm.ReadData(SetupN.Setup1,
                             new Progress<int>(i =>
                             {
                                 window.Value = i;
@@ -73,7 +72,7 @@ namespace modernFVC.Views.m01
                     0, 20,
                     async window =>
                     {
-                        vm.WriteData(SetupN.First,
+                        vm.WriteData(SetupN.Setup1,
                             new Progress<int>(i =>
                             {
                                 window.Value = i;

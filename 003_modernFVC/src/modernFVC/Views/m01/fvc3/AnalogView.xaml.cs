@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Configurator;
 using modernFVC.Common;
-using modernFVC.Views.m01.Common;
 
 namespace modernFVC.Views.m01.fvc3
 {
@@ -43,7 +42,7 @@ namespace modernFVC.Views.m01.fvc3
                     0, 20,
                     async window =>
                     {
-                        vm.ReadData(SetupN.First,
+                        vm.ReadData(SetupN.Setup1,
                             new Progress<int>(i =>
                             {
                                 window.Value = i;
@@ -70,7 +69,7 @@ namespace modernFVC.Views.m01.fvc3
                     0, 20,
                     async window =>
                     {
-                        vm.WriteData(SetupN.First,
+                        vm.WriteData(SetupN.Setup1,
                             new Progress<int>(i =>
                             {
                                 window.Value = i;
