@@ -18,6 +18,10 @@ namespace modernFVC.Common
                 case DeviceType.fvc_m01:
                 case DeviceType.fvc3_m01:
                 case DeviceType.fvc0_m01:
+                    if (device.DeviceType == DeviceType.fvc3_m01)
+                        views.Add(new Views.m01.fvc3.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
+                    else
+                        views.Add(new Views.m01.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
                     break;
                 case DeviceType.VFD1_m01:
                     break;

@@ -23,7 +23,7 @@ namespace modernFVC.ViewModels.m01
 
                 currentItemValue = value;
 
-                OnPropertyChanged(Property.SelectedItem);
+                OnPropertyChanged(nameof(SelectedItem));
             }
         }
 

@@ -33,7 +33,7 @@ namespace modernFVC.Perform
         /// <summary>13.00: setpoint over RS-485 (register 12296).</summary>
         public const int SetpointFromRs485 = 6;
         /// <summary>13.03: feedback over RS-485 (register 12297).</summary>
-        public const int FeedbackFromRs485 = 6;
+        public const int FeedbackFromRs485 = 2;
 
         public static List<PidNote> Build(int startSource, int frequencySource, int ai1SignalType, double ai1LowerLimit)
         {

@@ -3,11 +3,10 @@ using System.ComponentModel;
 namespace modernFVC.ViewModels.m01
 {
     /// <summary>
-    /// Cached change notifications of the m01 models (ComboModel, fvc3.AISettingsM01).
+    /// Cached change notifications of the m01 models (fvc3.AISettingsM01).
     /// </summary>
     internal static class Property
     {
-        public static readonly PropertyChangedEventArgs SelectedItem = new PropertyChangedEventArgs("SelectedItem");
         public static readonly PropertyChangedEventArgs LowerLimit = new PropertyChangedEventArgs("LowerLimit");
         public static readonly PropertyChangedEventArgs LowerLimitSetting = new PropertyChangedEventArgs("LowerLimitSetting");
         public static readonly PropertyChangedEventArgs UpperLimit = new PropertyChangedEventArgs("UpperLimit");
