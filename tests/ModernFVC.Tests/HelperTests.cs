@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using Configurator;
 using System.Xml;
 using modernFVC.Common;
 using modernFVC.UISettings;
@@ -23,6 +26,21 @@ namespace ModernFVC.Tests
             Assert.False(XmlConfigHelper.GetParam(to, "5-13", 0).HasAttribute("read"));
             Assert.Equal("8", XmlConfigHelper.GetParam(to, "5-13", 1).GetAttribute("read"));
             Assert.Null(XmlConfigHelper.GetParam(to, "9-99", 0));
+        }
+
+        [Fact]
+        public void CrashReportIsWrittenToAFileTheUserIsToldOf()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var extra = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("Приборов", "2") };
+
+            var file = CrashLog.Write(folder, CrashLog.Format("окно программы", new InvalidOperationException("сбой"), DateTime.Now, extra));
+
+            var text = File.ReadAllText(file);
+            Assert.Contains("окно программы", text);
+            Assert.Contains("Приборов: 2", text);
+            Assert.Contains("сбой", text);
+            Assert.Contains(file, CrashLog.UserMessage(file));
         }
 
         [Fact]

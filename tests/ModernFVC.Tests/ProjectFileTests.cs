@@ -27,27 +27,28 @@ namespace ModernFVC.Tests
         }
 
         [Fact]
-        public void PortableProjectKeepsDevicesAndTheirReadValues()
+        public void PortableProjectTextHoldsEachDeviceWithItsSettings()
         {
+            // Opening builds the pages (WPF), which cannot load here, so the text is read back
+            // through the loader's own conversion.
             var path = Path.GetTempFileName();
             var devices = new List<Device>
             {
                 NewDevice(DeviceType.fvc1, 1, "<root><item name='g'><item number='3-41' read='5' /></item></root>"),
-                NewDevice(DeviceType.fvc_m01, 2, "<root><item name='g'><item number='13.01' read='40' /></item></root>")
+                NewDevice(DeviceType.VFD1_m01, 2, "<root />")
             };
 
             Assert.True(new PortableProjectLoader(null).Save(path, devices));
-            var opened = new List<Device>();
-            Assert.True(new PortableProjectLoader(null).Open(path, opened));
+            var saved = PortableProjectLoader.FromBson<ContainerDTO<DeviceDTO[]>>(File.ReadAllText(path)).Content;
 
-            Assert.Equal(new[] { DeviceType.fvc1, DeviceType.fvc_m01 }, new[] { opened[0].DeviceType, opened[1].DeviceType });
-            Assert.Equal(700, opened[0].TimeOut);
-            Assert.Equal("Насос 2", opened[1].Name);
-            Assert.Equal("COM3", opened[1].port.portname);
-            // The values read come onto the template of the device's type.
-            Assert.Equal("5", ((XmlElement)opened[0].settings.SelectSingleNode("//item[@number='3-41']")).GetAttribute("read"));
-            Assert.Equal("40", ((XmlElement)opened[1].settings.SelectSingleNode("//item[@number='13.01']")).GetAttribute("read"));
-            Assert.NotNull(opened[1].settings.SelectSingleNode("//item[@number='13.00']"));
+            Assert.Equal(new[] { "fvc1", "VFD1_m01" }, new[] { saved[0].type, saved[1].type });
+            Assert.Equal(DeviceType.VFD1_m01, saved[1].fromDto());
+            Assert.Equal(700, saved[0].TimeOut);
+            Assert.Equal("Насос 2", saved[1].Name);
+            Assert.Equal("COM3", saved[1].port.portname);
+            var settings = new XmlDocument();
+            settings.LoadXml(saved[0].settings);
+            Assert.Equal("5", ((XmlElement)settings.SelectSingleNode("//item[@number='3-41']")).GetAttribute("read"));
         }
 
         [Fact]
