@@ -12,6 +12,7 @@ namespace Configurator
         Undefined,
         fvc0_m01,
         VFD1_m01,
-        PR100, PR200, PR200_11
+        PR100, PR200, PR200_11,
+        KFK, KFK_LN, KTF, KTM
     }
 }

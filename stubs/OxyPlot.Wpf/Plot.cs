@@ -47,6 +47,15 @@ namespace OxyPlot.Wpf
             };
         }
 
+        /// <summary>Any change of this number asks the plot to refresh from its series.</summary>
+        public static readonly DependencyProperty InvalidateFlagProperty = DependencyProperty.Register(
+            nameof(InvalidateFlag), typeof(int), typeof(Plot), new PropertyMetadata(0, (d, e) => ((Plot)d).InvalidatePlot()));
+        public int InvalidateFlag
+        {
+            get => (int)GetValue(InvalidateFlagProperty);
+            set => SetValue(InvalidateFlagProperty, value);
+        }
+
         private void Rebuild()
         {
             ActualModel.Axes.Clear();

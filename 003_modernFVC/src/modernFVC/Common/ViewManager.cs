@@ -27,6 +27,7 @@ namespace modernFVC.Common
                 case DeviceType.VFD1_m01:
                     break;
                 default:
+                    views.Add(new ChartsView(device));
                     views.Add(new PlcView(device));
                     views.Add(new ScalarControlView(device));
                     break;

@@ -355,7 +355,7 @@ namespace modernFVC.ViewModels
             return value;
         }
 
-        protected void OnPropertyChanged(string name)
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }

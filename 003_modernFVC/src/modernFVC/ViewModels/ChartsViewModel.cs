@@ -6,6 +6,9 @@ using System.Windows;
 using System.Windows.Input; 
 using System.Windows.Media;
 using Configurator;
+using System.Threading;
+using System.Xml;
+using modernFVC.Models;
 using modernFVC.Common;
 using modernFVC.Views;
 using Microsoft.Win32;
@@ -230,6 +233,68 @@ namespace modernFVC.ViewModels
         }
 
 
+        private bool _isStartCommandEnable;
+        public bool IsStartCommandEnable
+        {
+            get => _isStartCommandEnable;
+            set
+            {
+                if (_isStartCommandEnable == value) return;
+                _isStartCommandEnable = value;
+                OnPropertyChanged();
+            }
+        }
+
+        private bool _isStopCommandEnable;
+        public bool IsStopCommandEnable
+        {
+            get => _isStopCommandEnable;
+            set
+            {
+                if (_isStopCommandEnable == value) return;
+                _isStopCommandEnable = value;
+                OnPropertyChanged();
+            }
+        }
+
+        private ICommand _selectCommand;
+        public ICommand SelectCommand
+        {
+            get => _selectCommand;
+            set
+            {
+                if (Equals(_selectCommand, value)) return;
+                _selectCommand = value;
+                OnPropertyChanged();
+            }
+        }
+
+        private ComboModel _startSignalSource;
+        public ComboModel StartSignalSource
+        {
+            get => _startSignalSource;
+            private set
+            {
+                if (Equals(_startSignalSource, value)) return;
+                _startSignalSource = value;
+                OnPropertyChanged();
+            }
+        }
+
+        private Visibility _startSignalSourceVisible;
+        public Visibility StartSignalSourceVisible
+        {
+            get => _startSignalSourceVisible;
+            private set
+            {
+                if (_startSignalSourceVisible == value) return;
+                _startSignalSourceVisible = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public ICommand WriteComboItemCommand { get; }
+
         #region private fields
 
         readonly System.Random _rand = new System.Random();
@@ -246,6 +311,10 @@ namespace modernFVC.ViewModels
             this.cfg = cfg;
             this.plot = plot;
             Title = "Графики";
+            WriteComboItemCommand = new ActionCommand(obj =>
+            {
+                WriteComboItem(obj as ComboModel, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
+            });
         }
 
         public override void Init()
@@ -270,7 +339,38 @@ namespace modernFVC.ViewModels
             StartCommand = InitStartCommand();
             StopCommand = InitStopCommand();
             LiveModeCommand = InitLiveModeCommand();
+            SelectCommand = InitSelectCommand();
+            if (cfg.DeviceType == DeviceType.KFK)
+            {
+                // Inside this branch the type is always KFK, so the parameter is always "1.01".
+                StartSignalSource = InitCombo(cfg.DeviceType == DeviceType.KTM ? "0.01" : "1.01");
+                StartSignalSource.PropertyChanged += StartSignalSource_PropertyChanged;
+                StartSignalSourceVisible = Visibility.Visible;
+            }
+            else
+            {
+                IsStartCommandEnable = true;
+                IsStopCommandEnable = true;
+                StartSignalSourceVisible = Visibility.Hidden;
+            }
 		}
+
+        protected virtual ComboModel InitCombo(string paramNumber)
+        {
+            return new ComboModel(
+                (XmlElement)cfg.settings.SelectSingleNode("//item[@number='" + paramNumber + "']"),
+                XmlSerializers.IntSerializer,
+                XmlSerializers.IntDeserializer);
+        }
+
+        private void StartSignalSource_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            // Start and stop are only allowed when the start-signal source value is 2. Any other
+            // source disables both commands.
+            var val = StartSignalSource.SelectedItem.Value == 2;
+            IsStartCommandEnable = val;
+            IsStopCommandEnable = val;
+        }
 
         protected virtual ObservableCollection<Trand<double>> InitTrands(List<Color> Colors)
         {
@@ -297,6 +397,7 @@ namespace modernFVC.ViewModels
                     XmlElement = item.XmlElement,
                     Value = 0.0,
                     Deserializer = XmlSerializers.DoubleDeserializer,
+                    Code = DataFeeder.GetItemAttribute(item.XmlElement, "hex"),
                     Color = Colors[i],
                     Enable = item.ByDefault
                 });
@@ -453,6 +554,22 @@ namespace modernFVC.ViewModels
             }, true);
         }
 
+        private ICommand InitSelectCommand()
+        {
+            return new ActionCommand(v =>
+            {
+                var window = new ChartsParamsSelectorWindow(cfg, Trands.Where(x => x.Enable));
+                window.ShowDialog();
+                if (window.IsNewTrands())
+                {
+                    // The collection is replaced rather than edited. UpdateTrandsData then brings
+                    // the series in line with the new set.
+                    Trands = new ObservableCollection<Trand<double>>(window.GetData());
+                    uiThread?.Invoke(UpdateTrandsData);
+                }
+            }, true);
+        }
+
         protected override void VisibleChanged(bool visible)
         {
             base.VisibleChanged(visible);
@@ -465,6 +582,8 @@ namespace modernFVC.ViewModels
 
             if (visible)
             {
+                if (cfg.DeviceType == DeviceType.KFK)
+                    StartSignalSource.Deserialize("read");
                 _UpdaterStart();
             }
             else
@@ -615,27 +734,112 @@ namespace modernFVC.ViewModels
             // Without a chosen path nothing is written.
             if (filePath == null) return;
 
-            string file = "";
-            var headers =
-                trands.Select(x => x.Title).ToList();
-
-            file += "Время" + separator;
-            file += string.Join(separator, headers.ToArray());
-
-            // The rows are the sorted union of all timestamps; Distinct keeps the sorted order.
-            var xVals =
-                trands.SelectMany(x => x.DataPoints.Select(y => y.X)).ToList();
-            xVals.Sort();
-            foreach (var xVal in xVals.Distinct())
-            {
-                var items =
-                    trands.Select(x => x.DataPoints.FirstOrDefault(y => y.X == xVal)).Select(x => x.Y);
-                file += "\r\n";
-                file += OxyPlot.Axes.DateTimeAxis.ToDateTime(xVal).ToString("HH:mm:ss") + separator;
-                file += string.Join(separator, items.ToArray());
-            }
             // The file is written as UTF-16 and replaces any existing file at the path.
-            System.IO.File.WriteAllText(filePath, file, System.Text.Encoding.Unicode);
+            System.IO.File.WriteAllText(filePath, ChartRecord.Text(trands.Select(x => x.Title), trands.Select(x => x.DataPoints), separator), System.Text.Encoding.Unicode);
+        }
+
+        /// <summary>
+        /// Removes series whose title matches no trend, then adds or updates a series for each
+        /// trend. The removals are collected first because plotSeries cannot be changed while it is
+        /// being enumerated.
+        /// </summary>
+        private void UpdateTrandsData()
+        {
+            var changedSeries = new List<OxyPlot.Wpf.Series>();
+            foreach (var plot in plotSeries)
+            {
+                var trand = Trands.FirstOrDefault(it => it.Title == plot.Title);
+                if (trand == null)
+                {
+                    changedSeries.Add(plot);
+                }
+            }
+
+            foreach (var item in changedSeries)
+            {
+                plotSeries.Remove(item);
+            }
+
+            foreach (var trand in Trands)
+            {
+                UpdateTrand(trand);
+            }
+        }
+
+        /// <summary>
+        /// Only KFK devices have the start-signal parameter. Other types return without stopping
+        /// polling.
+        /// </summary>
+        public void ReadData(SetupN setupNumber, Progress<int> progress, CancellationToken token)
+        {
+            if (cfg.DeviceType != DeviceType.KFK)
+            {
+                return;
+            }
+
+            _UpdaterStop();
+
+            SetupNumber = setupNumber;
+
+            var feeder = cfg.OpenFeeder();
+            if (feeder != null)
+            {
+                try
+                {
+                    feeder.ReadXmlData(new[] { StartSignalSource.XmlElement }, progress, setupNumber == SetupN.Setup1, token);
+                    StartSignalSource.Deserialize("read");
+                }
+                catch (Exception e)
+                {
+                    MessageWindow.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+
+                feeder.Uninit();
+            }
+
+            _UpdaterStart();
+        }
+
+        public void WriteData(SetupN setupNumber, Progress<int> progress, CancellationToken token)
+        {
+            if (cfg.DeviceType != DeviceType.KFK)
+            {
+                return;
+            }
+
+            WriteComboItem(StartSignalSource, setupNumber, progress, token);
+        }
+
+        /// <summary>
+        /// Polling is paused during the write; a running drive takes no write, and the feeder is
+        /// released either way.
+        /// </summary>
+        public void WriteComboItem(ComboModel item, SetupN setupNumber, Progress<int> progress, CancellationToken token)
+        {
+            _UpdaterStop();
+
+            SetupNumber = setupNumber;
+
+            var feeder = cfg.OpenFeeder();
+            if (feeder != null)
+            {
+                try
+                {
+                    if (!Views.m01.DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
+                    {
+                        item.Serialize("read");
+                        feeder.WriteXmlData(new[] { item.XmlElement }, progress, setupNumber == SetupN.Setup1, token);
+                    }
+                }
+                catch (Exception e)
+                {
+                    MessageWindow.Show(e.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+
+                feeder.Uninit();
+            }
+
+            _UpdaterStart();
         }
 
         private System.Threading.Tasks.Task _updaterTask;
@@ -688,6 +892,40 @@ namespace modernFVC.ViewModels
             catch (Exception ex)
             {
             }
+        }
+    }
+}
+
+namespace modernFVC.ViewModels
+{
+    /// <summary>
+    /// Текст архива графиков: строка заголовка "Время" и названия линий, затем по строке на каждую
+    /// метку времени (по возрастанию) со значениями линий; у линии без точки в это время — 0.
+    /// </summary>
+    public static class ChartRecord
+    {
+        public static string Text(IEnumerable<string> titles, IEnumerable<IList<DataPoint>> lines, string separator = "\t")
+        {
+            string file = "";
+            var headers =
+                titles.ToList();
+
+            file += "Время" + separator;
+            file += string.Join(separator, headers.ToArray());
+
+            // The rows are the sorted union of all timestamps; Distinct keeps the sorted order.
+            var xVals =
+                lines.SelectMany(x => x.Select(y => y.X)).ToList();
+            xVals.Sort();
+            foreach (var xVal in xVals.Distinct())
+            {
+                var items =
+                    lines.Select(x => x.FirstOrDefault(y => y.X == xVal)).Select(x => x.Y);
+                file += "\r\n";
+                file += OxyPlot.Axes.DateTimeAxis.ToDateTime(xVal).ToString("HH:mm:ss") + separator;
+                file += string.Join(separator, items.ToArray());
+            }
+            return file;
         }
     }
 }

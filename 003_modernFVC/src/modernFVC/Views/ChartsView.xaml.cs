@@ -118,7 +118,7 @@ namespace modernFVC.Views
             new ProgressWindow("Чтение данных", 0, 20,
                 async window =>
                 {
-                    vm.ReadData(SetupN.N1,
+                    vm.ReadData(SetupN.Setup1,
                         new Progress<int>((i) => window.Value = i), cts.Token
                     );
                     await Task.Delay(100);
@@ -139,7 +139,7 @@ namespace modernFVC.Views
             new ProgressWindow("Запись данных", 0, 20,
                 async window =>
                 {
-                    vm.WriteData(SetupN.N1,
+                    vm.WriteData(SetupN.Setup1,
                         new Progress<int>((i) => window.Value = i), cts.Token
                     );
                     await Task.Delay(100);
