@@ -1,7 +1,7 @@
 // Plain stand-in for the Word host program (its interop assembly), written here from the callers:
 // a document of paragraphs and tables kept in memory. Making the application visible writes each
-// document as text (table cells separated by tabs) to <temp>/Word/DocumentN.txt and prints the
-// file's name, so the user finds the exported text there.
+// document as text (table cells separated by tabs) to <temp>/Word/DocumentN.txt (the next free N)
+// and prints the file's name, so the user finds the exported text there.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ namespace Microsoft.Office.Interop.Word
 
     public class Application
     {
-        private static int saved;
         private bool visible;
 
         public Documents Documents { get; } = new Documents();
@@ -35,7 +34,9 @@ namespace Microsoft.Office.Interop.Word
                 Directory.CreateDirectory(folder);
                 foreach (var doc in Documents.List)
                 {
-                    var file = Path.Combine(folder, "Document" + ++saved + ".txt");
+                    var n = 1;
+                    while (File.Exists(Path.Combine(folder, "Document" + n + ".txt"))) n++;
+                    var file = Path.Combine(folder, "Document" + n + ".txt");
                     File.WriteAllText(file, doc.ToText());
                     Console.WriteLine("Word: " + file);
                 }

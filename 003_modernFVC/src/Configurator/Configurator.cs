@@ -110,7 +110,8 @@ public class NumericTextBox : TextBox
 
     public int IntValue => int.Parse(Text, CultureInfo.InvariantCulture);
 
-    public decimal DecimalValue => decimal.Parse(Text, CultureInfo.InvariantCulture);
+    // ',' is taken as the decimal separator, like '.': "1,5" is 1.5.
+    public decimal DecimalValue => decimal.Parse(Text.Replace(',', '.'), CultureInfo.InvariantCulture);
 
     public bool AllowSpace
     {

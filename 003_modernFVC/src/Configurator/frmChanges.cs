@@ -294,7 +294,7 @@ namespace Configurator
 						}
 					}
 				} else if( AreDifferent(item, "read", "default") ) {
-					ListViewItem lvi = new ListViewItem(new string[] { DataFeeder.GetItemAttribute(item, "number"), DataFeeder.GetItemAttribute(item, "name"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "write")), DataFeeder.GetItemAttribute(item, "range"), ConvertToWorld(item, item.GetAttribute("default")) });
+					ListViewItem lvi = new ListViewItem(new string[] { DataFeeder.GetItemAttribute(item, "number"), DataFeeder.GetItemAttribute(item, "name"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "write")), DataFeeder.GetItemAttribute(item, "range"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default")) });
 					lvi.ForeColor = System.Drawing.Color.Green;
 					lvData.Items.Add(lvi);
 					sel.Add(item);
@@ -396,7 +396,7 @@ namespace Configurator
 						string[] values = new string[] { DataFeeder.GetItemAttribute(item, "number"), DataFeeder.GetItemAttribute(item, "name"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), DataFeeder.GetItemAttribute(item, "range"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default")) };
 						// Copies read into write on the element itself, then replaces the visible
 						// rows in order, one per differing item.
-						item.SetAttribute("write", item.GetAttribute("read"));
+						DataFeeder.SetItemAttribute(item, "write", DataFeeder.GetItemAttribute(item, "read"));
 						ListViewItem lvi = new ListViewItem(values);
 						lvi.ForeColor = System.Drawing.Color.Green;
 						lvData.Items[cnt] = lvi;
@@ -407,9 +407,9 @@ namespace Configurator
 		}
 
 		/// <summary>
-		/// Strips every character except digits, '.' and ',' from both attributes, turns '.' into
-		/// ',' and compares the results as doubles. Example: read "12.5 A" and default "12,50" both
-		/// become 12,5, so they count as equal and the item is hidden. If either side is empty
+		/// Strips every character except digits, '-', '.' and ',' from both attributes, turns ','
+		/// into '.' and compares the results as invariant doubles. Example: read "12.5 A" and
+		/// default "12,50" both become 12.5, so they count as equal and the item is hidden. If either side is empty
 		/// after stripping, the result is false, so items that were never read stay out of the
 		/// tree, the list and the Word export.
 		/// </summary>
@@ -417,10 +417,10 @@ namespace Configurator
 		{
 			string param1Value = DataFeeder.GetItemAttribute(element, param1);
 			string param2Value = DataFeeder.GetItemAttribute(element, param2);
-			param1Value = System.Text.RegularExpressions.Regex.Replace(param1Value, @"[^\d.,]", string.Empty);
-			param2Value = System.Text.RegularExpressions.Regex.Replace(param2Value, @"[^\d.,]", string.Empty);
+			param1Value = System.Text.RegularExpressions.Regex.Replace(param1Value, @"[^\d.,-]", string.Empty);
+			param2Value = System.Text.RegularExpressions.Regex.Replace(param2Value, @"[^\d.,-]", string.Empty);
 			if( (param1Value != "") && (param2Value != "") &&
-				((double.Parse(param1Value.Replace('.', ',')) != (double.Parse(param2Value.Replace('.', ','))))) )
+				((double.Parse(param1Value.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) != (double.Parse(param2Value.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture)))) )
 				return true;
 			return false;
 		}

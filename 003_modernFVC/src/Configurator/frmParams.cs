@@ -345,7 +345,7 @@ namespace Configurator {
 						_ConvertToWorld(qmMenu, DataFeeder.GetItemAttribute(qmMenu, "read")),
 						_ConvertToWorld(qmMenu, DataFeeder.GetItemAttribute(qmMenu, "write")),
                         DataFeeder.GetItemAttribute(qmMenu, "range"),
-                        _ConvertToWorld(qmMenu, qmMenu.GetAttribute("default"))}
+                        _ConvertToWorld(qmMenu, DataFeeder.GetItemAttribute(qmMenu, "default"))}
                     );
                     // выделяем цветом измененные значения от заводских
                     if (AreDifferent(qmMenu, "read", "default")) lstItem.ForeColor = Color.Green;
@@ -461,9 +461,9 @@ namespace Configurator {
                         _ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")),
                         DataFeeder.GetItemAttribute(item, "range"),
                         _ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default"))};
-                    // This only copies read into write in the XML. Nothing goes to the device
-                    // until a write is done.
-                    item.SetAttribute("write", item.GetAttribute("read"));
+                    // This only copies read into write in the XML (of the item "ref" names). Nothing
+                    // goes to the device until a write is done.
+                    DataFeeder.SetItemAttribute(item, "write", DataFeeder.GetItemAttribute(item, "read"));
                     ListViewItem lstItem = new ListViewItem(values);
                     // выделяем цветом измененные значения от заводских
                     if (AreDifferent(item, "read", "default")) lstItem.ForeColor = Color.Green;
@@ -475,12 +475,12 @@ namespace Configurator {
         bool AreDifferent(XmlElement element, string param1, string param2) {
             string val1 = DataFeeder.GetItemAttribute(element, param1);
             string val2 = DataFeeder.GetItemAttribute(element, param2);
-            // Everything except digits, dots and commas is removed, and dots become commas before
-            // parsing: "12.5 В" is compared as "12,5". If either value is left empty, the pair
-            // counts as equal.
-            val1 = System.Text.RegularExpressions.Regex.Replace(val1, "[^\\d.,]", string.Empty);
-            val2 = System.Text.RegularExpressions.Regex.Replace(val2, "[^\\d.,]", string.Empty);
-            if (val1 != "" && val2 != "" && double.Parse(val1.Replace('.', ',')) != double.Parse(val2.Replace('.', ','))) return true;
+            // Everything except digits, minus signs, dots and commas is removed, and commas become
+            // dots before parsing in the invariant culture: "12,5 В" is compared as "12.5". If
+            // either value is left empty, the pair counts as equal.
+            val1 = System.Text.RegularExpressions.Regex.Replace(val1, "[^\\d.,-]", string.Empty);
+            val2 = System.Text.RegularExpressions.Regex.Replace(val2, "[^\\d.,-]", string.Empty);
+            if (val1 != "" && val2 != "" && double.Parse(val1.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) != double.Parse(val2.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture)) return true;
             return false;
         }
     }

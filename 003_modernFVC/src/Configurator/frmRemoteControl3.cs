@@ -400,13 +400,13 @@ namespace Configurator
 		}
 
 		/// <summary>
-		/// Refreshes the form from the device through the XML items. Returns true only when
-		/// ReadXmlData fails; timer_Tick then leaves polling off. The result is false after a
-		/// status read, whether or not that read threw.
+		/// Refreshes the form from the device through the XML items. Returns true when the feeder
+		/// cannot be opened, ReadXmlData fails or the status read throws; timer_Tick then leaves
+		/// polling off. The result is false only after a successful status read.
 		/// </summary>
 		private bool update(bool fullUpdate)
 		{
-			bool flag = false;
+			bool flag = true;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
 			{
@@ -483,7 +483,7 @@ namespace Configurator
 					case 2:
 						this.rbA60.Checked = true;
 						continue;
-					case 8:
+					case 7:
 						this.rbI33.Checked = true;
 						continue;
 					case 11:

@@ -132,11 +132,11 @@ namespace Configurator
                     dataBitsComboBox.SelectedIndex = 2;
                 else if (cfgExist.port.databits == 8)
                     dataBitsComboBox.SelectedIndex = 3;
-                // Only version3 maps to the third type; any other config shows the first.
+                // Only version3 maps to the third type; any other config shows its stored type.
                 if (cfgExist.version3)
                     comboType.SelectedIndex = 2;
                 else
-                    comboType.SelectedIndex = 0;
+                    comboType.SelectedIndex = Math.Max(0, comboType.Items.IndexOf(cfgExist.xml.GetAttribute("type")));
                 txtAddress.Text = cfgExist.address.ToString();
                 txtTimeout.Text = cfgExist.timeout.ToString();
                 if (isNewDevice)

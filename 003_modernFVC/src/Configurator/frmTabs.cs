@@ -17,6 +17,8 @@ namespace Configurator
             Text = "Окна устройств";
             Size = new Size(980, 640);
             tabControl.Dock = DockStyle.Fill;
+            // Not a tab stop: Mono's TabControl fails taking the focus while its last tab is removed.
+            tabControl.TabStop = false;
             var menu = new ContextMenuStrip();
             menu.Items.Add("Закрыть", null, (s, e) => CloseTab(tabControl.SelectedTab));
             tabControl.ContextMenuStrip = menu;

@@ -424,7 +424,7 @@ namespace Configurator
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"read")),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"write")),
                                                                                      DataFeeder.GetItemAttribute(element,"range"),
-                                                                                     ConvertToWorld(element,element.GetAttribute("default"))
+                                                                                     ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"default"))
                     });
                     if (AreDifferent(element, "read", "default"))
                        {
@@ -555,7 +555,7 @@ namespace Configurator
                                                                                      DataFeeder.GetItemAttribute(element,"range"),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"default"))
                     };
-                    element.SetAttribute("write", element.GetAttribute("read"));
+                    DataFeeder.SetItemAttribute(element, "write", DataFeeder.GetItemAttribute(element, "read"));
                     ListViewItem item = new ListViewItem(itemstr);
                     if (AreDifferent(element, "read", "default"))
                     {
@@ -568,18 +568,18 @@ namespace Configurator
         }
 
         /// <summary>
-        /// Compares two attributes numerically after removing everything but digits, '.' and ','.
-        /// For example, "12.5 V" becomes "12,5". '.' is turned into ',' because double.Parse uses
-        /// the current culture. If either value is empty after stripping, they count as equal.
+        /// Compares two attributes numerically after removing everything but digits, '-', '.' and
+        /// ','. For example, "12,5 V" becomes "12.5": ',' is turned into '.' and parsed in the
+        /// invariant culture. If either value is empty after stripping, they count as equal.
         /// </summary>
         private bool AreDifferent(XmlElement element, string param1, string param2)
         {
             string str1 = DataFeeder.GetItemAttribute(element, param1);
             string str2 = DataFeeder.GetItemAttribute(element, param2);
-            str1 = System.Text.RegularExpressions.Regex.Replace(str1, @"[^\d.,]", string.Empty);
-            str2 = System.Text.RegularExpressions.Regex.Replace(str2, @"[^\d.,]", string.Empty);
+            str1 = System.Text.RegularExpressions.Regex.Replace(str1, @"[^\d.,-]", string.Empty);
+            str2 = System.Text.RegularExpressions.Regex.Replace(str2, @"[^\d.,-]", string.Empty);
 
-            if ((str1 != ""&&str2!="")&&(double.Parse(str1.Replace('.',',')) != double.Parse(str2.Replace('.',','))))
+            if ((str1 != ""&&str2!="")&&(double.Parse(str1.Replace(',','.'), System.Globalization.CultureInfo.InvariantCulture) != double.Parse(str2.Replace(',','.'), System.Globalization.CultureInfo.InvariantCulture)))
             {
                 return true;
             }
