@@ -41,6 +41,7 @@ namespace modernFVC
                 DeviceType.fvc1, DeviceType.fvc3, DeviceType.fvc_m01, DeviceType.fvc3_m01,
                 DeviceType.fvc0_m01, DeviceType.VFD1_m01
             };
+            NewDeviceType.SelectedIndex = 0;
         }
 
         #region Project
