@@ -5,6 +5,7 @@
 public class ChangedData : modernFVC.Pages.Data, Configurator.Exporter.Data.IChangedParam
 {
     public string GroupHeader { get; set; }
+    public Configurator.Device Device { get; set; }
     public ChangedData(string deviceType, int address)
     {
         GroupHeader = $"{deviceType}, Адрес: {address}";

@@ -140,5 +140,11 @@ namespace modernFVC.ViewModels
                 }
             } 
         }
+
+        public List<ChangedData> GetData()
+        {
+            // A copy, so callers can change the list without affecting the bound view.
+            return DataList.ToList();
+        }
     }
 }

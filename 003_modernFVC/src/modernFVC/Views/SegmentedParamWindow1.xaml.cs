@@ -304,7 +304,7 @@ namespace modernFVC.Views
 		}
 
 		/// <summary>
-		/// Falls back to "default" when "read" is empty, converting a hex default to decimal first.
+		/// Falls back to "default" when the setup's value is empty, converting a hex default to decimal first.
 		/// The decimal value is split into four hex digits: the first two select the group and the
 		/// last two the variable. For example, 2565 gives "0A05", so the group is "0A" and the
 		/// variable is "05".
@@ -312,7 +312,7 @@ namespace modernFVC.Views
 		private void prepare(System.Xml.XmlElement item)
 		{
 			ItemValues = getGroups(dev);
-			var attrib = item.GetAttribute("read");
+			var attrib = item.GetAttribute(setupTag);
 			if (attrib == null || attrib == "")
 			{
 				attrib = item.GetAttribute("default");
@@ -643,7 +643,7 @@ namespace modernFVC.Views
 		{
 			var b = System.Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
 			Console.WriteLine(b);
-			Configurator.DataFeeder.SetItemAttribute(item, "read", b.ToString());
+			Configurator.DataFeeder.SetItemAttribute(item, setupTag, b.ToString());
 		}
 
 		public static bool IsLinked(System.Xml.XmlElement item)

@@ -1,6 +1,5 @@
 using Configurator;
 using mcfvc.Models.Validation;
-using mcfvc.Models.Validation.Rules;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using System;
@@ -257,6 +256,13 @@ namespace modernFVC.Views
             {
                 ItemValues1.Add(new ItemValue1 { Text = i.ToString("X2"), Value = i.ToString("X2") });
             }
+            // The current value of the edited setup is preselected, e.g. 4660 picks "12" and "34".
+            if (int.TryParse(item.GetAttribute(setupTag), out int current))
+            {
+                var hex = DecToHexString(current).Replace("0x", "");
+                SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == hex.Substring(0, 2));
+                SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == hex.Substring(2, 2));
+            }
         }
         bool isEnum = false;
         private bool _IsSegmentedParameter;
@@ -433,7 +439,7 @@ namespace modernFVC.Views
         /// </summary>
         void Ok_OnClick(object sender, RoutedEventArgs e)
         {
-            if (Param.IsValid)
+            if (Param.IsValid && SelectedItemValue != null && SelectedItemValue1 != null)
             {
                 // Both attributes are captured before SaveToConfig overwrites "read", so a failed
                 // device write can put the item back as it was.
@@ -488,7 +494,7 @@ namespace modernFVC.Views
             // so "12" and "34" give 0x1234, stored in "read" as the decimal string "4660".
             var answer = Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
             Console.WriteLine(answer);
-            DataFeeder.SetItemAttribute(item, "read", answer.ToString());
+            DataFeeder.SetItemAttribute(item, setupTag, answer.ToString());
         }
 
         #region prepare data

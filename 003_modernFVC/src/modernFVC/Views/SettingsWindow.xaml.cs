@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 using System.Security.Policy;
 using Configurator;
 using mcfvc.Models.Validation;
-using Configurator.DataFeeder;
+using Protocol = Configurator.DataFeeder.Protocol;
 using SimpleWifi;
 
 namespace modernFVC.Views
@@ -127,7 +127,7 @@ namespace modernFVC.Views
             if (!isMobile)
             {
                 // These device types offer only Modbus RTU. The list has one entry, and saving
-                // always sets Modbus_RTU whatever is selected.
+                // always sets ModbusRTU whatever is selected.
                 var protocols = (cfg.DeviceType == DeviceType.ASU || cfg.DeviceType == DeviceType.U_F
                     || cfg.DeviceType == DeviceType.ALSU || cfg.DeviceType == DeviceType.OMU)
                     ? new[] {"Modbus RTU"}
@@ -139,21 +139,21 @@ namespace modernFVC.Views
                     Settings.Add(new Setting("Протокол", category1, protocols[0],
                         (s) =>
                         {
-                            cfg.ConnectionProtocol = Protocol.Modbus_RTU;
+                            cfg.ConnectionProtocol = Protocol.ModbusRTU;
                         },
                         protocols
                     ));
                 }
                 else
                 {
-                    // The first entry maps to FCPP. Any other selection maps to Modbus RTU.
+                    // The first entry maps to FC. Any other selection maps to Modbus RTU.
                     Settings.Add(new Setting("Протокол", category1,
-                        (cfg.ConnectionProtocol == Protocol.FCPP) ? protocols[0] : protocols[1],
+                        (cfg.ConnectionProtocol == Protocol.FC) ? protocols[0] : protocols[1],
                         (s) =>
                         {
                             cfg.ConnectionProtocol = (protocols[0] == s)
-                                ? Protocol.FCPP
-                                : Protocol.Modbus_RTU;
+                                ? Protocol.FC
+                                : Protocol.ModbusRTU;
                         },
                         protocols
                     ));
