@@ -12,6 +12,7 @@ namespace Configurator
         Undefined,
         fvc0_m01,
         VFD1_m01,
-        PR100, PR200, PR200_11
+        PR100, PR200, PR200_11,
+        TMTSV8, ToroidaSV8, ASU, U_F, ALSU, OMU
     }
 }

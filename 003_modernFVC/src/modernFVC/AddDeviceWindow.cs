@@ -1,4 +1,6 @@
+using System.IO.Ports;
 using System.Linq;
+using Configurator;
 using FvcLcpLib;
 using SimpleWifi;
 
@@ -21,6 +23,25 @@ namespace modernFVC
             if (!accessPoint.Connect(new AuthRequest(accessPoint) { Password = password }, overwriteProfile))
                 return false;
             return fvc.isConnect;
+        }
+
+        /// <summary>
+        /// The port's framing as four flags: parity on, odd parity (even when off), two stop bits,
+        /// seven data bits (eight when off).
+        /// </summary>
+        public static void PortToSetup(Port port, bool[] setup)
+        {
+            setup[0] = port.parity != Parity.None;
+            setup[1] = port.parity == Parity.Odd;
+            setup[2] = port.stopbits == StopBits.Two;
+            setup[3] = port.databits == 7;
+        }
+
+        public static void SetupToPort(Port port, bool[] setup)
+        {
+            port.parity = !setup[0] ? Parity.None : setup[1] ? Parity.Odd : Parity.Even;
+            port.stopbits = setup[2] ? StopBits.Two : StopBits.One;
+            port.databits = setup[3] ? 7 : 8;
         }
     }
 }

@@ -193,12 +193,17 @@ namespace modernFVC
         }
 
         /// <summary>
-        /// Opens the device settings dialog; true when the user confirmed it. Until the settings
-        /// dialog is built, the device keeps the settings it has.
+        /// Opens the device settings dialog; true when the user confirmed it.
         /// </summary>
         private bool EditDevice(Device device)
         {
-            return true;
+            return new SettingsWindow(device).ShowDialog(this) == true;
+        }
+
+        /// <summary>The parameters that differ from their defaults on every device, with export.</summary>
+        private void ChangedParams_Click(object sender, RoutedEventArgs e)
+        {
+            new ChangedParamsWindow(App.devices).ShowDialog(this);
         }
 
         private void RemoveDevice_Click(object sender, RoutedEventArgs e)
@@ -256,6 +261,11 @@ namespace modernFVC
                 return;
             SelectedNode.IsSelectionChanged = !SelectedNode.IsSelectionChanged;
             ShowDevice(SelectedNode.Device);
+            // A group node shows its parameters on the device's parameter pages.
+            foreach (var page in Pages.Items.OfType<TabItem>().Select(x => x.Content).OfType<ParamsView>())
+                ((ParamsViewModel)page.ViewModel).ShowParams(SelectedNode.Group);
+            if (SelectedNode.Group != null)
+                Pages.SelectedIndex = 0;
         }
 
         /// <summary>Shows the pages of the device (none for null) on the page it was left on.</summary>

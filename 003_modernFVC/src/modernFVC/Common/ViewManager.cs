@@ -14,6 +14,7 @@ namespace modernFVC.Common
         public static IView[] GetViews(Device device, UiThread uiThread)
         {
             var views = new List<IView>();
+            AddParamsViews(views, device, new RsOperations());
             switch (device.DeviceType)
             {
                 case DeviceType.fvc_m01:
@@ -38,7 +39,15 @@ namespace modernFVC.Common
         public static IView[] GetMobileViews(Device device, UiThread uiThread)
         {
             var views = new List<IView>();
+            AddParamsViews(views, device, new WiFiOperations());
             return views.ToArray();
+        }
+
+        /// <summary>The parameter page and the changed-parameters page, every drive has them.</summary>
+        private static void AddParamsViews(List<IView> views, Device device, IOperations operations)
+        {
+            views.Add(new ParamsView(new ParamsViewModel(device, operations), device));
+            views.Add(new ParamsView(new ChangedParamsViewModel(device, operations), device));
         }
     }
 }

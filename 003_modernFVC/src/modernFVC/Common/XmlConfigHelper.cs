@@ -50,6 +50,36 @@ namespace modernFVC.Common
             return item.GetAttribute("number");
         }
 
+        /// <summary>The parameter groups: top-level items without an "id" (special menus have one).</summary>
+        public static XmlNodeList GetAllGroups(XmlDocument doc)
+        {
+            return doc.SelectNodes("root/item[not(@id)]");
+        }
+
+        /// <summary>A parameter has two setups unless its "setups" attribute is "1".</summary>
+        public static bool IsTwoSetups(XmlElement item)
+        {
+            return Configurator.DataFeeder.GetItemAttribute(item, "setups") != "1";
+        }
+
+        /// <summary>A linked parameter ("ref") keeps its value in the parameter it refers to.</summary>
+        public static bool IsLinked(XmlElement item)
+        {
+            return item.GetAttribute("ref").Length != 0;
+        }
+
+        /// <summary>The value of setup 1 ("read").</summary>
+        public static string GetRead0(this XmlElement item)
+        {
+            return Configurator.DataFeeder.GetItemAttribute(item, "read");
+        }
+
+        /// <summary>The value of setup 2 ("read1").</summary>
+        public static string GetRead1(this XmlElement item)
+        {
+            return Configurator.DataFeeder.GetItemAttribute(item, "read1");
+        }
+
         /// <summary>The "regidx" attribute; a parameter that is no array has index 0.</summary>
         public static int GetArrayIndex(XmlElement item)
         {

@@ -319,7 +319,7 @@ namespace modernFVC.Views
                 setting.Save();
             }
 
-            Close();
+            DialogResult = true;
         }
 
 
