@@ -34,7 +34,7 @@ namespace modernFVC.ViewModels
             InputClaims = InitInputClaims();
             OutputClaims = InitOutputClaims();
             // Sets the live-reading poll to one second.
-            timer.Interval = TimeSpan.FromMilliseconds(1000);
+            UpdateTime = TimeSpan.FromMilliseconds(1000);
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace modernFVC.ViewModels
                 {
                     // When this returns true, nothing is written and polling resumes. The finally
                     // block still releases the feeder after the early return.
-                    if (Helpers.DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
+                    if (Views.m01.DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
                         UpdaterStart(UpdateTime);
                         return;

@@ -85,7 +85,7 @@ namespace modernFVC.ViewModels
         protected virtual bool UpdateRelaysState(CancellationToken token)
         {
             var success = false;
-            if (SetupNumber == SetupN.Base) return success;
+            if (SetupNumber == SetupN.Undefined) return success;
             df = cfg.OpenFeeder();
             if (df != null)
             {
@@ -156,13 +156,13 @@ namespace modernFVC.ViewModels
         /// </summary>
         public void UpdateData(XmlElement[] listElements, SetupN setupNumber)
         {
-            if (SetupNumber == SetupN.Base) return;
+            if (SetupNumber == SetupN.Undefined) return;
             df = cfg.OpenFeeder();
             if (df != null)
             {
                 try
                 {
-                    var code = setupNumber == SetupN.SetupN1 ? "read" : "read1";
+                    var code = setupNumber == SetupN.Setup1 ? "read" : "read1";
                     for (int i = 0; i < listElements.Length; i++)
                     {
                         // The loop runs over listElements.Length but indexes Relays, so
@@ -201,7 +201,7 @@ namespace modernFVC.ViewModels
         {
             UpdaterStop();
             SetupNumber = setupNumber;
-            if (SetupNumber == SetupN.Base) return;
+            if (SetupNumber == SetupN.Undefined) return;
             df = cfg.OpenFeeder();
             if (df != null)
             {
@@ -215,8 +215,8 @@ namespace modernFVC.ViewModels
                     }
                     // The selection below is taken from the element attributes after this call, so
                     // this call has to come first.
-                    df.ReadXmlData(list.ToArray(), progress, setupNumber == SetupN.SetupN1, token);
-                    var code = setupNumber == SetupN.SetupN1 ? "read" : "read1";
+                    df.ReadXmlData(list.ToArray(), progress, setupNumber == SetupN.Setup1, token);
+                    var code = setupNumber == SetupN.Setup1 ? "read" : "read1";
                     
                     for (int i = 0; i < list.Count; i++)
                     {
@@ -253,7 +253,7 @@ namespace modernFVC.ViewModels
         {
             UpdaterStop();
             SetupNumber = setupNumber;
-            if (SetupNumber == SetupN.Base) return;
+            if (SetupNumber == SetupN.Undefined) return;
             df = cfg.OpenFeeder();
             if (df != null)
             {
@@ -273,8 +273,8 @@ namespace modernFVC.ViewModels
                     }
 
                     progress.Report(1);
-                    df.ReadXmlData(list.ToArray(), token, setupNumber == SetupN.SetupN1, false);
-                    var code = setupNumber == SetupN.SetupN1 ? "read" : "read1";
+                    df.ReadXmlData(list.ToArray(), token, setupNumber == SetupN.Setup1, false);
+                    var code = setupNumber == SetupN.Setup1 ? "read" : "read1";
                     for (int i = 0; i < list.Count; i++)
                     {
                         var relay = Relays[i];
@@ -287,16 +287,16 @@ namespace modernFVC.ViewModels
                     df.SetChangeingSetup(SetupNumber);
                     // A fresh token is passed, so the caller's token cannot stop the write once it
                     // has started.
-                    df.WriteXmlData(list.ToArray(), new CancellationToken(), progress, setupNumber == SetupN.SetupN1);
+                    df.WriteXmlData(list.ToArray(), new CancellationToken(), progress, setupNumber == SetupN.Setup1);
 
                     if (PlotRelay?.ExtendedSettings != null)
                     {
                         df.WriteUInt16(5549, (ushort)PlotRelay.ExtendedSettings.Frequency1);
                         df.WriteUInt16(5559, (ushort)PlotRelay.ExtendedSettings.Frequency2);
-                        // The value is scaled back to thousandths and truncated by the cast, so
-                        // 1.5 becomes 1500. Frequencies are cast to ushort without range checks.
-                        df.WriteInt32(5569, (int)(PlotRelay.ExtendedSettings.Setup1 / 0.001));
-                        df.WriteInt32(5579, (int)(PlotRelay.ExtendedSettings.Setup2 / 0.001));
+                        // The value is scaled back to thousandths and rounded, so 1.5 becomes 1500
+                        // and 0.7 becomes 700. Frequencies are cast to ushort without range checks.
+                        df.WriteInt32(5569, (int)Math.Round(PlotRelay.ExtendedSettings.Setup1 / 0.001));
+                        df.WriteInt32(5579, (int)Math.Round(PlotRelay.ExtendedSettings.Setup2 / 0.001));
                     }
 
                     await Task.Delay(100);

@@ -17,7 +17,7 @@ namespace modernFVC.ViewModels
         public DigitalViewModel3(Device cfg, UiThread uiThread) : base(cfg, uiThread)
         {
             // Polls every 500 ms.
-            timer.Interval = TimeSpan.FromMilliseconds(500);
+            UpdateTime = TimeSpan.FromMilliseconds(500);
         }
 
         protected override void InitRelays()
@@ -44,7 +44,7 @@ namespace modernFVC.ViewModels
         protected override bool UpdateRelaysState(CancellationToken token = default)
         {
             var success = false;
-            if (SetupNumber == SetupN.Base) return success;
+            if (SetupNumber == SetupN.Undefined) return success;
             df = cfg.OpenFeeder();
             if (df != null)
             {
@@ -53,18 +53,19 @@ namespace modernFVC.ViewModels
                     token.ThrowIfCancellationRequested();
                     df.SetChangeingSetup(SetupNumber);
                     token.ThrowIfCancellationRequested();
-                    // Relays 0 to 3 map to bits 5 down to 2 of this word.
+                    // Inputs 0 to 4 (5-10 to 5-15) map to bits 5 down to 1 of this word.
                     var bits = new BitArray(BitConverter.GetBytes(df.ReadUInt16(16599)));
                     Relays.ElementAt(0).State = bits[5];
                     Relays.ElementAt(1).State = bits[4];
                     Relays.ElementAt(2).State = bits[3];
                     Relays.ElementAt(3).State = bits[2];
+                    Relays.ElementAt(4).State = bits[1];
                     token.ThrowIfCancellationRequested();
-                    // 24 is 16 + 8 and sets both relays. 16 sets only relay 4 and 8 only relay 5.
-                    // Any other value, for example 17, clears both.
+                    // 24 is 16 + 8 and sets both relays (the two 5-40 entries). 16 sets only
+                    // relay 5 and 8 only relay 6. Any other value, for example 17, clears both.
                     var setting = df.ReadInt16(16709);
-                    Relays.ElementAt(4).State = setting == 16 || setting == 24;
-                    Relays.ElementAt(5).State = setting == 8 || setting == 24;
+                    Relays.ElementAt(5).State = setting == 16 || setting == 24;
+                    Relays.ElementAt(6).State = setting == 8 || setting == 24;
                     success = true;
                 }
                 catch (OperationCanceledException)

@@ -320,7 +320,7 @@ namespace modernFVC.ViewModels
 			var feeder = cfg.OpenFeeder(null, false);
 			// The tag must match the setup flag passed to ReadXmlData: "read" for setup one,
 			// "read1" otherwise.
-			string setupTag = SetupNumber == SetupN.One ? "read" : "read1";
+			string setupTag = SetupNumber == SetupN.Setup1 ? "read" : "read1";
 			if (feeder != null)
 			{
 				try
@@ -331,7 +331,7 @@ namespace modernFVC.ViewModels
 						items.Add(item.XmlElement);
 					}
 					token.ThrowIfCancellationRequested();
-					retVal = feeder.ReadXmlData(items.ToArray(), token, SetupNumber == SetupN.One, false);
+					retVal = feeder.ReadXmlData(items.ToArray(), token, SetupNumber == SetupN.Setup1, false);
 					foreach (var item in ActualValues)
 					{
 						item.Deserialize(setupTag);
@@ -383,7 +383,7 @@ namespace modernFVC.ViewModels
 		/// </summary>
 		public void ReloadFromProject()
 		{
-			string setupTag = ParamWrite.SetupTag(SetupNumber == SetupN.One);
+			string setupTag = ParamWrite.SetupTag(SetupNumber == SetupN.Setup1);
 			foreach (XmlProperty<int> prop in Settings)
 			{
 				prop.Deserialize(setupTag);
@@ -406,7 +406,7 @@ namespace modernFVC.ViewModels
 			// Set before reading so that later ticks use the same setup as this read.
 			SetupNumber = setupNumber;
 			var feeder = cfg.OpenFeeder(null, false);
-			string setupTag = setupNumber == SetupN.One ? "read" : "read1";
+			string setupTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 			if (feeder != null)
 			{
 				try
@@ -422,7 +422,7 @@ namespace modernFVC.ViewModels
 					}
 					// Actual values and settings are read in one call so that a single progress
 					// report covers both.
-					feeder.ReadXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.One, token, false);
+					feeder.ReadXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.Setup1, token, false);
 
 					foreach (var item in ActualValues)
 					{
@@ -450,7 +450,7 @@ namespace modernFVC.ViewModels
 			UpdaterStop();
 			SetupNumber = setupNumber;
 			var feeder = cfg.OpenFeeder(null, false);
-			string setupTag = setupNumber == SetupN.One ? "read" : "read1";
+			string setupTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 			if (feeder != null)
 			{
 				try
@@ -472,7 +472,7 @@ namespace modernFVC.ViewModels
 						// sent. Only Settings are written, never ActualValues.
 						item.Serialize(setupTag);
 					}
-					feeder.WriteXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.One, token, (ISpecificAction)null);
+					feeder.WriteXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.Setup1, token, (ISpecificAction)null);
 				}
 				catch (Exception ex)
 				{
