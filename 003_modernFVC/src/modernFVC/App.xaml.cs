@@ -60,6 +60,8 @@ namespace modernFVC
         {
             CatchErrors();
 
+            Analytics.Analytics.Init();
+
             StartDiagnosticsIfAsked();
 
             if (args.Length == 1)
@@ -77,6 +79,7 @@ namespace modernFVC
             Task.Delay(2000).Wait();
 
             var app = new App();
+            DataFeeder.MessageBox = new Views.MessageBoxCross(new ViewModels.UiThread(app.Dispatcher));
             app.DispatcherUnhandledException += (sender, e) =>
             {
                 Write("окно программы", e.Exception, true);
@@ -173,8 +176,8 @@ namespace modernFVC
             try
             {
                 var updater = new Updater.Updater(@"https://updates.example/U_FVC/ru/ver.xml",Assembly.GetExecutingAssembly().GetName().Version, false);
-                updater.CheckUpdate();
                 updater.DownloadComplete += Updater_DownloadComplete;
+                updater.CheckUpdate();
 
 
             }
