@@ -27,6 +27,11 @@ namespace modernFVC.Common
                 case DeviceType.VFD1_m01:
                     break;
                 default:
+                    var version3 = device.DeviceType == DeviceType.fvc3;
+                    views.Add(new AnalogView(version3 ? new AnalogViewModel3(device, uiThread) : new AnalogViewModel(device, uiThread)));
+                    views.Add(new DigitalView(version3 ? new DigitalViewModel3(device, uiThread) : new DigitalViewModel(device, uiThread)));
+                    if (version3)
+                        views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
                     views.Add(new ScalarControlView(device));
                     break;
             }

@@ -1,5 +1,4 @@
 using Configurator;
-using Configurator.Common;
 using System.ComponentModel;
 using System.Xml;
 

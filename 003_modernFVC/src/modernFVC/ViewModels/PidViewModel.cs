@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using System.Xml;
 using Configurator;
 using FvcLcpLib;
-using modernFVC.ChartItems;
 using modernFVC.Common;
 using modernFVC.Views;
 using modernFVC.Views.m01;
@@ -375,7 +374,7 @@ namespace modernFVC.ViewModels
 		void AddPoint(ObservableCollection<DataPoint> points, DateTime x, double y)
 		{
 			// X is stored as OxyPlot's date-time double, so it lines up with a DateTimeAxis.
-			points.Add(new DataPoint(DateTimeAxis.ToDouble(x), y));
+			points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(x), y));
 		}
 
 		/// <summary>

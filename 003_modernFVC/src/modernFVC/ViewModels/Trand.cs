@@ -64,5 +64,18 @@ namespace modernFVC.ViewModels
                 RaisePropertyChanged();
             }
         }
+
+        private string code;
+
+        public string Code
+        {
+            get => code;
+            set
+            {
+                if (string.Equals(code, value, System.StringComparison.Ordinal)) return;
+                code = value;
+                RaisePropertyChanged();
+            }
+        }
     }
 }

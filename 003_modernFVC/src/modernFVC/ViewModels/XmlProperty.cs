@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Xml;
 
 namespace modernFVC.ViewModels
@@ -30,7 +31,7 @@ namespace modernFVC.ViewModels
         /// Notifies listeners that a property value has changed.
         /// </summary>
         /// <param name="name">Name of the property used to notify listeners.</param>
-        protected void RaisePropertyChanged(string name)
+        protected void RaisePropertyChanged([CallerMemberName] string name = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
             return;
