@@ -32,6 +32,7 @@ namespace modernFVC.Common
                     views.Add(new DigitalView(version3 ? new DigitalViewModel3(device, uiThread) : new DigitalViewModel(device, uiThread)));
                     if (version3)
                         views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
+                    views.Add(new PlcView(device));
                     views.Add(new ScalarControlView(device));
                     break;
             }
