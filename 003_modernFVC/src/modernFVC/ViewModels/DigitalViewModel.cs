@@ -293,10 +293,9 @@ namespace modernFVC.ViewModels
                     {
                         df.WriteUInt16(5549, (ushort)PlotRelay.ExtendedSettings.Frequency1);
                         df.WriteUInt16(5559, (ushort)PlotRelay.ExtendedSettings.Frequency2);
-                        // The value is scaled back to thousandths and rounded, so 1.5 becomes 1500
-                        // and 0.7 becomes 700. Frequencies are cast to ushort without range checks.
-                        df.WriteInt32(5569, (int)Math.Round(PlotRelay.ExtendedSettings.Setup1 / 0.001));
-                        df.WriteInt32(5579, (int)Math.Round(PlotRelay.ExtendedSettings.Setup2 / 0.001));
+                        // Frequencies are cast to ushort without range checks.
+                        df.WriteInt32(5569, RelaySettings.ToRegister(PlotRelay.ExtendedSettings.Setup1));
+                        df.WriteInt32(5579, RelaySettings.ToRegister(PlotRelay.ExtendedSettings.Setup2));
                     }
 
                     await Task.Delay(100);
@@ -481,6 +480,15 @@ namespace modernFVC.ViewModels
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// The drive keeps a setup value of the characteristic in thousandths, rounded: 1.5 is
+        /// written as 1500 and 0.7 as 700.
+        /// </summary>
+        public static int ToRegister(double setup)
+        {
+            return (int)Math.Round(setup / 0.001);
         }
     }
 }
