@@ -14,6 +14,7 @@ namespace modernFVC.Common
         public static IView[] GetViews(Device device, UiThread uiThread)
         {
             var views = new List<IView>();
+            AddParamsViews(views, device, new RsOperations());
             switch (device.DeviceType)
             {
                 case DeviceType.fvc_m01:
@@ -30,6 +31,7 @@ namespace modernFVC.Common
                     var version3 = device.DeviceType == DeviceType.fvc3;
                     views.Add(new AnalogView(version3 ? new AnalogViewModel3(device, uiThread) : new AnalogViewModel(device, uiThread)));
                     views.Add(new DigitalView(version3 ? new DigitalViewModel3(device, uiThread) : new DigitalViewModel(device, uiThread)));
+                    views.Add(new PidView(version3, device, uiThread));
                     if (version3)
                         views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
                     views.Add(new PlcView(device));
@@ -43,7 +45,15 @@ namespace modernFVC.Common
         public static IView[] GetMobileViews(Device device, UiThread uiThread)
         {
             var views = new List<IView>();
+            AddParamsViews(views, device, new WiFiOperations());
             return views.ToArray();
+        }
+
+        /// <summary>The parameter page and the changed-parameters page, every drive has them.</summary>
+        private static void AddParamsViews(List<IView> views, Device device, IOperations operations)
+        {
+            views.Add(new ParamsView(new ParamsViewModel(device, operations), device));
+            views.Add(new ParamsView(new ChangedParamsViewModel(device, operations), device));
         }
     }
 }
