@@ -35,6 +35,7 @@ namespace modernFVC.Common
                     if (version3)
                         views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
                     views.Add(new ChartsView(device));
+                    views.Add(new RemoteControlView(version3 ? new RemoteControlViewModel3(device) : new RemoteControlViewModel(device)));
                     views.Add(new PlcView(device));
                     views.Add(new ScalarControlView(device));
                     break;

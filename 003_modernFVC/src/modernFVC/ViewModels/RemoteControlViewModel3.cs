@@ -12,7 +12,7 @@ namespace modernFVC.ViewModels
         {
             lpo1Visibility = Visibility.Collapsed;
             AI2Name = "Аналоговый вход 54";
-            DIName = "Ипульсный вход 29";
+            DIName = "Импульсный вход 29";
         }
     }
 }
