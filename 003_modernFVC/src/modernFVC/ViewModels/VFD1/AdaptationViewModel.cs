@@ -41,7 +41,7 @@ namespace modernFVC.ViewModels.VFD1
             {
                 WriteCommandWord((UInt16)0x0102);
             }, true);
-            Command2 = new ActionCommand(param =>
+            Command3 = new ActionCommand(param =>
             {
                 WriteCommandWord((UInt16)0x0103);
             }, true);
@@ -82,6 +82,8 @@ namespace modernFVC.ViewModels.VFD1
                 OnPropertyChanged(nameof(Command2));
             }
         }
+
+        public ICommand Command3 { get; private set; }
         #endregion
 
         #region Methods

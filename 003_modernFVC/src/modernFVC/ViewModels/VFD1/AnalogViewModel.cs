@@ -145,10 +145,10 @@ namespace modernFVC.ViewModels.VFD1
         {
             Title = "AI/AO";
             this.cfg = cfg;
-            this.timer.Interval = TimeSpan.FromMilliseconds(1000);
+            UpdateTime = TimeSpan.FromMilliseconds(1000);
 
-            // These are display values read from the drive. They are also included in full reads
-            // and writes.
+            // These are display values read from the drive. They are also included in full reads,
+            // but never written back.
             AI1InputValue = InitParam("0.09");
             AI2InputValue = InitParam("0.10");
 
@@ -304,7 +304,7 @@ namespace modernFVC.ViewModels.VFD1
         {
             var result = false;
             // Polling does nothing until a read or write has set SetupNumber.
-            if (this.SetupNumber == SetupN.None)
+            if (this.SetupNumber == SetupN.Undefined)
             {
                 return result;
             }
@@ -479,18 +479,14 @@ namespace modernFVC.ViewModels.VFD1
                     var allVisibleItems = new List<XmlElement>();
 
                     // UI values must be in the XML elements before WriteXmlData sends the list.
-                    // The element order matches ReadData.
+                    // The element order matches ReadData, without the two live input values.
                     AI1Line.Serialize();
                     AI2Line.Serialize();
-                    AI1InputValue.Serialize("read");
-                    AI2InputValue.Serialize("read");
                     AO1ParamSelector.Serialize("read");
                     AO2ParamSelector.Serialize("read");
 
                     allVisibleItems.AddRange(AI1Line.GetAllXmlElements());
                     allVisibleItems.AddRange(AI2Line.GetAllXmlElements());
-                    allVisibleItems.Add(AI1InputValue.XmlElement);
-                    allVisibleItems.Add(AI2InputValue.XmlElement);
                     allVisibleItems.Add(AO1ParamSelector.XmlElement);
                     allVisibleItems.Add(AO2ParamSelector.XmlElement);
 

@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml;
 using Configurator;
+using modernFVC.Common;
 using modernFVC.Views.m01;
 using modernFVC.Views;
 
@@ -194,7 +195,7 @@ namespace modernFVC.ViewModels.VFD1
             var result = false;
             
             // With no parameter set chosen, nothing is read and the tick reports false.
-            if (SetupNumber == SetupN.None)
+            if (SetupNumber == SetupN.Undefined)
                 return result;
 
             // Polling opens the feeder with readAllSetup true, while reads and writes open it with
@@ -314,7 +315,7 @@ namespace modernFVC.ViewModels.VFD1
             UpdaterStop();
             SetupNumber = setupNumber;
 
-            if (SetupNumber == SetupN.None)
+            if (SetupNumber == SetupN.Undefined)
                 return;
 
             df = cfg.OpenFeeder(readAllSetup: false);
@@ -373,7 +374,7 @@ namespace modernFVC.ViewModels.VFD1
         {
             UpdaterStop();
             SetupNumber = SetupN.Setup1;
-            if (SetupNumber == SetupN.None)
+            if (SetupNumber == SetupN.Undefined)
                 return;
             
             df = cfg.OpenFeeder(readAllSetup: false);
@@ -427,7 +428,7 @@ namespace modernFVC.ViewModels.VFD1
         {
             UpdaterStop();
             SetupNumber = setupNumber;
-            if (SetupNumber == SetupN.None)
+            if (SetupNumber == SetupN.Undefined)
                 return;
             
             df = cfg.OpenFeeder(readAllSetup: false);

@@ -11,10 +11,8 @@ using OxyPlot.Axes;
 using OxyPlot.Wpf;
 using modernFVC.Common;
 using modernFVC.ViewModels.m01;
-using modernFVC.ViewModels.m10;
 using modernFVC.Views;
 using modernFVC.Views.m01;
-using modernFVC.Views.m10;
 using MessageBox = System.Windows.MessageBox;
 using System.Xml;
 
@@ -243,12 +241,12 @@ namespace modernFVC.ViewModels.VFD1
             WriteComboCommand = new ActionCommand(obj =>
             {
                 var model = obj as ComboModel;
-                WriteComboItem(model, SetupN.One, new Progress<int>(), CancellationToken.None);
+                WriteComboItem(model, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
             }, true);
             WriteTextCommand = new ActionCommand(obj =>
             {
                 var model = obj as XmlProperty<double>;
-                WriteXmlItem(model.XmlElement, SetupN.One, new Progress<int>(), CancellationToken.None);
+                WriteXmlItem(model.XmlElement, SetupN.Setup1, new Progress<int>(), CancellationToken.None);
             }, true);
         }
 
@@ -517,7 +515,7 @@ namespace modernFVC.ViewModels.VFD1
 
             // Setup one reads its values under the "read" tag and any other setup under "read1".
             // The same mapping is used by every read and write below.
-            var setup = SetupNumber == SetupN.One ? "read" : "read1";
+            var setup = SetupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -532,7 +530,7 @@ namespace modernFVC.ViewModels.VFD1
                     token.ThrowIfCancellationRequested();
                     // The poll reads only the actual values and never the settings, so user edits
                     // in the settings fields are not overwritten every second.
-                    result = feeder.ReadXmlData(xmlItems.ToArray(), token, SetupNumber == SetupN.One, false);
+                    result = feeder.ReadXmlData(xmlItems.ToArray(), token, SetupNumber == SetupN.Setup1, false);
 
                     foreach (var value in ActualValues)
                     {
@@ -591,7 +589,7 @@ namespace modernFVC.ViewModels.VFD1
         {
             // Settings are refreshed from the values already stored in the project, without
             // touching the device, using the tag of the current setup.
-            string setupNumber = ParamWrite.SetupTag(this.SetupNumber == SetupN.One);
+            string setupNumber = ParamWrite.SetupTag(this.SetupNumber == SetupN.Setup1);
 
             foreach (object setting in this.Settings)
             {
@@ -632,7 +630,7 @@ namespace modernFVC.ViewModels.VFD1
                 return;
             }
 
-            var setup = setupNumber == SetupN.One ? "read" : "read1";
+            var setup = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -671,7 +669,7 @@ namespace modernFVC.ViewModels.VFD1
                     }
                     // The bool flag selects setup one. The same test chooses the "read" or "read1"
                     // tag used below, so the flag and the tag must stay in step.
-                    feeder.ReadXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.One, token, false);
+                    feeder.ReadXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.Setup1, token, false);
 
                     foreach (var value in ActualValues)
                     {
@@ -724,7 +722,7 @@ namespace modernFVC.ViewModels.VFD1
                 return;
             }
 
-            var setupTag = setupNumber == SetupN.One ? "read" : "read1";
+            var setupTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -776,7 +774,7 @@ namespace modernFVC.ViewModels.VFD1
                     }
 
 
-                    feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.One, token);
+                    feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.Setup1, token);
                 }
                 catch (Exception ex)
                 {
@@ -812,7 +810,7 @@ namespace modernFVC.ViewModels.VFD1
                 return;
             }
 
-            var setupTag = setupNumber == SetupN.One ? "read" : "read1";
+            var setupTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -850,12 +848,12 @@ namespace modernFVC.ViewModels.VFD1
                             }
                             else
                             {
-                                feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.One, token);
+                                feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.Setup1, token);
                             }
                         }
                         else
                         {
-                            feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.One, token);
+                            feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.Setup1, token);
                         }
 
 
@@ -894,7 +892,7 @@ namespace modernFVC.ViewModels.VFD1
                 return;
             }
 
-            var setupTag = setupNumber == SetupN.One ? "read" : "read1";
+            var setupTag = setupNumber == SetupN.Setup1 ? "read" : "read1";
 
             if (feeder != null)
             {
@@ -920,7 +918,7 @@ namespace modernFVC.ViewModels.VFD1
 
                     xmlItems.Add(item.XmlElement);
 
-                    feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.One, token);
+                    feeder.WriteXmlData(xmlItems.ToArray(), progress, SetupNumber == SetupN.Setup1, token);
                 }
                 catch (Exception ex)
                 {

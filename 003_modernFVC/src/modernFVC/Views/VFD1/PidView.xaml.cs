@@ -6,6 +6,7 @@ using Configurator;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using modernFVC.ViewModels.VFD1;
+using PidViewModel = modernFVC.ViewModels.VFD1.PidViewModel;
 
 namespace modernFVC.Views.VFD1;
 

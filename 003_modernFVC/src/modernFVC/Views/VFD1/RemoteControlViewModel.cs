@@ -720,9 +720,8 @@ namespace modernFVC.Views.VFD1
                                             var frequenceItem = FrequencySources.FirstOrDefault(x => x.RawValue == freqencySourceValue);
                                             if (frequenceItem != null)
                                             {
-                                                // IsSelected is set on the matched entry, but the
-                                                // entry selected before is not cleared here.
-                                                frequenceItem.IsSelected = true;
+                                                // Only the matched entry stays selected.
+                                                FrequencySources.ForEach(x => x.IsSelected = x == frequenceItem);
                                                 ShowFromDevice(() => SelectedFrequencySource = frequenceItem);
                                             }
 
@@ -739,7 +738,7 @@ namespace modernFVC.Views.VFD1
                                             var frequenceItem = StartSignalSources.FirstOrDefault(x => x.RawValue == startSignalSourceValue);
                                             if (frequenceItem != null)
                                             {
-                                                frequenceItem.IsSelected = true;
+                                                StartSignalSources.ForEach(x => x.IsSelected = x == frequenceItem);
                                                 ShowFromDevice(() => SelectedStartSignalSource = frequenceItem);
                                             }
                                         }
@@ -754,7 +753,7 @@ namespace modernFVC.Views.VFD1
                                         var freqencyItem = ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == channelXSourceValue);
                                         if (freqencyItem != null)
                                         {
-                                            freqencyItem.IsSelected = true;
+                                            ChannelXFrequencyReferenceSources.ForEach(x => x.IsSelected = x == freqencyItem);
 
                                             ShowFromDevice(() => SelectedChannelXSource = freqencyItem);
                                         }

@@ -30,10 +30,10 @@ namespace modernFVC.Views.VFD1 {
             base.ReadClick(sender, e);
             var vm = ViewModel as ScalarControlViewModel;
             var cts = new CancellationTokenSource();
-            // The dialog shows progress from 0 to 20 and reads setup S2. The same token source
+            // The dialog shows progress from 0 to 20 and reads setup Setup1. The same token source
             // goes to the dialog and to ReadData, so cancelling in the dialog signals the read.
             var progress = new ProgressWindow("Чтение данных", 0, 20, async window => {
-                vm.ReadData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.ReadData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
 
                 // The delegate's task stays pending at least 100 ms after ReadData returns.
                 await Task.Delay(100);
@@ -49,7 +49,7 @@ namespace modernFVC.Views.VFD1 {
             var cts = new CancellationTokenSource();
             // A write uses the same 0 to 20 range, setup and cancellation wiring as a read.
             var progress = new ProgressWindow("Запись данных", 0, 20,  async window => {
-                vm.WriteData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.WriteData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
                 await Task.Delay(100);
             },cts) {
                 Owner = Window.GetWindow(this)

@@ -36,10 +36,10 @@ namespace modernFVC.Views.VFD1
             base.ReadClick(sender, e);
             var vm = ViewModel as TaskViewModel;
             var cts = new CancellationTokenSource();
-            // Progress runs from 0 to 20 on setup S2. The shared token source lets the dialog
+            // Progress runs from 0 to 20 on setup Setup1. The shared token source lets the dialog
             // cancel the read.
             var progress = new ProgressWindow("Чтение данных", 0, 20, async window => {
-                vm.ReadData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.ReadData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
 
                 await Task.Delay(100);
             }, cts) {
@@ -54,7 +54,7 @@ namespace modernFVC.Views.VFD1
             var cts = new CancellationTokenSource();
             // A write mirrors the read: same range, setup and token wiring.
             var progress = new ProgressWindow("Запись данных", 0, 20,  async window => {
-                vm.WriteData(SetupN.S2, new Progress<int>(i => window.Value = i), cts.Token);
+                vm.WriteData(SetupN.Setup1, new Progress<int>(i => window.Value = i), cts.Token);
                 await Task.Delay(100);
             },cts) {
                 Owner = Window.GetWindow(this)
