@@ -26,6 +26,10 @@ namespace modernFVC.Common
                         views.Add(new Views.m01.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
                     break;
                 case DeviceType.VFD1_m01:
+                    views.Add(new Views.VFD1.RemoteControlView(device));
+                    views.Add(new Views.VFD1.AnalogView(new ViewModels.VFD1.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.ScalarControlView(device));
+                    views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;
                 default:
                     views.Add(new PlcView(device));

@@ -31,7 +31,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (string.Equals(_title, value, System.StringComparison.Ordinal)) 
                     return;
                 _title = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(Title));
             }
         }
         public XmlElement XmlElement
@@ -42,7 +42,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_xmlElement, value)) 
                     return;
                 _xmlElement = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(XmlElement));
             }
         }
 
@@ -57,7 +57,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (_state == value)
                     return;
                 _state = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(State));
             }
         }
 
@@ -69,7 +69,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_items, value)) 
                     return;
                 _items = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(Items));
             }
         }
         
@@ -85,7 +85,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_selectedItem, value))
                     return;
                 _selectedItem = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(SelectedItem));
             }
         }
         
@@ -100,7 +100,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_extendedSettings, value)) 
                     return;
                 _extendedSettings = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(ExtendedSettings));
             }
         }
 
