@@ -13,6 +13,7 @@ namespace Configurator
         fvc0_m01,
         VFD1_m01,
         PR100, PR200, PR200_11,
-        TMTSV8, ToroidaSV8, ASU, U_F, ALSU, OMU
+        TMTSV8, ToroidaSV8, ASU, U_F, ALSU, OMU,
+        KFK, KFK_LN, KTF, KTM
     }
 }
