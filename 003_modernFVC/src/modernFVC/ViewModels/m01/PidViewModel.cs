@@ -796,7 +796,7 @@ namespace modernFVC.ViewModels.m01
         {
             // The time is stored as OxyPlot's DateTimeAxis number so the points match a date-time
             // axis.
-            points.Add(new DataPoint(DateTimeAxis.ToDouble(x), y));
+            points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(x), y));
         }
 
         /// <summary>Принудительное обновление элементов настроек из образа проекта</summary>
