@@ -24,6 +24,9 @@ namespace modernFVC.Common
                         views.Add(new Views.m01.fvc3.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
                     else
                         views.Add(new Views.m01.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.m01.DigitalView(new ViewModels.m01.DigitalViewModel(device, uiThread)));
+                    views.Add(new Views.m01.PidView(device, uiThread));
+                    views.Add(new Views.m01.TaskView(new ViewModels.m01.TaskViewModel(device, uiThread)));
                     break;
                 case DeviceType.VFD1_m01:
                     break;

@@ -33,7 +33,7 @@ namespace modernFVC.ViewModels
         {
             base.Init();
             Tasks.Clear();
-            foreach (var number in new[] { "3-15", "3-16", "3-17" })
+            foreach (var number in TaskNumbers)
             {
                 var item = cfg.settings.SelectSingleNode("//item[@number='" + number + "']") as XmlElement;
                 if (item == null) continue;
@@ -48,6 +48,9 @@ namespace modernFVC.ViewModels
                 });
             }
         }
+
+        /// <summary>The reference-source parameters shown; a device version can name its own.</summary>
+        protected virtual string[] TaskNumbers => new[] { "3-15", "3-16", "3-17" };
 
         protected virtual ObservableCollection<Source> InitSourceTypes()
         {
