@@ -28,6 +28,9 @@ namespace modernFVC.Common
                 case DeviceType.VFD1_m01:
                     views.Add(new Views.VFD1.RemoteControlView(device));
                     views.Add(new Views.VFD1.AnalogView(new ViewModels.VFD1.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.DigitalView(new ViewModels.VFD1.DigitalViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.PidView(device, uiThread));
+                    views.Add(new Views.VFD1.TaskView(new TaskViewModel(device, uiThread)));
                     views.Add(new Views.VFD1.ScalarControlView(device));
                     views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;

@@ -9,6 +9,7 @@ using Configurator;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Wpf;
+using DateTimeAxis = OxyPlot.Axes.DateTimeAxis;
 using modernFVC.Common;
 using modernFVC.ViewModels.m01;
 using modernFVC.Views;
