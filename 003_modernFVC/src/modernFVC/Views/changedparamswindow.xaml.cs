@@ -45,6 +45,22 @@ namespace modernFVC.Views
             }
         }
 
+        /// <summary>One CSV and one XLSX report per device, in a folder the user picks.</summary>
+        private void SaveByDeviceButton_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new System.Windows.Forms.FolderBrowserDialog();
+            if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+            try
+            {
+                var files = ((NewChangedParamsViewModel)DataContext).SaveTo(dialog.SelectedPath);
+                MessageWindow.Show("Сохранено файлов: " + files.Count, "ПЧВ");
+            }
+            catch (System.Exception ex)
+            {
+                MessageWindow.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
             Close();
