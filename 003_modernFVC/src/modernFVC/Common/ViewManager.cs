@@ -24,8 +24,15 @@ namespace modernFVC.Common
                         views.Add(new Views.m01.fvc3.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
                     else
                         views.Add(new Views.m01.AnalogView(new ViewModels.m01.fvc3.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.m01.DigitalView(new ViewModels.m01.DigitalViewModel(device, uiThread)));
+                    views.Add(new Views.m01.PidView(device, uiThread));
+                    views.Add(new Views.m01.TaskView(new ViewModels.m01.TaskViewModel(device, uiThread)));
                     break;
                 case DeviceType.VFD1_m01:
+                    views.Add(new Views.VFD1.RemoteControlView(device));
+                    views.Add(new Views.VFD1.AnalogView(new ViewModels.VFD1.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.ScalarControlView(device));
+                    views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;
                 default:
                     var version3 = device.DeviceType == DeviceType.fvc3;
@@ -35,6 +42,7 @@ namespace modernFVC.Common
                     if (version3)
                         views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
                     views.Add(new ChartsView(device));
+                    views.Add(new RemoteControlView(version3 ? new RemoteControlViewModel3(device) : new RemoteControlViewModel(device)));
                     views.Add(new PlcView(device));
                     views.Add(new ScalarControlView(device));
                     break;
