@@ -123,7 +123,8 @@ namespace modernFVC.ViewModels
         protected override bool UpdateTick(CancellationToken token)
         {
             var result = false;
-            var feeder = cfg.OpenFeeder();
+            // Opened as for readings common to both setups: the poll selects no setup.
+            var feeder = cfg.OpenFeeder(null, true);
             if (feeder != null)
             {
                 try
