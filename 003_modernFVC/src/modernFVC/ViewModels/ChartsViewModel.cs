@@ -425,6 +425,8 @@ namespace modernFVC.ViewModels
                     bool? result = dlg.ShowDialog();
                     if (result != true)
                     {
+                        // Without a path there is nothing to record to, so the toggle goes back off.
+                        SaveStorageEnable = false;
                         return;
                     }
 
