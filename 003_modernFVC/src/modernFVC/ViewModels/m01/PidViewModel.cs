@@ -976,7 +976,7 @@ namespace modernFVC.ViewModels.m01
             UpdaterStart(UpdateTime);
         }
 
-        /// <summary>Запись одного параметра (13.01 в режиме 6 уставку не меняет: для неё WriteSetpointCommand)</summary>
+        /// <summary>Запись одного параметра в первый набор</summary>
         public void WriteXmlItem(XmlElement item, SetupN setupNumber, Progress<int> progress, CancellationToken token)
         {
             UpdaterStop();
