@@ -27,6 +27,7 @@ namespace modernFVC.Common
                     views.Add(new Views.m01.DigitalView(new ViewModels.m01.DigitalViewModel(device, uiThread)));
                     views.Add(new Views.m01.PidView(device, uiThread));
                     views.Add(new Views.m01.TaskView(new ViewModels.m01.TaskViewModel(device, uiThread)));
+                    views.Add(new Views.m01.RemoteControlView(device));
                     break;
                 case DeviceType.VFD1_m01:
                     views.Add(new Views.VFD1.RemoteControlView(device));
