@@ -55,7 +55,7 @@ namespace ModernFVC.Tests
             Assert.Equal(50, range.Item2);
             Assert.True(new RangeValidationRule(range.Item2, false).Check("50"));
             Assert.False(new RangeValidationRule(range.Item2, false).Check("50.1"));
-            Assert.Equal(-10, ParamRange.Parse("-10-20", null).Item1);
+            Assert.Equal(-4999, ParamRange.Parse("-4999 - 4999", null).Item1);
             Assert.Equal(0, ParamRange.Parse("0-[9-99]", number => null).Item2);
             Assert.False(new MulValidationRule(1).Check("2.5"));
             Assert.True(new MulValidationRule(1).Check("3"));
