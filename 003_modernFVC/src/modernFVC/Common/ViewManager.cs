@@ -31,6 +31,9 @@ namespace modernFVC.Common
                 case DeviceType.VFD1_m01:
                     views.Add(new Views.VFD1.RemoteControlView(device));
                     views.Add(new Views.VFD1.AnalogView(new ViewModels.VFD1.AnalogViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.DigitalView(new ViewModels.VFD1.DigitalViewModel(device, uiThread)));
+                    views.Add(new Views.VFD1.PidView(device, uiThread));
+                    views.Add(new Views.VFD1.TaskView(new TaskViewModel(device, uiThread)));
                     views.Add(new Views.VFD1.ScalarControlView(device));
                     views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;
@@ -42,6 +45,7 @@ namespace modernFVC.Common
                     if (version3)
                         views.Add(new TaskView(new TaskViewModel3(device, uiThread)));
                     views.Add(new ChartsView(device));
+                    views.Add(new RemoteControlView(version3 ? new RemoteControlViewModel3(device) : new RemoteControlViewModel(device)));
                     views.Add(new PlcView(device));
                     views.Add(new ScalarControlView(device));
                     break;
