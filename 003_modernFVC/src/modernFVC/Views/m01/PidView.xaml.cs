@@ -20,8 +20,6 @@ namespace modernFVC.Views.m01
         {
             InitializeComponent();
             var vm = new PidViewModel(Plot, dev, thread);
-            TaskSeries.ItemsSource = vm.TaskPoints;
-            ReferenceSeries.ItemsSource = vm.ReferencePoints;
             Title     = vm.Title;
             ViewModel = vm;
             vm.Init();
