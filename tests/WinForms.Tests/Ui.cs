@@ -38,7 +38,7 @@ namespace WinForms.Tests
                         f.DialogResult = answer;
                     }
                     else if (onDialog != null && f.Modal && handled.Add(f))
-                        onDialog(f);
+                        f.BeginInvoke(onDialog, f); // not inside the tick: Mono holds the timer while its tick runs
                 }
             };
             timer.Start();
