@@ -47,6 +47,8 @@ namespace Configurator
             tvProject.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) OpenForm(tvProject.SelectedNode); };
             Controls.Add(tvProject);
             Controls.Add(tools);
+            // The device windows open beside the main window.
+            Shown += (s, e) => frmtabs.Location = new Point(Right, Top);
 
             if (!string.IsNullOrEmpty(fileName))
                 OpenProject(fileName);

@@ -16,6 +16,7 @@ namespace Configurator
         {
             Text = "Окна устройств";
             Size = new Size(980, 640);
+            StartPosition = FormStartPosition.Manual;
             tabControl.Dock = DockStyle.Fill;
             // Not a tab stop: Mono's TabControl fails taking the focus while its last tab is removed.
             tabControl.TabStop = false;
@@ -39,6 +40,10 @@ namespace Configurator
                 page = new TabPage();
                 page.Controls.Add(form);
                 tabControl.TabPages.Add(page);
+                // The tab is shown first, so the form loads as it is shown (Mono raises Shown
+                // before Load for a form on a hidden tab).
+                tabControl.SelectedTab = page;
+                Show();
                 // The tab follows the caption, which the form sets as it loads: Config.CloseAllForms matches tabs by it.
                 var tab = page;
                 form.TextChanged += (s, e) => tab.Text = form.Text;
