@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -13,12 +14,18 @@ namespace WinForms.Tests
         }
 
         [Fact]
-        public void ProjectFillsPortsDevicesAndSettings()
+        public void ExampleProjectFillsPortsDevicesAndSettings()
         {
-            Assert.Same(Program.project, Cfg.xml.OwnerDocument);
-            Assert.Equal(Drive.PortName, Cfg.port.portname);
-            Assert.True(Cfg.version3);
-            Assert.NotNull(Cfg.settings.SelectSingleNode("//item[@id='remotecontrol']"));
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "example", "project.xml"))) dir = dir.Parent;
+            Start.Dispose();
+            Start = new frmStart(Path.Combine(dir.FullName, "example", "project.xml"));
+
+            var cfg = Program.ports.Single().devices.Single();
+            Assert.Same(Program.project, cfg.xml.OwnerDocument);
+            Assert.Equal("/tmp/fvc-drive/port", cfg.port.portname);
+            Assert.True(cfg.version3);
+            Assert.EndsWith("project_port_1.xml", cfg.settings.BaseURI);
         }
 
         [Fact]
