@@ -38,7 +38,7 @@ namespace WinForms.Tests
 
             var editor = C<NumericTextBox>(f, "txtValue");
             lv.StartEditing(editor, lv.Items[3], 3);
-            editor.Text = "4.5";
+            editor.Text = "4,5";
             lv.EndEditing(true);
             Ui.Click(f, "writeToolStripButton");
             Assert.Equal(450u, Drive.Get32(3409));

@@ -358,7 +358,8 @@ namespace Configurator
                         var dec = ushort.Parse(element.GetAttribute("dec"));
 
                         double val = 0;
-                        if (double.TryParse(element.GetAttribute("write"), NumberStyles.Float, NumberFormatInfo.InvariantInfo, out val))
+                        // ',' counts as the decimal point, as the value editor lets it through.
+                        if (double.TryParse(element.GetAttribute("write").Replace(',', '.'), NumberStyles.Float, NumberFormatInfo.InvariantInfo, out val))
                         {
                             var mul = Convert.ToDouble(element.GetAttribute("mul"), NumberFormatInfo.InvariantInfo);
                             if(mul!=1d)
