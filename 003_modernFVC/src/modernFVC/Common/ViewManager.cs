@@ -39,7 +39,7 @@ namespace modernFVC.Common
                     views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;
                 default:
-                    var version3 = device.DeviceType == DeviceType.fvc3;
+                    var version3 = device.version3;
                     views.Add(new AnalogView(version3 ? new AnalogViewModel3(device, uiThread) : new AnalogViewModel(device, uiThread)));
                     views.Add(new DigitalView(version3 ? new DigitalViewModel3(device, uiThread) : new DigitalViewModel(device, uiThread)));
                     views.Add(new PidView(version3, device, uiThread));

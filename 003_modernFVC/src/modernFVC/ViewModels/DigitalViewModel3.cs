@@ -53,13 +53,14 @@ namespace modernFVC.ViewModels
                     token.ThrowIfCancellationRequested();
                     df.SetChangeingSetup(SetupNumber);
                     token.ThrowIfCancellationRequested();
-                    // Inputs 0 to 4 (5-10 to 5-15) map to bits 5 down to 1 of this word.
+                    // Inputs 0 to 3 (5-10 to 5-13) map to bits 5 down to 2 of this word, 5-15
+                    // (terminal 33) to bit 0.
                     var bits = new BitArray(BitConverter.GetBytes(df.ReadUInt16(16599)));
                     Relays.ElementAt(0).State = bits[5];
                     Relays.ElementAt(1).State = bits[4];
                     Relays.ElementAt(2).State = bits[3];
                     Relays.ElementAt(3).State = bits[2];
-                    Relays.ElementAt(4).State = bits[1];
+                    Relays.ElementAt(4).State = bits[0];
                     token.ThrowIfCancellationRequested();
                     // 24 is 16 + 8 and sets both relays (the two 5-40 entries). 16 sets only
                     // relay 5 and 8 only relay 6. Any other value, for example 17, clears both.
