@@ -175,7 +175,8 @@ namespace modernFVC
         {
             try
             {
-                var updater = new Updater.Updater(@"https://updates.example/U_FVC/ru/ver.xml",Assembly.GetExecutingAssembly().GetName().Version, false);
+                // The version file's address is the setting UpdateUrl (FVC.exe.config), this one by default.
+                var updater = new Updater.Updater(System.Configuration.ConfigurationManager.AppSettings["UpdateUrl"] ?? @"https://updates.example/U_FVC/ru/ver.xml",Assembly.GetExecutingAssembly().GetName().Version, false);
                 updater.DownloadComplete += Updater_DownloadComplete;
                 updater.CheckUpdate();
 

@@ -148,12 +148,15 @@ namespace modernFVC
             var type = (DeviceType)NewDeviceType.SelectedItem;
             var port = SelectedNode?.Port ?? SelectedNode?.Device?.port ?? App.devices.FirstOrDefault()?.port;
 #pragma warning disable 618
+            // The new device gets its own copy of the port, as the loaders give each device one, so
+            // its settings (name, "in work") don't change the other devices on that port.
             var device = new Device(projectPath)
             {
                 DeviceType = type,
                 version3 = type == DeviceType.fvc3 || type == DeviceType.fvc3_m01,
-                address = App.devices.Where(x => x.port == port).Select(x => x.address).DefaultIfEmpty(0).Max() + 1,
-                port = port ?? new Port { portname = "COM1", baud = 19200, parity = Parity.None, databits = 8, stopbits = StopBits.One },
+                address = App.devices.Where(x => x.port?.portname == port?.portname).Select(x => x.address).DefaultIfEmpty(0).Max() + 1,
+                port = new Port { portname = port?.portname ?? "COM1", baud = port?.baud ?? 19200, parity = port?.parity ?? Parity.None,
+                    databits = port?.databits ?? 8, stopbits = port?.stopbits ?? StopBits.One },
                 IsWork = true,
                 settings = new XmlDocument()
             };

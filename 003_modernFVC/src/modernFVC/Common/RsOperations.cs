@@ -26,13 +26,17 @@ namespace modernFVC.Common
 
             var urlCall = transaction.StartChild("read");
             bool detectfw1 = false;
-            // PR100, PR200 and PR200_11 are the only types given false. Every other type gets
-            // true.
+            // The types with one setup are given false: only setup 1 is read and written.
+            // Every other type gets true.
             switch (dev.DeviceType)
             {
                 case DeviceType.PR100:
                 case DeviceType.PR200:
                 case DeviceType.PR200_11:
+                case DeviceType.fvc_m01:
+                case DeviceType.fvc3_m01:
+                case DeviceType.fvc0_m01:
+                case DeviceType.VFD1_m01:
                     detectfw1 = false;
                     break;
                 default:
@@ -97,6 +101,10 @@ namespace modernFVC.Common
                 case DeviceType.PR100:
                 case DeviceType.PR200:
                 case DeviceType.PR200_11:
+                case DeviceType.fvc_m01:
+                case DeviceType.fvc3_m01:
+                case DeviceType.fvc0_m01:
+                case DeviceType.VFD1_m01:
                     detectfw1 = false;
                     break;
                 default:

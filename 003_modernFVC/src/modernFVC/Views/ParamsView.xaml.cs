@@ -45,7 +45,7 @@ namespace modernFVC.Views
 
             var vm = (ParamsViewModel)ViewModel;
             var item = row.XmlElement;
-            var setupTag = grid.CurrentCell.Column?.DisplayIndex == 3 && row.IsTwoSetups ? "read1" : "read";
+            var setupTag = grid.CurrentCell.Column?.DisplayIndex == 3 && XmlConfigHelper.IsTwoSetups(item) ? "read1" : "read";
             Action refresh = () => vm.ShowParams(vm.Group);
 
             Window editor;

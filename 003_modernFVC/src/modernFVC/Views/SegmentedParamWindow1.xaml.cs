@@ -586,7 +586,7 @@ namespace modernFVC.Views
 		
 		private void Ok_OnClick(object sender, RoutedEventArgs e)
 		{
-			// Both attributes are captured before SaveToConfig overwrites "read", so a failed
+			// Both attributes are captured before SaveToConfig overwrites one of them, so a failed
 			// device write can restore them. The table refresh and close run whether or not the
 			// write succeeds. While Param is invalid, OK does nothing and the window stays open.
 			if (Param.IsValid)

@@ -441,7 +441,7 @@ namespace modernFVC.Views
         {
             if (Param.IsValid && SelectedItemValue != null && SelectedItemValue1 != null)
             {
-                // Both attributes are captured before SaveToConfig overwrites "read", so a failed
+                // Both attributes are captured before SaveToConfig overwrites one of them, so a failed
                 // device write can put the item back as it was.
                 string oldRead = item.GetAttribute("read");
                 string oldRead1 = item.GetAttribute("read1");
@@ -491,7 +491,7 @@ namespace modernFVC.Views
         void SaveToConfig()
         {
             // Both combo boxes must have a selection here. The two bytes are joined high then low,
-            // so "12" and "34" give 0x1234, stored in "read" as the decimal string "4660".
+            // so "12" and "34" give 0x1234, stored in the edited setup's attribute as the decimal string "4660".
             var answer = Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
             Console.WriteLine(answer);
             DataFeeder.SetItemAttribute(item, setupTag, answer.ToString());
