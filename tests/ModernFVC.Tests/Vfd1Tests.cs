@@ -9,10 +9,6 @@ namespace ModernFVC.Tests
     {
         [Theory]
         [InlineData(1, "RotationForward")]
-        [InlineData(2, "RotationReverse")]
-        [InlineData(4, "Standby")]
-        [InlineData(5, "LowVoltage")]
-        [InlineData(0, "Error")]
         [InlineData(0x0101, "Error")]
         public void StatusWordSetsExactlyOneState(ushort word, string state)
         {

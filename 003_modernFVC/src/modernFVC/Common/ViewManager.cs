@@ -34,8 +34,7 @@ namespace modernFVC.Common
                     views.Add(new Views.VFD1.AnalogView(new ViewModels.VFD1.AnalogViewModel(device, uiThread)));
                     views.Add(new Views.VFD1.DigitalView(new ViewModels.VFD1.DigitalViewModel(device, uiThread)));
                     views.Add(new Views.VFD1.PidView(device, uiThread));
-                    views.Add(new Views.VFD1.TaskView(new TaskViewModel(device, uiThread)));
-                    views.Add(new Views.VFD1.ScalarControlView(device));
+                    views.Add(new Views.VFD1.TaskView(new ViewModels.VFD1.TaskViewModel(device, uiThread)));
                     views.Add(new Views.VFD1.AdaptationView(new ViewModels.VFD1.AdaptationViewModel(device, uiThread)));
                     break;
                 default:

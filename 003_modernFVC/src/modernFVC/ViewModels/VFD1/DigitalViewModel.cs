@@ -77,8 +77,8 @@ namespace modernFVC.ViewModels.VFD1
             }, true);
 
             // These hold the raw input and output words read on every update tick.
-            InputValue = InitParam("0.07");
-            OutputValue = InitParam("0.08");
+            InputValue = InitParam("D0.07");
+            OutputValue = InitParam("D0.08");
         }
 
         private XmlProperty<double> InitParam(string paramNumber)

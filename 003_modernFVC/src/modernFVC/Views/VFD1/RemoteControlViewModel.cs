@@ -403,8 +403,9 @@ namespace modernFVC.Views.VFD1
         {
             this.cfg = cfg;
 
-            // Each command only queues a write of its number (1 to 7) to the 0x2000 word. The
-            // write runs during the next UpdateTick, not on the click itself.
+            // Each command only queues a write of its number (1 to 7) to the command word (0x2000;
+            // 0x2001 on the M01 drives). The write runs during the next UpdateTick, not on the
+            // click itself.
             Command1 = new ActionCommand((o) => UserTasks.Enqueue(() =>
             {
                 WriteCommandWord(1);
@@ -830,7 +831,8 @@ namespace modernFVC.Views.VFD1
                     {
                         // Failures are swallowed, so a command that does not reach the drive gives
                         // no feedback.
-                        df.WriteUInt16(0x2000, value);
+                        // The M01 drives take their command word at 0x2001, as their PID page does.
+                        df.WriteUInt16(cfg.DeviceType == DeviceType.VFD1_m01 ? (ushort)0x2000 : (ushort)0x2001, value);
                     }
                     catch (Exception)
                     {

@@ -6,6 +6,7 @@ using Configurator;
 using modernFVC.Common;
 using modernFVC.ViewModels;
 using modernFVC.ViewModels.VFD1;
+using TaskViewModel = modernFVC.ViewModels.VFD1.TaskViewModel;
 
 namespace modernFVC.Views.VFD1
 {
