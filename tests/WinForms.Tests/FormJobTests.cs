@@ -228,8 +228,10 @@ namespace WinForms.Tests
         public void ScalarControlPointsGraphAndSwitch()
         {
             Drive.Set(1549, 100, 1);
+            Drive.Set(1009, 0);
             var f = Open<frmScalarControl>(formType.ScalarControl);
             Assert.Equal("100", C<TextBox>(f, "txtU1").Text);
+            Assert.True(C<CheckBox>(f, "cbScalarControlEnable").Checked);
             C<TextBox>(f, "txtU2").Text = "230";
             C<TextBox>(f, "txtF2").Text = "50";
             Ui.Click(f, "writeToolStripButton");
@@ -238,8 +240,8 @@ namespace WinForms.Tests
             var curve = C<ZedGraphControl>(f, "zgScalarControl").MasterPane[0].CurveList.Single();
             Assert.Contains(Enumerable.Range(0, curve.Points.Count).Select(i => curve.Points[i]), p => p.X == 50 && p.Y == 230);
 
-            Ui.Run(() => C<CheckBox>(f, "cbScalarControlEnable").Checked = true);
-            Assert.Equal(0, Drive.Get(1009));
+            Ui.Run(() => C<CheckBox>(f, "cbScalarControlEnable").Checked = false);
+            Assert.Equal(1, Drive.Get(1009));
         }
 
         [Fact]

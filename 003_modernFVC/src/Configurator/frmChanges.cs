@@ -394,7 +394,7 @@ namespace Configurator
 				foreach( XmlElement item in listElements ) {
 					if( AreDifferent(item, "read", "default") ) {
 						string[] values = new string[] { DataFeeder.GetItemAttribute(item, "number"), DataFeeder.GetItemAttribute(item, "name"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read")), DataFeeder.GetItemAttribute(item, "range"), ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default")) };
-						// Copies read into write on the element itself, then replaces the visible
+						// Copies read into write (on the item "ref" names), then replaces the visible
 						// rows in order, one per differing item.
 						DataFeeder.SetItemAttribute(item, "write", DataFeeder.GetItemAttribute(item, "read"));
 						ListViewItem lvi = new ListViewItem(values);

@@ -196,6 +196,12 @@ namespace Configurator
                         feeder.WriteByte(8, 5);
                         txtF5.Text = feeder.ReadUInt16(1559).ToString();
 
+                        // The switch shows the drive's 1009 (0 = scalar control) without writing it back.
+                        bool scalarOn = feeder.ReadByte(1009) == 0;
+                        cbScalarControlEnable.CheckedChanged -= cbScalarControlEnable_CheckedChanged;
+                        cbScalarControlEnable.Checked = scalarOn;
+                        cbScalarControlEnable.CheckedChanged += cbScalarControlEnable_CheckedChanged;
+
                         // One redraw once all twelve values are set, so the curve never mixes old
                         // and new points.
                         UpdateScalarControlGraphic();
