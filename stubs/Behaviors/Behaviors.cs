@@ -4,10 +4,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Markup;
-
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/xaml/behaviors", "Microsoft.Xaml.Behaviors")]
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/xaml/behaviors", "Microsoft.Xaml.Behaviors.Core")]
 
 namespace Microsoft.Xaml.Behaviors
 {

@@ -3,13 +3,15 @@
 // protocol telegrams (layout in stubs/FCprotocol/FCdriver.cs) for its slave address on a serial port,
 // from registers held in memory (Store): what is written is read back, nothing is preset.
 // - FC parameter p is Modbus register p*10-1, array item IND of the telegram.
+// - Function 05 (the programs' EEPROM write enable) is answered; every write is kept anyway, so no
+//   coil is stored.
 // - A value written over Modbus to register 8 selects the array item for the next read or write of
 //   other registers; after that access the item is 0 again.
 // - An FC command telegram puts the control word in register 49999 and the reference in 50009; FC
 //   replies carry register 50199 (status word) and 50209 (main actual value).
 // Usage: Drive.exe <port> [address=1] [dir]. With dir it writes dir/ready once the port is open, runs
 // the text commands found in dir/command (one per line: get R [I], get32 R [I], set R V [I],
-// set32 R V [I], coil C) answering in dir/reply, and ends when dir is removed.
+// set32 R V [I]) answering in dir/reply, and ends when dir is removed.
 // It reads by polling (Mono never raises SerialPort.DataReceived).
 using System;
 using System.Collections.Generic;
@@ -153,10 +155,7 @@ namespace Drive
                 if (value != 0xFF00 && value != 0)
                     ExceptionReply(function, 3);
                 else
-                {
-                    _store.SetCoil(register, value != 0);
                     Send(Rtu.Frame(f.Take(6).ToArray()));
-                }
                 return;
             }
 
@@ -321,9 +320,6 @@ namespace Drive
                         case "set32":
                             _store.Set32(register, w.Length > 3 ? int.Parse(w[3]) : 0, uint.Parse(w[2]));
                             answers.Add("ok");
-                            break;
-                        case "coil":
-                            answers.Add(_store.Coil((int)register) ? "1" : "0");
                             break;
                         default:
                             answers.Add("error unknown command " + w[0]);

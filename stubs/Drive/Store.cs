@@ -1,5 +1,5 @@
-// Stand-in drive: its memory. 16-bit registers by (register, array index), a note of which registers
-// were last written as the first of a 32-bit pair, and coils. Nothing is preset: unwritten reads 0.
+// Stand-in drive: its memory. 16-bit registers by (register, array index) and a note of which registers
+// were last written as the first of a 32-bit pair. Nothing is preset: unwritten reads 0.
 using System.Collections.Generic;
 
 namespace Drive
@@ -8,7 +8,6 @@ namespace Drive
     {
         private readonly Dictionary<(long, int), ushort> _words = new Dictionary<(long, int), ushort>();
         private readonly HashSet<(long, int)> _wide = new HashSet<(long, int)>();
-        private readonly Dictionary<int, bool> _coils = new Dictionary<int, bool>();
 
         public ushort Get(long register, int index)
         {
@@ -34,9 +33,5 @@ namespace Drive
             _words[(register + 1, index)] = (ushort)value;
             _wide.Add((register, index));
         }
-
-        public bool Coil(int coil) => _coils.TryGetValue(coil, out var on) && on;
-
-        public void SetCoil(int coil, bool on) => _coils[coil] = on;
     }
 }

@@ -31,14 +31,11 @@ namespace FvcLcpLib.Service
 {
     public class FVC : IFVC
     {
-        private readonly XDocument template300;
-        private readonly XDocument template304;
         private readonly Action<string> log;
 
+        /// <summary>The two templates are not needed while the link is never connected.</summary>
         public FVC(XDocument template300, XDocument template304, Action<string> log)
         {
-            this.template300 = template300;
-            this.template304 = template304;
             this.log = log;
         }
 

@@ -6,9 +6,6 @@ namespace SimpleWifi
 {
     public class Wifi
     {
-        /// <summary>True: this stand-in has no Wi-Fi adapter to drive.</summary>
-        public bool NoWifiAvailable => true;
-
         public List<AccessPoint> GetAccessPoints() => new List<AccessPoint>();
     }
 
@@ -24,10 +21,8 @@ namespace SimpleWifi
     {
         public AuthRequest(AccessPoint accessPoint)
         {
-            AccessPoint = accessPoint;
         }
 
-        public AccessPoint AccessPoint { get; }
         public string Password { get; set; }
     }
 }

@@ -12,9 +12,7 @@ namespace Microsoft.Office.Interop.Word
 {
     public enum WdParagraphAlignment
     {
-        wdAlignParagraphLeft = 0,
-        wdAlignParagraphCenter = 1,
-        wdAlignParagraphRight = 2
+        wdAlignParagraphCenter = 1
     }
 
     public class Application

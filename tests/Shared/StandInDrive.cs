@@ -1,6 +1,6 @@
 // Test support (ours, not the project's): runs the stand-in drive (stubs/Drive/drive.sh) on a fresh
 // socat pseudo-terminal pair in a temp folder for the life of the object. Tests open PortName as the
-// serial port and may read or preset the stand-in's registers directly (Get/Set/Get32/Set32, Coil).
+// serial port and may read or preset the stand-in's registers directly (Get/Set/Get32/Set32).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -37,8 +37,6 @@ namespace TestSupport
         public void Set(int register, ushort value, int index = 0) => Command($"set {register} {value} {index}");
 
         public void Set32(int register, uint value, int index = 0) => Command($"set32 {register} {value} {index}");
-
-        public bool Coil(int coil) => Command($"coil {coil}") == "1";
 
         public void Dispose()
         {

@@ -15,23 +15,7 @@ namespace Libraries.Tests.ConfiguratorTests
         {
             using (var drive = new StandInDrive())
             using (var link = new ModbusRTUCommunication(DeviceType.fvc1, drive.PortName, 9600, Parity.None, 8, StopBits.One, 1, 500))
-            {
-                link.WriteByte((ushort)1009, 0, 200);
-                link.WriteUInt16(1019, 2, 65000);
-                link.WriteInt16(1029, 0, -1234);
-                link.WriteUInt32(1039, 0, 0x41424344);
-                link.WriteInt32(1049, 0, -70000);
-                drive.Set(50199, 0x0607);
-
-                Assert.Equal(200, link.ReadByte(1009, 0));
-                Assert.Equal(65000, link.ReadUInt16(1019, 2));
-                Assert.Equal(0, link.ReadUInt16(1019, 0));
-                Assert.Equal(-1234, link.ReadInt16(1029, 0));
-                Assert.Equal(0x41424344u, link.ReadUInt32(1039, 0));
-                Assert.Equal("ABCD", link.ReadString(1039, 0, 4));
-                Assert.Equal(-70000, link.ReadInt32(1049, 0));
-                Assert.Equal(0x0607, link.ReadStatusWord());
-            }
+                WritesAndReadsBack(drive, link);
         }
 
         [Fact]
@@ -39,23 +23,27 @@ namespace Libraries.Tests.ConfiguratorTests
         {
             using (var drive = new StandInDrive(2))
             using (var link = new FCCommunication(drive.PortName, 9600, Parity.None, 8, StopBits.One, 2))
-            {
-                link.WriteByte((ushort)1009, 0, 200);
-                link.WriteUInt16(1019, 2, 65000);
-                link.WriteInt16(1029, 0, -1234);
-                link.WriteUInt32(1039, 0, 0x41424344);
-                link.WriteInt32(1049, 1, -70000);
-                drive.Set(50199, 0x0607);
+                WritesAndReadsBack(drive, link);
+        }
 
-                Assert.Equal(200, link.ReadByte(1009, 0));
-                Assert.Equal(65000, drive.Get(1019, 2));
-                Assert.Equal(65000, link.ReadUInt16(1019, 2));
-                Assert.Equal(-1234, link.ReadInt16(1029, 0));
-                Assert.Equal(0x41424344u, link.ReadUInt32(1039, 0));
-                Assert.Equal("ABCD", link.ReadString(1039, 0, 4));
-                Assert.Equal(-70000, link.ReadInt32(1049, 1));
-                Assert.Equal(0x0607, link.ReadStatusWord());
-            }
+        private static void WritesAndReadsBack(StandInDrive drive, IFVCSerialCommunication link)
+        {
+            link.WriteByte((ushort)1009, 0, 200);
+            link.WriteUInt16(1019, 2, 65000);
+            link.WriteInt16(1029, 0, -1234);
+            link.WriteUInt32(1039, 0, 0x41424344);
+            link.WriteInt32(1049, 1, -70000);
+            drive.Set(50199, 0x0607);
+
+            Assert.Equal(200, link.ReadByte(1009, 0));
+            Assert.Equal(65000, drive.Get(1019, 2));
+            Assert.Equal(65000, link.ReadUInt16(1019, 2));
+            Assert.Equal(0, link.ReadUInt16(1019, 0));
+            Assert.Equal(-1234, link.ReadInt16(1029, 0));
+            Assert.Equal(0x41424344u, link.ReadUInt32(1039, 0));
+            Assert.Equal("ABCD", link.ReadString(1039, 0, 4));
+            Assert.Equal(-70000, link.ReadInt32(1049, 1));
+            Assert.Equal(0x0607, link.ReadStatusWord());
         }
 
         [Fact]
