@@ -4,7 +4,6 @@ using System.IO;
 using Configurator;
 using System.Xml;
 using modernFVC.Common;
-using modernFVC.UISettings;
 using Xunit;
 
 namespace ModernFVC.Tests
@@ -41,26 +40,6 @@ namespace ModernFVC.Tests
             Assert.Contains("Приборов: 2", text);
             Assert.Contains("сбой", text);
             Assert.Contains(file, CrashLog.UserMessage(file));
-        }
-
-        [Fact]
-        public void SettingsSavedAreLoadedBack()
-        {
-            var path = Path.GetTempFileName();
-            var manager = new SettingsManager(path);
-            manager.Settings.LastProjectPath = "/data/plant.xml";
-            manager.SaveSettings();
-
-            Assert.Equal("/data/plant.xml", new SettingsManager(path).LoadSettings().LastProjectPath);
-        }
-
-        [Fact]
-        public void UnreadableSettingsGiveTheDefaults()
-        {
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, "{ broken");
-
-            Assert.Null(new SettingsManager(path).LoadSettings().LastProjectPath);
         }
     }
 }

@@ -73,7 +73,6 @@ namespace modernFVC
         private void Open_Click(object sender, RoutedEventArgs e)
         {
             var dialog = new OpenFileDialog { Filter = ProjectFilter };
-            SetInitialFolder(dialog);
             if (dialog.ShowDialog(this) == true)
                 OpenProject(dialog.FileName);
         }
@@ -109,7 +108,6 @@ namespace modernFVC
         private void SaveAs_Click(object sender, RoutedEventArgs e)
         {
             var dialog = new SaveFileDialog { Filter = ProjectFilter };
-            SetInitialFolder(dialog);
             if (dialog.ShowDialog(this) == true)
                 SaveProject(dialog.FileName);
         }
@@ -129,14 +127,6 @@ namespace modernFVC
         {
             projectPath = path;
             App.projectFileName = path;
-            App.SettingsManager.Settings.LastProjectPath = path;
-        }
-
-        private void SetInitialFolder(FileDialog dialog)
-        {
-            var last = App.SettingsManager.Settings.LastProjectPath;
-            if (!string.IsNullOrEmpty(last))
-                dialog.InitialDirectory = Path.GetDirectoryName(last);
         }
 
         #endregion
@@ -162,7 +152,7 @@ namespace modernFVC
             };
 #pragma warning restore 618
             device.Name = device.DevicetypeString;
-            device.settings.LoadXml(Template(type));
+            device.settings.LoadXml(Template(device));
             if (!EditDevice(device))
                 return;
             device.InitViews(ViewManager.GetViews(device, new UiThread(Dispatcher)));
@@ -170,13 +160,14 @@ namespace modernFVC
             BuildTree();
         }
 
-        /// <summary>The template of a new device of this type.</summary>
-        private static string Template(DeviceType type)
+        /// <summary>
+        /// The parameter template of a device: by its type, and by version3 for fvc1/fvc3 and for
+        /// older projects without a type.
+        /// </summary>
+        public static string Template(Device device)
         {
-            switch (type)
+            switch (device.DeviceType)
             {
-                case DeviceType.fvc3:
-                    return Properties.Resources.template3;
                 case DeviceType.fvc_m01:
                     return Properties.Resources.template_m01;
                 case DeviceType.fvc3_m01:
@@ -186,7 +177,7 @@ namespace modernFVC
                 case DeviceType.VFD1_m01:
                     return Properties.Resources.templateVfd1_m01;
                 default:
-                    return Properties.Resources.template;
+                    return device.version3 ? Properties.Resources.template3 : Properties.Resources.template;
             }
         }
 
@@ -245,12 +236,9 @@ namespace modernFVC
                         portNode, device.port, device, false, null, false) { IsDevice = true };
                     portNode.Items.Add(deviceNode);
                     if (device.settings != null)
-                        foreach (XmlElement group in device.settings.SelectNodes("root/item"))
-                        {
-                            if (group.GetAttribute("id").Length != 0) continue;
+                        foreach (XmlElement group in XmlConfigHelper.GetAllGroups(device.settings))
                             deviceNode.Items.Add(new Node(group.GetAttribute("name"), deviceNode, device.port, device,
                                 false, NodeToArray(group.SelectNodes("item"))));
-                        }
                     if (device == selected)
                         deviceNode.IsSelected = true;
                 }
@@ -297,7 +285,7 @@ namespace modernFVC
 
         /// <summary>
         /// Shows or hides the groups of "3." parameters of each device, as the parameter page shows
-        /// or hides those parameters.
+        /// or hides those parameters (on TMTSV8 and ToroidaSV8, by the control principle).
         /// </summary>
         public static void ToggleGroupF3Visibility()
         {
@@ -305,12 +293,11 @@ namespace modernFVC
                 return;
             foreach (var group in main.Tree.Items.OfType<Node>().SelectMany(x => x.Visit(y => y.Items.OfType<Node>())))
             {
-                if (group.Group == null || group.Group.Length == 0 || group.Device == null)
+                if (group.Group == null || group.Group.Length == 0 || group.Device == null
+                    || (group.Device.DeviceType != DeviceType.TMTSV8 && group.Device.DeviceType != DeviceType.ToroidaSV8))
                     continue;
                 if (group.Group.All(x => x.GetAttribute("number").StartsWith("3.")))
-                    group.Visibility = IsVectorControl(group.Device) && !IsOnePhase(group.Device)
-                        ? Visibility.Visible
-                        : Visibility.Collapsed;
+                    group.Visibility = IsVectorControl(group.Device) ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -331,22 +318,6 @@ namespace modernFVC
         {
             var mode = device?.settings?.SelectSingleNode("//item[@number='1-01']") as XmlElement;
             return mode == null || DataFeeder.GetItemAttribute(mode, "read") != "0";
-        }
-
-        /// <summary>Single-phase supply: no drive type of this program has one.</summary>
-        public static bool IsOnePhase(Device device)
-        {
-            return false;
-        }
-
-        /// <summary>
-        /// The element of the device document whose attributes <paramref name="tag1"/> and
-        /// <paramref name="tag2"/> equal those of <paramref name="element"/>, or null.
-        /// </summary>
-        public XmlElement GetElementByTags(XmlDocument doc, XmlElement element, string tag1, string tag2)
-        {
-            return doc.SelectNodes("//item").OfType<XmlElement>().FirstOrDefault(x =>
-                x.GetAttribute(tag1) == element.GetAttribute(tag1) && x.GetAttribute(tag2) == element.GetAttribute(tag2));
         }
 
         #endregion

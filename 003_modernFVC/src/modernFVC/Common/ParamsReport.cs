@@ -41,8 +41,7 @@ namespace modernFVC.Common
     {
         public static string FileName(ReportHeader header, string format)
         {
-            var name = $"{header.Model}_{header.Address}_{header.Moment:yyyyMMdd_HHmmss}.{format}";
-            return string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+            return $"{header.Model}_{header.Address}_{header.Moment:yyyyMMdd_HHmmss}.{format}";
         }
 
         public static void WriteCsv(string path, ReportHeader header, List<ReportRow> rows)

@@ -249,27 +249,7 @@ namespace modernFVC.Project
                                 // others. Values read from the loaded settings are copied onto the
                                 // fresh template, which then replaces them.
                                 XmlDocument stationary = new XmlDocument();
-                                switch (device.DeviceType)
-                                {
-                                    case DeviceType.fvc_m01:
-                                        stationary.LoadXml(Resources.template_m01);
-                                        break;
-                                    case DeviceType.fvc3_m01:
-                                        stationary.LoadXml(Resources.template3_m01);
-                                        break;
-                                    case DeviceType.fvc0_m01:
-                                        stationary.LoadXml(Resources.template0_m01);
-                                        break;
-                                    case DeviceType.VFD1_m01:
-                                        stationary.LoadXml(Resources.templateVfd1_m01);
-                                        break;
-                                    default:
-                                        if (device.version3)
-                                            stationary.LoadXml(Resources.template3);
-                                        else
-                                            stationary.LoadXml(Resources.template);
-                                        break;
-                                }
+                                stationary.LoadXml(MainWindow.Template(device));
                                 XmlConfigHelper.CopyReadValues(device.settings, stationary);
                                 device.settings = stationary;
                                 // Must run after the replacement so defaults and pending writes

@@ -1,11 +1,9 @@
 namespace modernFVC.UISettings
 {
     /// <summary>
-    /// What the program remembers between runs.
+    /// What the program remembers between runs; no code reads a setting yet.
     /// </summary>
     public class Settings
     {
-        /// <summary>The project last opened or saved; the file dialogs start beside it.</summary>
-        public string LastProjectPath { get; set; }
     }
 }

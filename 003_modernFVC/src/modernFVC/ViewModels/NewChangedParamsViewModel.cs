@@ -29,7 +29,7 @@ namespace modernFVC.ViewModels
                 if (Equals(_dataList, value))
                     return;
                 _dataList = value;
-                OnPropertyChanged(nameof(DataList));
+                OnPropertyChanged();
             }
         }
         public ListCollectionView Collection
@@ -40,7 +40,7 @@ namespace modernFVC.ViewModels
                 if (Equals(_collection, value))
                     return;
                 _collection = value;
-                OnPropertyChanged(nameof(Collection));
+                OnPropertyChanged();
             }
         }
 
