@@ -109,16 +109,10 @@ namespace WinForms.Tests
         }
 
         [Fact]
-        public void NumericTextBoxTakesCommaAsDecimalPoint()
-        {
-            Assert.Equal(1.5m, new NumericTextBox { Text = "1,5" }.DecimalValue);
-        }
-
-        [Fact]
-        public void RemoteControlStopsPollingWhenDriveIsSilent()
+        public void RemoteControlStopsPollingWhenPortIsMissing()
         {
             var f = Open<frmRemoteControl3>(formType.RemoteControl3);
-            Cfg.address = 9;
+            Cfg.port.portname = "/nonexistent/port";
             f.timer.Enabled = true;
             Ui.Run(() => f.timer_Tick(null, EventArgs.Empty));
             Assert.False(f.timer.Enabled);

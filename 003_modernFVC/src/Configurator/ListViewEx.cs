@@ -26,12 +26,6 @@ namespace Configurator
             if (!DoubleClickActivation) ClickAt(e.Location);
         }
 
-        protected override void OnDoubleClick(EventArgs e)
-        {
-            base.OnDoubleClick(e);
-            if (DoubleClickActivation) ClickAt(PointToClient(Cursor.Position));
-        }
-
         private void ClickAt(Point p)
         {
             var item = GetItemAt(p.X, p.Y) ?? GetItemAt(2, p.Y);
