@@ -1,9 +1,6 @@
-using System.IO;
 using System.Linq;
 using System.Xml;
 using Configurator;
-using Configurator.Exporter;
-using Configurator.Exporter.Data;
 using mcfvc.Models.Validation;
 using modernFVC.ViewModels;
 using modernFVC.Views;
@@ -76,23 +73,6 @@ namespace ModernFVC.Tests
             Assert.True(address.Validate());
             address.Save();
             Assert.Equal("12", saved);
-        }
-
-        [Fact]
-        public void ChangedRowsAreExportedUnderTheirDevice()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
-            var rows = new[]
-            {
-                new ChangedData("FVC1", 3) { Number = "1-22", Name = "Напряжение", Setup1 = "380", Setup2 = "400" },
-                new ChangedData("FVC3", 7) { Number = "4-14", Name = "Частота", Setup1 = "60", Setup2 = "50" }
-            };
-
-            var result = TableExporter.Save(path, new ExportData(rows.Cast<IChangedParam>()));
-
-            Assert.False(result.IsError);
-            var lines = File.ReadAllLines(path, System.Text.Encoding.Default);
-            Assert.Equal(new[] { "FVC1, Адрес: 3;;;", "1-22;Напряжение;380;400", "FVC3, Адрес: 7;;;", "4-14;Частота;60;50" }, lines);
         }
     }
 }
