@@ -9,11 +9,6 @@ namespace modernFVC.Perform
     public class PidNote
     {
         public string Text { get; set; }
-
-        public override string ToString()
-        {
-            return Text;
-        }
     }
 
     /// <summary>
