@@ -429,14 +429,16 @@ namespace modernFVC.Views
         }
 
         /// <summary>
-        /// The number of decimals is the length of 1/mul as text minus one. For mul 0.01, 1/mul is
-        /// "100", so n = 2 and 3.14159 becomes "3.14". For mul 1, n = 0. Midpoints round away from
-        /// zero, so 0.5 with n = 0 gives "1".
+        /// The value is rounded to a whole number of steps (mul) and shown with the step's
+        /// decimals: for mul 0.5, 2.3 becomes "2.5"; for mul 0.01, 3.14159 becomes "3.14". Midpoints
+        /// round away from zero. Without a step (mul 0) the value is kept as it is.
         /// </summary>
         public static string ToStringWithRound(double value, double mul)
         {
-            var n = (1 / mul).ToString().Length - 1;
-            value = Math.Round(value, n, MidpointRounding.AwayFromZero);
+            if (mul <= 0) return value.ToString(CultureInfo.InvariantCulture);
+            var step = mul.ToString("0.##########", CultureInfo.InvariantCulture);
+            var n = step.Contains('.') ? step.Length - step.IndexOf('.') - 1 : 0;
+            value = Math.Round(Math.Round(value / mul, MidpointRounding.AwayFromZero) * mul, n, MidpointRounding.AwayFromZero);
             return value.ToString("F" + n, CultureInfo.InvariantCulture);
         }
 

@@ -439,7 +439,7 @@ namespace modernFVC.Views
         /// </summary>
         void Ok_OnClick(object sender, RoutedEventArgs e)
         {
-            if (Param.IsValid)
+            if (Param.IsValid && SelectedItemValue != null && SelectedItemValue1 != null)
             {
                 // Both attributes are captured before SaveToConfig overwrites one of them, so a failed
                 // device write can put the item back as it was.
