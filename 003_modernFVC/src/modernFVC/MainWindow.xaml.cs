@@ -201,19 +201,6 @@ namespace modernFVC
             new ChangedParamsWindow(App.devices).ShowDialog(this);
         }
 
-        private void RemoveDevice_Click(object sender, RoutedEventArgs e)
-        {
-            var device = SelectedNode?.Device;
-            if (device == null)
-                return;
-            if (MessageWindow.Show("Удалить прибор " + device.Name + "?", "Удаление", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
-                return;
-            ShowDevice(null);
-            device.CloseViews();
-            App.devices.Remove(device);
-            BuildTree();
-        }
-
         #endregion
 
         #region Tree and pages
