@@ -698,17 +698,14 @@ namespace modernFVC.ViewModels
                 {
                     // The reset parameter is set to 1 only for the write and then put back to 0 in
                     // the XML, so later saves do not carry the reset request.
-                    if (!Views.m01.DeviceHelper.CheckAndHandleRunningState(dev, feeder))
-                    {
-                        ResetPlc.Value = 1;
-                        ResetPlc.Serialize("read");
+                    ResetPlc.Value = 1;
+                    ResetPlc.Serialize("read");
 
-                        feeder.WriteXmlData(new[] { ResetPlc.XmlElement }, new CancellationTokenSource().Token, null, true);
-                        ResetPlc.Value = 0;
-                        ResetPlc.Serialize("read");
+                    feeder.WriteXmlData(new[] { ResetPlc.XmlElement }, new CancellationTokenSource().Token, null, true);
+                    ResetPlc.Value = 0;
+                    ResetPlc.Serialize("read");
 
-                        resetStatus = true;
-                    }
+                    resetStatus = true;
                 }
                 catch (Exception ex)
                 {
@@ -804,8 +801,7 @@ namespace modernFVC.ViewModels
                     elements.Add(StopEvent.XmlElement);
 
                     // The reset setting is not included; it is only sent through Reset.
-                    if (!Views.m01.DeviceHelper.CheckAndHandleRunningState(dev, feeder))
-                        feeder.WriteXmlData(elements.ToArray(), progress, setupNumber == SetupN.Setup1, token, null);
+                    feeder.WriteXmlData(elements.ToArray(), progress, setupNumber == SetupN.Setup1, token, null);
                     
                 }
                 catch (Exception ex)
