@@ -736,8 +736,27 @@ namespace modernFVC.ViewModels
             // Without a chosen path nothing is written.
             if (filePath == null) return;
 
+            string file = "";
+            var headers =
+                trands.Select(x => x.Title).ToList();
+
+            file += "Время" + separator;
+            file += string.Join(separator, headers.ToArray());
+
+            // The rows are the sorted union of all timestamps; Distinct keeps the sorted order.
+            var xVals =
+                trands.SelectMany(x => x.DataPoints.Select(y => y.X)).ToList();
+            xVals.Sort();
+            foreach (var xVal in xVals.Distinct())
+            {
+                var items =
+                    trands.Select(x => x.DataPoints.FirstOrDefault(y => y.X == xVal)).Select(x => x.Y);
+                file += "\r\n";
+                file += OxyPlot.Axes.DateTimeAxis.ToDateTime(xVal).ToString("HH:mm:ss") + separator;
+                file += string.Join(separator, items.ToArray());
+            }
             // The file is written as UTF-16 and replaces any existing file at the path.
-            System.IO.File.WriteAllText(filePath, ChartRecord.Text(trands.Select(x => x.Title), trands.Select(x => x.DataPoints), separator), System.Text.Encoding.Unicode);
+            System.IO.File.WriteAllText(filePath, file, System.Text.Encoding.Unicode);
         }
 
         /// <summary>
@@ -894,40 +913,6 @@ namespace modernFVC.ViewModels
             catch (Exception ex)
             {
             }
-        }
-    }
-}
-
-namespace modernFVC.ViewModels
-{
-    /// <summary>
-    /// Текст архива графиков: строка заголовка "Время" и названия линий, затем по строке на каждую
-    /// метку времени (по возрастанию) со значениями линий; у линии без точки в это время — 0.
-    /// </summary>
-    public static class ChartRecord
-    {
-        public static string Text(IEnumerable<string> titles, IEnumerable<IList<DataPoint>> lines, string separator = "\t")
-        {
-            string file = "";
-            var headers =
-                titles.ToList();
-
-            file += "Время" + separator;
-            file += string.Join(separator, headers.ToArray());
-
-            // The rows are the sorted union of all timestamps; Distinct keeps the sorted order.
-            var xVals =
-                lines.SelectMany(x => x.Select(y => y.X)).ToList();
-            xVals.Sort();
-            foreach (var xVal in xVals.Distinct())
-            {
-                var items =
-                    lines.Select(x => x.FirstOrDefault(y => y.X == xVal)).Select(x => x.Y);
-                file += "\r\n";
-                file += OxyPlot.Axes.DateTimeAxis.ToDateTime(xVal).ToString("HH:mm:ss") + separator;
-                file += string.Join(separator, items.ToArray());
-            }
-            return file;
         }
     }
 }
