@@ -40,7 +40,7 @@ namespace modernFVC.ViewModels.VFD1
             {
                 if (Equals(_inputValue, value)) return;
                 _inputValue = value;
-                OnPropertyChanged(nameof(InputValue));
+                OnPropertyChanged();
             }
         }
 
@@ -51,7 +51,7 @@ namespace modernFVC.ViewModels.VFD1
             {
                 if (Equals(_outputValue, value)) return;
                 _outputValue = value;
-                OnPropertyChanged(nameof(OutputValue));
+                OnPropertyChanged();
             }
         }
 
@@ -108,7 +108,7 @@ namespace modernFVC.ViewModels.VFD1
             {
                 if (Equals(_plotRelay, value)) return;
                 _plotRelay = value;
-                OnPropertyChanged(nameof(PlotRelay));
+                OnPropertyChanged();
             }
         }
 

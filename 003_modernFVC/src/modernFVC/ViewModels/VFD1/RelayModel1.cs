@@ -31,7 +31,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (string.Equals(_title, value, System.StringComparison.Ordinal)) 
                     return;
                 _title = value;
-                OnPropertyChanged(nameof(Title));
+                OnPropertyChanged();
             }
         }
         public XmlElement XmlElement
@@ -42,7 +42,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_xmlElement, value)) 
                     return;
                 _xmlElement = value;
-                OnPropertyChanged(nameof(XmlElement));
+                OnPropertyChanged();
             }
         }
 
@@ -57,7 +57,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (_state == value)
                     return;
                 _state = value;
-                OnPropertyChanged(nameof(State));
+                OnPropertyChanged();
             }
         }
 
@@ -69,7 +69,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_items, value)) 
                     return;
                 _items = value;
-                OnPropertyChanged(nameof(Items));
+                OnPropertyChanged();
             }
         }
         
@@ -85,7 +85,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_selectedItem, value))
                     return;
                 _selectedItem = value;
-                OnPropertyChanged(nameof(SelectedItem));
+                OnPropertyChanged();
             }
         }
         
@@ -100,7 +100,7 @@ namespace modernFVC.ViewModels.VFD1
                 if (Equals(_extendedSettings, value)) 
                     return;
                 _extendedSettings = value;
-                OnPropertyChanged(nameof(ExtendedSettings));
+                OnPropertyChanged();
             }
         }
 
