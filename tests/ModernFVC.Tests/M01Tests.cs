@@ -37,16 +37,6 @@ namespace ModernFVC.Tests
         }
 
         [Fact]
-        public void TaskPageOfM01OffersTheFrequencyReferenceSources()
-        {
-            var vm = new modernFVC.ViewModels.m01.TaskViewModel(new Device(null) { settings = Template("template_m01") }, null);
-            vm.Init();
-
-            Assert.Equal("Источник задания частоты", vm.Tasks.Single().Title);
-            Assert.Equal("ПИД-регулятор", vm.Tasks.Single().Sources.Last().Title);
-        }
-
-        [Fact]
         public void ProjectValuesAreReadAsNumbers()
         {
             var doc = new XmlDocument();

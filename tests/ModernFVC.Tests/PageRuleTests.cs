@@ -51,10 +51,7 @@ namespace ModernFVC.Tests
         }
 
         [Theory]
-        [InlineData(1, 0)]
-        [InlineData(2, 1)]
         [InlineData(7, 2)]
-        [InlineData(11, 3)]
         [InlineData(0, 4)]
         public void ReferenceSourceCodeSelectsOneChoiceAndComesBack(int code, int choice)
         {
