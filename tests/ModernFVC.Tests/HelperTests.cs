@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Ports;
+using System.Reflection;
 using Configurator;
+using Configurator.Communications;
 using System.Xml;
 using modernFVC.Common;
+using modernFVC.Views.m01;
+using TestSupport;
 using Xunit;
 
 namespace ModernFVC.Tests
@@ -25,6 +30,34 @@ namespace ModernFVC.Tests
             Assert.False(XmlConfigHelper.GetParam(to, "5-13", 0).HasAttribute("read"));
             Assert.Equal("8", XmlConfigHelper.GetParam(to, "5-13", 1).GetAttribute("read"));
             Assert.Null(XmlConfigHelper.GetParam(to, "9-99", 0));
+        }
+
+        [Fact]
+        public void EachDriveTypeIsRunningByItsOwnStatus()
+        {
+            using (var drive = new StandInDrive())
+            {
+                bool Running(DeviceType type, ushort state, ushort fvcWord)
+                {
+                    drive.Set(0x3000, state);
+                    drive.Set(50199, fvcWord);
+                    using (var link = new ModbusRTUCommunication(type, drive.PortName, 9600, Parity.None, 8, StopBits.One, 1, 500))
+                    {
+                        // DataFeeder.Init shows WPF message boxes, so it cannot run under Mono: the
+                        // link it would open is given to the feeder directly.
+                        var feeder = new DataFeeder();
+                        typeof(DataFeeder).GetField("_comm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(feeder, link);
+                        return DeviceHelper.CheckIfRunning(new Device(null) { DeviceType = type }, feeder);
+                    }
+                }
+
+                Assert.True(Running(DeviceType.fvc3_m01, 0x0001, 0));
+                Assert.False(Running(DeviceType.fvc_m01, 0x0002, 0x0800));
+                Assert.True(Running(DeviceType.VFD1_m01, 2, 0));
+                Assert.False(Running(DeviceType.VFD1_m01, 3, 0x0800));
+                Assert.True(Running(DeviceType.fvc1, 0, 0x0800));
+                Assert.False(Running(DeviceType.fvc3, 0x0001, 0));
+            }
         }
 
         [Fact]

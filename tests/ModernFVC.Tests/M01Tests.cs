@@ -85,6 +85,16 @@ namespace ModernFVC.Tests
         }
 
         [Fact]
+        public void StatusBitsTellTheFaultOfAStoppedOrRunningDrive()
+        {
+            Assert.False(new InverterStatus(0).IsFaulty);
+            var status = new InverterStatus(0x0011);
+            Assert.True(status.IsFaulty);
+            Assert.True(status.IsRunning);
+            Assert.False(status.IsAccelerating);
+        }
+
+        [Fact]
         public void EachM01DriveGetsItsErrorList()
         {
             var single = ErrorMessages.Load(DeviceType.fvc_m01);

@@ -777,16 +777,18 @@ namespace modernFVC.Views.VFD1
                         {
                             ushort statusWord = (ushort)df.ReadUInt16(0x3000, 0);
                             InverterStatus = new InverterStatus(statusWord);
+                            // An M01 drive reports bits here, read by its own decoder (fault = bit 4).
+                            var error = cfg.DeviceType == DeviceType.VFD1_m01 ? InverterStatus.Error : new m01.InverterStatus(statusWord).IsFaulty;
 
                             // The fault details are cleared only when the status word reports no
                             // error. While an error persists, the last decoded ErrorValue is kept.
-                            if (!InverterStatus.Error)
+                            if (!error)
                             {
                                 ErrorValue = null;
                             }
                             // Hidden, not Collapsed, so the error indicator keeps its layout
                             // space.
-                            IsErrorValue = InverterStatus.Error ? Visibility.Visible : Visibility.Hidden;
+                            IsErrorValue = error ? Visibility.Visible : Visibility.Hidden;
 
                             result = true;
                         }
