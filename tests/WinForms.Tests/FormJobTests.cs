@@ -122,6 +122,27 @@ namespace WinForms.Tests
         }
 
         [Fact]
+        public void ChangesEditAfterARowLeftGoesToTheRowShown()
+        {
+            Drive.Set(5099, 0);
+            Drive.Set(5109, 0);
+            Drive.Set(5119, 0);
+            Ui.Click(Open<frmParams>(formType.Params), "readAllToolStripButton");
+            var f = Open<frmChanges>(formType.Changes);
+            SelectNode(f, "5-** Цифровой вход/выход");
+            Drive.Set(5099, 8);
+            Ui.Click(f, "readToolStripButton");
+            var lv = C<ListViewEx>(f, "lvData");
+            Assert.Equal("5-12", lv.Items[1].Text);
+
+            Ui.Call(f, "lvData_SubItemClicked", lv, new SubItemEventArgs(lv.Items[1], 3));
+            C<ComboBox>(f, "cmbValue").SelectedItem = "[37]-Пожарный режим";
+            lv.EndEditing(true);
+            Ui.Click(f, "writeToolStripButton");
+            Assert.Equal(new[] { 0, 37 }, new[] { 5109, 5119 }.Select(r => (int)Drive.Get(r)));
+        }
+
+        [Fact]
         public void WorkReadsAndPollsFromClockButton()
         {
             Drive.Set(16129, 500);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -59,6 +60,8 @@ namespace Configurator
 		private void UpdateList()
 		{
 			lvData.Items.Clear();
+			// Elements whose rows are dropped below leave listElements too, so rows and elements stay in step.
+			listElements = listElements?.Where(item => AreDifferent(item, "read", "default")).ToArray();
 			if( listElements != null )
 				foreach( XmlElement item in listElements ) {
 					if( AreDifferent(item, "read", "default") ) {
