@@ -61,5 +61,22 @@ namespace WinForms.Tests
             Start = new frmStart(ProjectFile);
             Assert.Equal(new[] { 1, 2 }, Program.ports.Single().devices.Select(d => d.address));
         }
+
+        [Fact]
+        public void DeviceAddedOnExistingPortAfterRefusedOkKeepsOnePort()
+        {
+            Ui.Run(() => Start.EditDevice(true), onDialog: f =>
+            {
+                Ui.Get<ComboBox>(f, "portNameComboBox").Text = "/dev/ttyS0";
+                Ui.Get<Button>(f, "btnOK").PerformClick();
+                Ui.Get<ComboBox>(f, "portNameComboBox").SelectedItem = Drive.PortName;
+                Ui.Get<TextBox>(f, "txtAddress").Text = "2";
+                Ui.Get<CheckBox>(f, "chkIgnore").Checked = true;
+                Ui.Get<Button>(f, "btnOK").PerformClick();
+            });
+            Assert.Equal(new[] { "Адрес устройства не задан" }, Ui.Messages);
+            Assert.Single(Ui.Get<TreeView>(Start, "tvProject").Nodes);
+            Assert.Equal(new[] { 1, 2 }, Program.ports.Single().devices.Select(d => d.address));
+        }
     }
 }

@@ -346,8 +346,9 @@ namespace Configurator
         private void fillPort()
         {    // заполнение контролов значениями из Port
             // Cleared first so that an unknown port name leaves port null and OK creates a new
-            // Port.
+            // Port (and sets newPort again).
             port = null;
+            newPort = false;
             foreach (Port item in Program.ports)
             {
                 if (string.Compare(item.portname, portNameComboBox.Text, true) == 0)
