@@ -123,15 +123,17 @@ namespace modernFVC.ViewModels
         protected override bool UpdateTick(CancellationToken token)
         {
             var result = false;
-            // Opened as for readings common to both setups: the poll selects no setup.
-            var feeder = cfg.OpenFeeder(null, true);
+            // Opened as for readings common to both setups: the poll selects no setup. A tick with
+            // user writes opens it for writing, or the writes would go to moved addresses.
+            var writing = !userTasks.IsEmpty || txtChanged;
+            var feeder = cfg.OpenFeeder(null, !writing);
             if (feeder != null)
             {
                 try
                 {
-                    while (userTasks.TryDequeue(out var task))
+                    while (writing && userTasks.TryDequeue(out var task))
                         task(feeder);
-                    if (txtChanged)
+                    if (writing && txtChanged)
                     {
                         txtChanged = false;
                         if (StartTime1 != DataFeeder.GetItemAttribute(listElements[5], "read"))
