@@ -17,6 +17,7 @@ namespace modernFVC.Views
         public PlcView(Configurator.Device dev)
         {
             InitializeComponent();
+            Title = "ПЛК";
 
             // dev.version3 chooses the view model. The list box is handed to it to fill with logic
             // blocks.
