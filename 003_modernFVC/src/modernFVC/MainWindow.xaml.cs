@@ -5,6 +5,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Xml;
 using Configurator;
@@ -281,6 +282,16 @@ namespace modernFVC
         {
             if (e.OriginalSource == Pages && shownDevice != null && Pages.SelectedIndex >= 0)
                 shownDevice.SelectedViewIndex = Pages.SelectedIndex;
+        }
+
+        /// <summary>
+        /// The toolbar is a focus scope of its own: its click does not take the focus from a page's
+        /// text box, whose binding waits for LostFocus. This sends the typed value on before the
+        /// page, hooked after this, reads or writes.
+        /// </summary>
+        private void ReadWrite_Click(object sender, RoutedEventArgs e)
+        {
+            (FocusManager.GetFocusedElement(this) as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
         }
 
         /// <summary>
