@@ -14,6 +14,11 @@ namespace modernFVC.Views
         /// </summary>
         public static bool Send(Device dev, System.Xml.XmlElement item, string setupTag, bool twoSetups, bool linked)
         {
+            // A Wi-Fi drive (isMobile) has no serial link: its edits are sent by the page's Write.
+            if (dev != null && dev.isMobile)
+            {
+                return true;
+            }
             var hasDevice = dev != null && dev.port != null;
             var isOffline = !hasDevice || dev.port.isOffline;
             // When ParamWrite.ShouldWrite declines, nothing is sent and the edit stays in the
