@@ -93,7 +93,7 @@ namespace modernFVC.Project
                         device?.SetAttribute("settings", fileName);
                         dev.projectFileName = filePath;
                         // A device whose settings are null gets the attribute but no file.
-                        dev.settings?.Save(Path.GetDirectoryName(filePath) + "\\" + fileName);
+                        dev.settings?.Save(Path.GetDirectoryName(Path.GetFullPath(filePath)) + "\\" + fileName);
                         device.SetAttribute("address", dev.address.ToString());
                         device.SetAttribute("name", dev.port.portname);
                         device.SetAttribute("baud", dev.port.baud.ToString());
@@ -204,11 +204,13 @@ namespace modernFVC.Project
                             device.ApName = node.GetAttribute("ApName");
                             device.Password = node.GetAttribute("Password");
 #pragma warning disable 618
-                            // A missing or empty DeviceType attribute leaves the device's type as
-                            // constructed.
+                            // A missing or empty DeviceType attribute (older projects) gives fvc3
+                            // when version3, else fvc1, as MainWindow.Template does.
                             var type = node.GetAttribute("DeviceType");
                             if (!string.IsNullOrEmpty(type))
                                 device.DeviceType = type.fromDto();
+                            else
+                                device.DeviceType = device.version3 ? DeviceType.fvc3 : DeviceType.fvc1;
 #pragma warning restore 618
                             UiThread uiThread;
 
