@@ -96,6 +96,12 @@ namespace Configurator {
                     case DeviceType.fvc3_m01:
                     return "ПЧВ3[М01]";
                     
+                    case DeviceType.fvc0_m01:
+                    return "ПЧВ0[М01]";
+                    
+                    case DeviceType.VFD1_m01:
+                    return "VFD1";
+                    
                     default:
                     return "Undefined";
                 } //switch
@@ -342,7 +348,7 @@ namespace Configurator {
 
             // The file is resolved next to the project file. settings is replaced before Load
             // runs, so if loading throws, it holds an empty document and the previous one is gone.
-            settings.Load(Path.GetDirectoryName(projectFileName) + "\\" + file);
+            settings.Load(Path.GetDirectoryName(Path.GetFullPath(projectFileName)) + "\\" + file);
 
 
         }
