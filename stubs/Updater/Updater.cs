@@ -1,6 +1,7 @@
 // Stand-in for the maker's update service (written here, not their code). It reads a version file
-// from a URL or path (<update version="1.2.3.4" file="FVC_setup.exe"/>, file relative to it),
-// compares the version with the running program's, downloads the newer file and reports it.
+// from a URL or path (a relative path is taken from the program's folder; <update version="1.2.3.4"
+// file="FVC_setup.exe"/>, file relative to it), compares the version with the running program's,
+// downloads the newer file and reports it.
 using System;
 using System.IO;
 using System.Net;
@@ -31,7 +32,7 @@ namespace Updater
         /// <param name="silent">true: no report on the console.</param>
         public Updater(string url, Version version, bool silent)
         {
-            this.url = new Uri(new Uri(Environment.CurrentDirectory + Path.DirectorySeparatorChar), url);
+            this.url = new Uri(new Uri(AppDomain.CurrentDomain.BaseDirectory), url);
             this.version = version;
             this.silent = silent;
         }
