@@ -12,7 +12,7 @@ namespace ModernFVC.Tests
 {
     public class M01Tests
     {
-        private static XmlDocument Template(string name)
+        internal static XmlDocument Template(string name)
         {
             var doc = new XmlDocument();
             using (var stream = typeof(ParamLookup).Assembly.GetManifestResourceStream("Templates." + name + ".xml"))

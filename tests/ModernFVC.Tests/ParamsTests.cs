@@ -31,6 +31,22 @@ namespace ModernFVC.Tests
             Assert.False(row.IsDefault);
         }
 
+        [Theory]
+        [InlineData("template")]
+        [InlineData("template3")]
+        public void ReadoutsAreNotListedAsChanged(string name)
+        {
+            var doc = M01Tests.Template(name);
+            var group = doc.SelectNodes("root/item/item[@number='3-41' or starts-with(@number, '16-')]").Cast<XmlElement>().ToArray();
+            foreach (var item in group)
+                item.SetAttribute("read", "50");
+
+            var page = new ChangedParamsViewModel(new Device(null) { settings = doc }, null, group);
+
+            Assert.Equal(12, group.Length);
+            Assert.Equal("3-41", Assert.Single(page.DataList).Number);
+        }
+
         [Fact]
         public void RawValuesAreShownWithTheirText()
         {

@@ -70,7 +70,7 @@ namespace ModernFVC.Tests
             var path = Path.Combine(folder, "plant.xml");
             var devices = new List<Device>
             {
-                NewDevice(DeviceType.fvc1, 1, "<root />"),
+                NewDevice(DeviceType.fvc0_m01, 1, "<root />"),
                 NewDevice(DeviceType.VFD1_m01, 5, "<root />")
             };
             devices[1].port = devices[0].port;
@@ -87,6 +87,30 @@ namespace ModernFVC.Tests
             Assert.Equal("plant_COM3_5.xml", second.GetAttribute("settings"));
             Assert.Equal(path, devices[1].projectFileName);
             Assert.Equal(DeviceType.VFD1_m01, second.GetAttribute("DeviceType").fromDto());
+            Assert.Equal(new[] { "ПЧВ0[М01]", "VFD1" }, new[] { ((XmlElement)ports[0].SelectSingleNode("device[@address='1']")).GetAttribute("type"), second.GetAttribute("type") });
+        }
+
+        [Fact]
+        public void XmlProjectNamedWithoutFolderKeepsSettingsBesideIt()
+        {
+            // FVC.exe project.xml, started in the project's folder.
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            try
+            {
+                Assert.True(new OldProjectLoader(null).Save("plant.xml", new List<Device> { NewDevice(DeviceType.fvc1, 1, "<root><item read='5' /></root>") }));
+                var device = new Device("plant.xml");
+                device.LoadSettings("plant_COM3_1.xml");
+
+                Assert.True(File.Exists(Path.Combine(folder, "plant_COM3_1.xml")));
+                Assert.Equal("5", ((XmlElement)device.settings.SelectSingleNode("root/item")).GetAttribute("read"));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
         }
     }
 }
