@@ -44,11 +44,14 @@ namespace Configurator
             // Each subclass needs a public parameterless constructor. The replacement of the same
             // concrete type takes this window's slot in cfg.forms, keeping type, xml and cfg, so
             // the window can be reopened after this instance closes.
-            cfg.forms[(int)type] = (BaseForm)GetType().GetConstructor(new Type[0]).Invoke(new object[0]);
-            cfg.forms[(int)type].type = type;
-            cfg.forms[(int)type].xml = xml;
-            cfg.forms[(int)type].cfg = cfg;
-            cfg.forms[(int)type].saveOnClose = true;
+            if (cfg != null)
+            {
+                cfg.forms[(int)type] = (BaseForm)GetType().GetConstructor(new Type[0]).Invoke(new object[0]);
+                cfg.forms[(int)type].type = type;
+                cfg.forms[(int)type].xml = xml;
+                cfg.forms[(int)type].cfg = cfg;
+                cfg.forms[(int)type].saveOnClose = true;
+            }
             base.OnClosing(e);
         }
 
