@@ -222,7 +222,7 @@ namespace Configurator
                         {
                             // The index register is set before the read, so the value read is the
                             // one this index selects.
-                            WriteByte(int.Parse(reg), byte.Parse(regidx));
+                            WriteByte(ushort.Parse(reg), byte.Parse(regidx));
                         }
 
                         if (string.Compare(type, "uint8", true) == 0)
@@ -372,7 +372,7 @@ namespace Configurator
                                 // The "reg"/"regidx" pair is written before the value itself, so
                                 // the index register is set before the item's own register is
                                 // written.
-                                WriteByte(int.Parse(reg), byte.Parse(regidx));
+                                WriteByte(ushort.Parse(reg), byte.Parse(regidx));
                             }
 
                             if (string.Compare(type, "uint8", true) == 0)
