@@ -78,5 +78,21 @@ namespace WinForms.Tests
             Assert.Single(Ui.Get<TreeView>(Start, "tvProject").Nodes);
             Assert.Equal(new[] { 1, 2 }, Program.ports.Single().devices.Select(d => d.address));
         }
+
+        [Fact]
+        public void DeviceNotAnsweringLeavesItsPortsLineSettings()
+        {
+            Ui.Run(() => Start.EditDevice(true), DialogResult.OK, f =>
+            {
+                Ui.Get<ComboBox>(f, "portNameComboBox").SelectedItem = Drive.PortName;
+                Ui.Get<TextBox>(f, "txtAddress").Text = "2";
+                Ui.Get<ComboBox>(f, "baudRateComboBox").SelectedItem = "19200";
+                Ui.Get<Button>(f, "btnOK").PerformClick();
+                Ui.Get<Button>(f, "btnCancel").PerformClick();
+            });
+            Assert.Equal(new[] { "Устройство не обнаружено" }, Ui.Messages);
+            Assert.Equal(9600, Cfg.port.baud);
+            Assert.Single(Cfg.port.devices);
+        }
     }
 }

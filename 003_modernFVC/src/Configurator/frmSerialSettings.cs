@@ -210,8 +210,14 @@ namespace Configurator
                     return;
                 }
             }
-            // These values go into the shared Port object before the test below, and they stay
-            // there even when the device does not answer.
+            // These values go into the shared Port object before the test below, and they are
+            // restored when the device does not answer.
+            var oldPortname = port.portname;
+            var oldBaud = port.baud;
+            var oldDatabits = port.databits;
+            var oldParity = port.parity;
+            var oldStopbits = port.stopbits;
+            var oldOffline = port.isOffline;
             port.portname = portNameComboBox.Text;
             port.baud = Convert.ToInt32(baudRateComboBox.Text);
             port.databits = Convert.ToInt32(dataBitsComboBox.Text);
@@ -256,6 +262,15 @@ namespace Configurator
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                  }
                  feeder.Uninit();
+            }
+            if (!isSuccessfull)
+            {
+                port.portname = oldPortname;
+                port.baud = oldBaud;
+                port.databits = oldDatabits;
+                port.parity = oldParity;
+                port.stopbits = oldStopbits;
+                port.isOffline = oldOffline;
             }
             // If Init returns false, no message is shown and the dialog stays open.
             if (isSuccessfull)
