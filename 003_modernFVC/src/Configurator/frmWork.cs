@@ -124,6 +124,10 @@ namespace Configurator
                                                                                      DataFeeder.GetItemAttribute(element,"range"),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"default"))
                     });
+                    if (AreDifferent(element, "read", "default"))
+                    {
+                        item.ForeColor = Color.Green;
+                    }
                     lvData.Items[f] = item;
                     f++;
                 }
