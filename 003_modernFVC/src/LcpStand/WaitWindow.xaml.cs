@@ -53,10 +53,16 @@ namespace LcpStand
             // Cancel stops it once the task ends.
             var tokenSource = new System.Threading.CancellationTokenSource();
             var task = Task.Factory.StartNew(async () => await loop(tokenSource.Token));
-            await action();
-            tokenSource.Cancel();
-            task.Wait();
-            Close();
+            try
+            {
+                await action();
+            }
+            finally
+            {
+                tokenSource.Cancel();
+                task.Wait();
+                Close();
+            }
         }
 
         private async Task loop(System.Threading.CancellationToken token)
