@@ -29,6 +29,8 @@ namespace modernFVC
 
         public static List<Device> devices = new List<Device>();
 
+        [ThreadStatic] private static bool writingJournal;
+
         private static void StartDiagnosticsIfAsked()
         {
             try
@@ -39,6 +41,8 @@ namespace modernFVC
                 string journal = System.IO.Path.Combine(folder, "errors.log");
                 AppDomain.CurrentDomain.FirstChanceException += (sender, e) =>
                 {
+                    if (writingJournal) return;
+                    writingJournal = true;
                     try
                     {
                         var text = new System.Text.StringBuilder();
@@ -49,6 +53,7 @@ namespace modernFVC
                         System.IO.File.AppendAllText(journal, text.ToString(), System.Text.Encoding.UTF8);
                     }
                     catch { }
+                    finally { writingJournal = false; }
                 };
             }
             catch { }
