@@ -77,7 +77,7 @@ namespace modernFVC.Common
                 try
                 {
                     // The write is refused while the drive runs. If the check itself throws, the
-                    // exception is ignored and the write goes ahead.
+                    // error is shown and the write is refused.
                     if (DeviceHelper.CheckIfRunning(dev, feeder))
                     {
                         MessageWindow.Show("Привод работает. Запись невозможна.", "Ошибка", MessageBoxButton.OK,
@@ -88,6 +88,9 @@ namespace modernFVC.Common
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    feeder.Uninit();
+                    return;
                 }
 
                 // The feeder is released here on every path that continues past the check.
