@@ -65,9 +65,10 @@ namespace modernFVC.Common
             }
 
 
+            var token = tokenSource.Token;
             loopTask = Task.Run(async () =>
             {
-                while (!tokenSource.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     IsUpdating = true;
                     RunnedTask = updateFunc();
@@ -75,7 +76,7 @@ namespace modernFVC.Common
                     // 200 ms update, runs start about 700 ms apart.
                     RunnedTask.Wait();
                     IsUpdating = false;
-                    await Task.Delay(interval, tokenSource.Token);
+                    await Task.Delay(interval, token);
                 }
             }, tokenSource.Token);
         }
