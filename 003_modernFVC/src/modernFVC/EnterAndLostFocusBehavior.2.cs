@@ -35,6 +35,7 @@ namespace modernFVC
             base.OnAttached();
             AssociatedObject.KeyDown += OnKeyDown;
             AssociatedObject.LostFocus += OnLostFocus;
+            AssociatedObject.GotKeyboardFocus += OnGotKeyboardFocus;
         }
 
         protected override void OnDetaching()
@@ -42,6 +43,13 @@ namespace modernFVC
             base.OnDetaching();
             AssociatedObject.KeyDown -= OnKeyDown;
             AssociatedObject.LostFocus -= OnLostFocus;
+            AssociatedObject.GotKeyboardFocus -= OnGotKeyboardFocus;
+        }
+
+        private void OnGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            // A new edit starts when keyboard focus returns.
+            _isEnterPressed = false;
         }
 
         /// <summary>
