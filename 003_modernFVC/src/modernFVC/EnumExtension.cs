@@ -14,7 +14,7 @@ namespace modernFVC
             // same children each time.
             return source.SelectMany((T x) => recursion.Invoke(x) != null && recursion.Invoke(x).Any()
                     ? Flatten(recursion.Invoke(x), recursion)
-                    : default)
+                    : new[] { x })
                 .Where((T x) => x != null);
         }
 
