@@ -191,6 +191,8 @@ namespace modernFVC
 				if (_df != null)
 				{
 					var action = new DelayAction();
+					try
+					{
 					if (_isRead)
 					{
 						// These Progress objects are created on a thread-pool thread, so their
@@ -228,7 +230,11 @@ namespace modernFVC
 							_token);
 					}
 
-					_df.Uninit();
+					}
+					finally
+					{
+						_df.Uninit();
+					}
 
 				}
 			}
