@@ -13,8 +13,8 @@ namespace modernFVC
 		);
 
 		/// <summary>
-		/// Cached copy of ColorOff. Only the change callback writes it, and the background choice
-		/// reads it.
+		/// Cached copy of ColorOff. Only the change callback writes it; the background choice reads
+		/// the property, which also holds the default.
 		/// </summary>
 		private Brush _colorOff;
 		public Brush ColorOff {
@@ -73,7 +73,7 @@ namespace modernFVC
 		private static void StatePropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs args)
 		{
 			var relay = (RoundRelay)depObj;
-			relay.Border.Background = (bool)args.NewValue ? relay._colorOn : relay._colorOff;
+			relay.Border.Background = (bool)args.NewValue ? relay.ColorOn : relay.ColorOff;
 		}
 
 
@@ -117,7 +117,7 @@ namespace modernFVC
 		/// </summary>
 		void RoundRelay_Loaded(object sender, RoutedEventArgs e)
 		{
-			var background = State ? _colorOn : _colorOff;
+			var background = State ? ColorOn : ColorOff;
 			Border.Background = background;
 		}
 	}
