@@ -831,9 +831,10 @@ namespace modernFVC.ViewModels
                 try
                 {
                     // If the running-state check reports true, nothing is written and polling
-                    // resumes. In that case the feeder is not released.
+                    // resumes. In that case the feeder is released first.
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -869,6 +870,7 @@ namespace modernFVC.ViewModels
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
