@@ -187,11 +187,14 @@ namespace modernFVC.ViewModels
                         int.TryParse(Relays[i].XmlElement.GetAttribute(listToWrite), out var realValue);
                         Relays[i].SelectedItem = Relays[i].Items.FirstOrDefault(x => x.Value == realValue);
                     }
-                    PlotRelay.ExtendedSettings.Frequency1 = df.ReadUInt16(5549, 0);
-                    PlotRelay.ExtendedSettings.Frequency2 = df.ReadUInt16(5559, 0);
-                    // The device stores the setpoint in thousandths: a raw 1500 becomes 1.5.
-                    PlotRelay.ExtendedSettings.Setup1 = df.ReadInt32(5569, 0) * 0.001;
-                    PlotRelay.ExtendedSettings.Setup2 = df.ReadInt32(5579, 0) * 0.001;
+                    if (PlotRelay?.ExtendedSettings != null)
+                    {
+                        PlotRelay.ExtendedSettings.Frequency1 = df.ReadUInt16(5549, 0);
+                        PlotRelay.ExtendedSettings.Frequency2 = df.ReadUInt16(5559, 0);
+                        // The device stores the setpoint in thousandths: a raw 1500 becomes 1.5.
+                        PlotRelay.ExtendedSettings.Setup1 = df.ReadInt32(5569, 0) * 0.001;
+                        PlotRelay.ExtendedSettings.Setup2 = df.ReadInt32(5579, 0) * 0.001;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -210,7 +213,7 @@ namespace modernFVC.ViewModels
             if (SetupNumber == SetupN.None) return;
 
             var result = cfg.OpenFeeder(null);
-            if (result.IsError) return;
+            if (result.IsError) { UpdaterStart(UpdateTime); return; }
             var df = result.Data;
             if(df != null)
             {
@@ -253,7 +256,7 @@ namespace modernFVC.ViewModels
             SetupNumber = setupNumber;
             if (SetupNumber == SetupN.None) return;
             var result = cfg.OpenFeeder(null);
-            if (result.IsError) return;
+            if (result.IsError) { UpdaterStart(UpdateTime); return; }
             var df = result.Data;
             if(df != null)
             {
