@@ -669,6 +669,8 @@ namespace modernFVC.ViewModels
                 {
                     blocks[i].Event.Value = block.Event.Value;
                     blocks[i].Action.Value = block.Action.Value;
+                    block.Event.Value = 0;
+                    block.Action.Value = 0;
                 }
             }
 
