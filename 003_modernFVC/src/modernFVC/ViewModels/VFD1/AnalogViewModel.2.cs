@@ -238,6 +238,7 @@ namespace modernFVC.ViewModels.VFD1
                     // and nothing is sent.
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -286,6 +287,7 @@ namespace modernFVC.ViewModels.VFD1
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -491,6 +493,7 @@ namespace modernFVC.ViewModels.VFD1
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -501,11 +504,12 @@ namespace modernFVC.ViewModels.VFD1
                     // XML values would be sent.
                     AI1Line.Serialize();
                     AI2Line.Serialize();
-                    AI1InputValue.Serialize("read");
-                    AI2InputValue.Serialize("read");
+                    string method = setupNumber == SetupN.Main ? "read" : "read1";
+                    AI1InputValue.Serialize(method);
+                    AI2InputValue.Serialize(method);
 
-                    AO1ParamSelector.Serialize("read");
-                    AO2ParamSelector.Serialize("read");
+                    AO1ParamSelector.Serialize(method);
+                    AO2ParamSelector.Serialize(method);
 
                     list.AddRange(AI1Line.GetAllXmlElements());
                     list.AddRange(AI2Line.GetAllXmlElements());
