@@ -334,6 +334,7 @@ namespace modernFVC.ViewModels.VFD1
                     // end.
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
                     {
+                        df.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -371,6 +372,7 @@ namespace modernFVC.ViewModels.VFD1
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
                     {
+                        df.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
