@@ -341,7 +341,7 @@ namespace modernFVC.ViewModels.VFD1
     /// </summary>
     protected virtual ICommand InitStopCommand()
     {
-      return (ICommand) new ActionCommand((Action<object>) (async (v =>
+      return (ICommand) new ActionCommand((Action<object>) (v =>
       {
         this.UpdaterStop();
         Result<DataFeeder> result = cfg.OpenFeeder((DataFeeder) null, false, false);
@@ -361,7 +361,7 @@ namespace modernFVC.ViewModels.VFD1
           data.Uninit();
         }
         this.UpdaterStart(this.UpdateTime);
-      })), true);
+      }), true);
     }
 
     private ComboModel InitCombo(string paramNumber)
@@ -655,10 +655,11 @@ namespace modernFVC.ViewModels.VFD1
         try
         {
           // When the running-state check returns true, nothing is written and polling restarts.
-          // The early return still passes through the Uninit call after the try block only if it
-          // is reached. Here it is not, because return leaves the method from inside the try.
+          // The link is released before the early return, because return leaves the method from
+          // inside the try and skips the Uninit call after it.
           if (DeviceHelper.CheckAndHandleRunningState(this.cfg, data))
           {
+            data.Uninit();
             this.UpdaterStart(this.UpdateTime);
             return;
           }
@@ -736,6 +737,7 @@ namespace modernFVC.ViewModels.VFD1
         {
           if (DeviceHelper.CheckAndHandleRunningState(this.cfg, data))
           {
+            data.Uninit();
             this.UpdaterStart(this.UpdateTime);
             return;
           }
@@ -830,6 +832,7 @@ namespace modernFVC.ViewModels.VFD1
         {
           if (DeviceHelper.CheckAndHandleRunningState(this.cfg, data))
           {
+            data.Uninit();
             this.UpdaterStart(this.UpdateTime);
             return;
           }
