@@ -270,7 +270,7 @@ namespace modernFVC.ViewModels.m01
 						relay2.SelectedItem = relay2.Items.FirstOrDefault((ItemValue x) => x.Value == result2);
 					}
 					// The freshly read XML values are copied into the characteristic properties.
-					PlotRelay?.ExtendedSettings?.Serialize();
+					PlotRelay?.ExtendedSettings?.Deserialize();
 				}
 				catch (Exception ex)
 				{
@@ -302,6 +302,7 @@ namespace modernFVC.ViewModels.m01
 					// When this check returns true, nothing is written and polling resumes.
 					if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
 					{
+						df.Uninit();
 						UpdaterStart(UpdateTime);
 						return;
 					}
@@ -368,6 +369,7 @@ namespace modernFVC.ViewModels.m01
 				{
 					if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
 					{
+						df.Uninit();
 						UpdaterStart(UpdateTime);
 						return;
 					}
@@ -406,6 +408,7 @@ namespace modernFVC.ViewModels.m01
 				{
 					if (DeviceHelper.CheckAndHandleRunningState(cfg, df))
 					{
+						df.Uninit();
 						UpdaterStart(UpdateTime);
 						return;
 					}
