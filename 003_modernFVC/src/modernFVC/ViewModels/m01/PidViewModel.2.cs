@@ -632,6 +632,7 @@ namespace modernFVC.ViewModels.m01
                     // the end of the method.
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -701,6 +702,7 @@ namespace modernFVC.ViewModels.m01
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
@@ -749,6 +751,7 @@ namespace modernFVC.ViewModels.m01
                 {
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
+                        feeder.Uninit();
                         UpdaterStart(UpdateTime);
                         return;
                     }
