@@ -681,7 +681,8 @@ namespace modernFVC.ViewModels.m01
         {
             // Returns -1 while the project has no value for the address. Callers cast it to int,
             // so PidAdvice receives -1 as the "no data" marker for modes and sources.
-            return ParamLookup.ProjectNumber(ParamLookup.ByAddress(cfg.settings, address), "read").GetValueOrDefault(-1d);
+            string setupRead = (SetupNumber == SetupN.Setup1) ? "read" : "read1";
+            return ParamLookup.ProjectNumber(ParamLookup.ByAddress(cfg.settings, address), setupRead).GetValueOrDefault(-1d);
         }
 
         /// <summary>Пересчитать сообщения и состояние элементов управления под блоком настроек PID</summary>
@@ -873,7 +874,7 @@ namespace modernFVC.ViewModels.m01
                             int raw = (int)feeder.ReadUInt16((ushort)address);
                             // The raw register value goes through the item's "mul" attribute
                             // before it is stored. ParameterValue later reads it back as a number
-                            // from the "read" tag.
+                            // from the tag of the current settings set.
                             itemXml.SetAttribute(setupRead, PidAdvice.ProjectReading(raw, itemXml.GetAttribute("mul")));
                         }
                         catch (Exception)
