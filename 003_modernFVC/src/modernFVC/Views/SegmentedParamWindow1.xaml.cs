@@ -588,8 +588,9 @@ namespace modernFVC.Views
 		{
 			// Both attributes are captured before SaveToConfig overwrites one of them, so a failed
 			// device write can restore them. The table refresh and close run whether or not the
-			// write succeeds. While Param is invalid, OK does nothing and the window stays open.
-			if (Param.IsValid)
+			// write succeeds. While Param is invalid or a code has no selection, OK does nothing
+			// and the window stays open.
+			if (Param.IsValid && SelectedItemValue != null && SelectedItemValue1 != null)
 			{
 				string attribVal = item.GetAttribute("read");
 				string attribVal1 = item.GetAttribute("read1");
