@@ -383,42 +383,42 @@ namespace modernFVC.Views.VFD1
             // 0x2000.
             Command1 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0001));
+                EnqueueTask(() => WriteCommandWord(0x0001));
             }, true);
 
             Command2 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0002));
+                EnqueueTask(() => WriteCommandWord(0x0002));
             }, true);
 
             Command3 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0003));
+                EnqueueTask(() => WriteCommandWord(0x0003));
             }, true);
 
             Command4 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0004));
+                EnqueueTask(() => WriteCommandWord(0x0004));
             }, true);
 
             Command5 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0005));
+                EnqueueTask(() => WriteCommandWord(0x0005));
             }, true);
 
             Command6 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0006));
+                EnqueueTask(() => WriteCommandWord(0x0006));
             }, true);
 
             Command7 = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(() => WriteCommandWord(0x0007));
+                EnqueueTask(() => WriteCommandWord(0x0007));
             }, true);
 
             MouseUpCommnad = new ActionCommand(o =>
             {
-                UserTasks.Enqueue(tbRc_MouseUp);
+                EnqueueTask(tbRc_MouseUp);
             }, true);
 
             ShowErrorInfo = new ActionCommand(obj =>
@@ -460,7 +460,7 @@ namespace modernFVC.Views.VFD1
             // only that item. Returning false leaves the selection itself to the next poll.
             StartSignalSources.AddRange(FrequencySource.ParseList(item, source =>
             {
-                UserTasks.Enqueue(() =>
+                EnqueueTask(() =>
                 {
                     var element = listElements[0];
                     DataFeeder.SetItemAttribute(element, "read", source.RawValue.ToString());
@@ -473,7 +473,7 @@ namespace modernFVC.Views.VFD1
             // The channel X reference source works the same way through item 1 (0.03).
             ChannelXFrequencyReferenceSources.AddRange(FrequencySource.ParseList(item, source =>
             {
-                UserTasks.Enqueue(() =>
+                EnqueueTask(() =>
                 {
                     var element = listElements[1];
                     DataFeeder.SetItemAttribute(element, "read", source.RawValue.ToString());
@@ -487,7 +487,7 @@ namespace modernFVC.Views.VFD1
             // (0.07).
             FrequencySources.AddRange(FrequencySource.ParseSeqList(item, source =>
             {
-                UserTasks.Enqueue(() =>
+                EnqueueTask(() =>
                 {
                     var element = listElements[9];
                     DataFeeder.SetItemAttribute(element, "read", source.RawValue.ToString());
@@ -511,8 +511,8 @@ namespace modernFVC.Views.VFD1
             {
                 // Each time the screen is shown again, the slider and the acceleration and
                 // deceleration times are read again, so changes made elsewhere appear.
-                UserTasks.Enqueue(ReadSlider);
-                UserTasks.Enqueue(ReadSpeedSettings);
+                EnqueueTask(ReadSlider);
+                EnqueueTask(ReadSpeedSettings);
             }
         }
 
@@ -522,10 +522,26 @@ namespace modernFVC.Views.VFD1
         /// </summary>
         private void RunQueue(CancellationToken token)
         {
-            while (UserTasks.Count != 0)
+            while (true)
             {
-                UserTasks.Dequeue().Invoke();
+                Action next;
+                lock (UserTasks)
+                {
+                    if (UserTasks.Count == 0) break;
+                    next = UserTasks.Dequeue();
+                }
+                next.Invoke();
             }
+        }
+
+        private void EnqueueTask(Action action)
+        {
+            lock (UserTasks) UserTasks.Enqueue(action);
+        }
+
+        private bool HasPendingTasks()
+        {
+            lock (UserTasks) return UserTasks.Count != 0;
         }
 
         public XmlElement FindFInput1Item(XmlDocument remoteControlItem, string number)
@@ -578,7 +594,7 @@ namespace modernFVC.Views.VFD1
             if (sliderValueChanged)
             {
                 sliderValueChanged = false;
-                UserTasks.Enqueue(tbRc_MouseUp);
+                EnqueueTask(tbRc_MouseUp);
             }
 
             var success = update2(txtChanged, token);
@@ -684,27 +700,27 @@ namespace modernFVC.Views.VFD1
                                     // Selections are synced only when no user action is queued.
                                     // FirstOrDefault returns null when the device value matches no
                                     // list entry.
-                                    if (!UserTasks.Any())
+                                    if (!HasPendingTasks())
                                     {
-                                        FrequencySources.FirstOrDefault(x => x.RawValue == index).IsSelected = true;
+                                        if (FrequencySources.FirstOrDefault(x => x.RawValue == index) is FrequencySource match) match.IsSelected = true;
                                     }
                                 }
                                 break;
                             case 0:
                                 {
                                     var index = Convert.ToUInt16(DataFeeder.GetItemAttribute(element, "read"));
-                                    if (!UserTasks.Any())
+                                    if (!HasPendingTasks())
                                     {
-                                        StartSignalSources.FirstOrDefault(x => x.RawValue == index).IsSelected = true;
+                                        if (StartSignalSources.FirstOrDefault(x => x.RawValue == index) is FrequencySource match) match.IsSelected = true;
                                     }
                                 }
                                 break;
                             case 1:
                                 {
                                     var index = Convert.ToUInt16(DataFeeder.GetItemAttribute(element, "read"));
-                                    if (!UserTasks.Any())
+                                    if (!HasPendingTasks())
                                     {
-                                        ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == index).IsSelected = true;
+                                        if (ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == index) is FrequencySource match) match.IsSelected = true;
                                     }
                                 }
                                 break;
@@ -840,7 +856,7 @@ namespace modernFVC.Views.VFD1
                 !double.TryParse(stopTime, NumberStyles.Float, currentCulture, out double secondValue))
                 return;
 
-            UserTasks.Enqueue(() =>
+            EnqueueTask(() =>
             {
                 try
                 {
