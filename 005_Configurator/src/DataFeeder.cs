@@ -253,8 +253,8 @@ namespace Configurator
                 foreach (XmlElement elem in list)
                 {
                     token.ThrowIfCancellationRequested();
-                    // The loop does not stop after a success, so each item is read Retries times
-                    // and progress counts every successful attempt.
+                    // The loop stops after the first successful attempt, so progress counts each
+                    // item once.
                     for (int n = 0; n < Retries; n++)
                     {
                         try
@@ -281,7 +281,7 @@ namespace Configurator
                             if (!String.IsNullOrEmpty(regAddres) && !String.IsNullOrEmpty(byteValue))
                             {
                                 var reg = byte.Parse(byteValue);
-                                WriteByte(int.Parse(regAddres), byte.Parse(byteValue));
+                                WriteByte(Convert.ToUInt16(regAddres), byte.Parse(byteValue));
                             }
                             // An unknown type stores nothing, and the scaling below then parses
                             // whatever value the attribute already held.
@@ -322,6 +322,15 @@ namespace Configurator
                             {
                                 progress.Report(++i);
                             }
+                            break;
+                        }
+                        catch (RegisterWritingException)
+                        {
+                            if (n == Retries - 1)
+                            {
+                                throw;
+                            }
+                            Thread.Sleep(WaitToRetry);
                         }
                         catch (RegisterReadingException ex)
                         {
@@ -431,6 +440,7 @@ namespace Configurator
                     // Reset per item; set when a nonzero register index was written, so register 8
                     // is cleared after the attempt.
                     bool bDisableEEPROM = false;
+                    bool bDone = false;
                     token.ThrowIfCancellationRequested();
                     for (int n = 0; n < Retries; n++)
                     {
@@ -474,7 +484,7 @@ namespace Configurator
                                 if (!String.IsNullOrEmpty(regAddres) && !String.IsNullOrEmpty(byteValue))
                                 {
                                     bDisableEEPROM = byte.Parse(byteValue) != 0;
-                                    WriteByte(int.Parse(regAddres), byte.Parse(byteValue));
+                                    WriteByte(Convert.ToUInt16(regAddres), byte.Parse(byteValue));
                                 }
                                 if (String.Compare(type, "uint8", true) == 0)
                                 {
@@ -502,6 +512,7 @@ namespace Configurator
                             {
                                 progress.Report(++i);
                             }
+                            bDone = true;
                         }
                         catch (RegisterWritingException ex)
                         {
@@ -527,6 +538,10 @@ namespace Configurator
                                 exceptionsList.Add(ex);
                                 Thread.Sleep(WaitToRetry);
                             }
+                        }
+                        if (bDone)
+                        {
+                            break;
                         }
                     }
                 }
