@@ -32,6 +32,7 @@ namespace modernFVC
             base.OnAttached();
             this.AssociatedObject.KeyDown += OnKeyDown;
             this.AssociatedObject.LostFocus += OnLostFocus;
+            this.AssociatedObject.GotKeyboardFocus += OnGotKeyboardFocus;
         }
 
 
@@ -40,9 +41,17 @@ namespace modernFVC
             base.OnDetaching();
             this.AssociatedObject.KeyDown -= OnKeyDown;
             this.AssociatedObject.LostFocus -= OnLostFocus;
+            this.AssociatedObject.GotKeyboardFocus -= OnGotKeyboardFocus;
         }
 
         private bool _isEnterPressed = false;
+
+        private void OnGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            // Keyboard.ClearFocus after Enter keeps logical focus, so no LostFocus resets the flag;
+            // a new edit starts when keyboard focus returns.
+            _isEnterPressed = false;
+        }
 
         private void OnKeyDown(object sender, KeyEventArgs e)
         {
