@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
@@ -309,7 +310,7 @@ namespace modernFVC.Views.VFD1
 
         public List<FrequencySource> ChannelXFrequencyReferenceSources { get; } = new List<FrequencySource>();
         bool _selectionFromDevice;
-        private Queue<Action> UserTasks = new Queue<Action>();
+        private ConcurrentQueue<Action> UserTasks = new ConcurrentQueue<Action>();
         private FrequencySource _selectedFrequencySource;
         private FrequencySource _selectedStartSignalSource;
         private FrequencySource _selectedChannelXSource;
@@ -550,9 +551,9 @@ namespace modernFVC.Views.VFD1
         private void RunQueue(CancellationToken token)
         {
             // Tasks queued while draining are run in the same pass.
-            while (UserTasks.Count > 0)
+            while (UserTasks.TryDequeue(out var task))
             {
-                UserTasks.Dequeue()();
+                task();
             }
         }
 
