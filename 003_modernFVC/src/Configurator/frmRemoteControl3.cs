@@ -141,26 +141,26 @@ namespace Configurator
 		/// </summary>
 		private void FillParams()
 		{
-			XmlElement xmlElement = (XmlElement)cfg.settings.SelectSingleNode("//item[@id='remotecontrol']");
-			if (xmlElement != null)
+			XmlElement remoteControl = (XmlElement)cfg.settings.SelectSingleNode("//item[@id='remotecontrol']");
+			if (remoteControl != null)
 			{
-				XmlNodeList xmlNodeList = xmlElement.SelectNodes("item");
-				List<XmlElement> list = new List<XmlElement>();
-				if (xmlNodeList.Count != 0)
+				XmlNodeList items = remoteControl.SelectNodes("item");
+				List<XmlElement> elements = new List<XmlElement>();
+				if (items.Count != 0)
 				{
-					foreach (XmlElement xmlElement2 in xmlNodeList)
+					foreach (XmlElement item in items)
 					{
-						string[] array = new string[6];
-						array[0] = DataFeeder.GetItemAttribute(xmlElement2, "number");
-						array[1] = DataFeeder.GetItemAttribute(xmlElement2, "name");
-						array[2] = DataFeeder.GetItemAttribute(xmlElement2, "read");
-						array[3] = DataFeeder.GetItemAttribute(xmlElement2, "write");
-						array[4] = DataFeeder.GetItemAttribute(xmlElement2, "range");
-						array[5] = DataFeeder.GetItemAttribute(xmlElement2, "default");
-						list.Add(xmlElement2);
+						string[] attributes = new string[6];
+						attributes[0] = DataFeeder.GetItemAttribute(item, "number");
+						attributes[1] = DataFeeder.GetItemAttribute(item, "name");
+						attributes[2] = DataFeeder.GetItemAttribute(item, "read");
+						attributes[3] = DataFeeder.GetItemAttribute(item, "write");
+						attributes[4] = DataFeeder.GetItemAttribute(item, "range");
+						attributes[5] = DataFeeder.GetItemAttribute(item, "default");
+						elements.Add(item);
 					}
 				}
-				this.listElements = list.ToArray();
+				this.listElements = elements.ToArray();
 			}
 		}
 
@@ -180,7 +180,7 @@ namespace Configurator
 		/// </summary>
 		private void btnRcStart_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -188,7 +188,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1148);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -196,7 +196,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -204,7 +204,7 @@ namespace Configurator
 
 		private void btnRcReverse_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -212,7 +212,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 33916);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -220,7 +220,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -228,7 +228,7 @@ namespace Configurator
 
 		private void btnRcPostV_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -236,7 +236,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1404);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -244,7 +244,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -252,7 +252,7 @@ namespace Configurator
 
 		private void btnRcDef1_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -260,7 +260,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1149);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -268,7 +268,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -276,7 +276,7 @@ namespace Configurator
 
 		private void btnRcDef2_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -284,7 +284,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1150);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -292,7 +292,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -300,7 +300,7 @@ namespace Configurator
 
 		private void btnRcDef3_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -308,7 +308,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1151);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -316,7 +316,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -324,7 +324,7 @@ namespace Configurator
 
 		private void btnRcFastStop_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -332,7 +332,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1132);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -340,7 +340,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -348,7 +348,7 @@ namespace Configurator
 
 		private void btnRcStop_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -356,7 +356,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(49999, 1140);
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -364,7 +364,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -377,7 +377,7 @@ namespace Configurator
 		/// </summary>
 		private void tbRc_MouseUp(object sender, MouseEventArgs e)
 		{
-			bool flag = false;
+			bool written = false;
 			this.timer.Enabled = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
@@ -385,7 +385,7 @@ namespace Configurator
 				try
 				{
 					dataFeeder.WriteUInt16(50009, Convert.ToUInt16(this.tbRc.Value));
-					flag = true;
+					written = true;
 				}
 				catch (Exception ex)
 				{
@@ -393,7 +393,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			if (flag)
+			if (written)
 			{
 				this.timer.Enabled = true;
 			}
@@ -406,7 +406,7 @@ namespace Configurator
 		/// </summary>
 		private bool update(bool fullUpdate)
 		{
-			bool flag = true;
+			bool failed = true;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
 			{
@@ -436,33 +436,33 @@ namespace Configurator
 				// Positions are fixed by the order of the items in the settings file: 0 to 4 are
 				// read-only readings, 5 and 6 are the ramp times and 7 is the reference source.
 				// Items past 7 are ignored.
-				for (int num = 0; num < this.listElements.Length; num++)
+				for (int index = 0; index < this.listElements.Length; index++)
 				{
-					XmlElement xmlElement = this.listElements[num];
-					switch (num)
+					XmlElement element = this.listElements[index];
+					switch (index)
 					{
 					case 0:
-						this.txtFrequency.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtFrequency.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 1:
-						this.txtCurrent.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtCurrent.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 2:
-						this.txtVoltage.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtVoltage.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 3:
-						this.txtFrequency2.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtFrequency2.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 4:
-						this.txtPower.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtPower.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					// Assigning a different text raises TextChanged, which sets txtChanged, so the
 					// next poll writes the value just read back to the device.
 					case 5:
-						this.txtStartTime1.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtStartTime1.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 6:
-						this.txtStopTime1.Text = DataFeeder.GetItemAttribute(xmlElement, "read");
+						this.txtStopTime1.Text = DataFeeder.GetItemAttribute(element, "read");
 						continue;
 					case 7:
 						break;
@@ -472,7 +472,7 @@ namespace Configurator
 					// A code not listed here leaves the radio buttons as they were. A non-numeric
 					// value makes Convert.ToInt16 throw outside any try here, so the exception
 					// leaves update.
-					switch (Convert.ToInt16(DataFeeder.GetItemAttribute(xmlElement, "read")))
+					switch (Convert.ToInt16(DataFeeder.GetItemAttribute(element, "read")))
 					{
 					case 0:
 						this.rbNone.Checked = true;
@@ -500,20 +500,20 @@ namespace Configurator
 				{
 					// Each checkbox mirrors one bit of the status word; bits 4 to 6 and 12 are not
 					// shown. For example, 0x0803 checks chkRc0, chkRc1 and chkRc11.
-					ushort num2 = dataFeeder.ReadUInt16(50199);
-					this.chkRc0.Checked = Convert.ToBoolean((int)(num2 & 1));
-					this.chkRc1.Checked = Convert.ToBoolean((int)(num2 >> 1 & 1));
-					this.chkRc2.Checked = Convert.ToBoolean((int)(num2 >> 2 & 1));
-					this.chkRc3.Checked = Convert.ToBoolean((int)(num2 >> 3 & 1));
-					this.chkRc7.Checked = Convert.ToBoolean((int)(num2 >> 7 & 1));
-					this.chkRc8.Checked = Convert.ToBoolean((int)(num2 >> 8 & 1));
-					this.chkRc9.Checked = Convert.ToBoolean((int)(num2 >> 9 & 1));
-					this.chkRc10.Checked = Convert.ToBoolean((int)(num2 >> 10 & 1));
-					this.chkRc11.Checked = Convert.ToBoolean((int)(num2 >> 11 & 1));
-					this.chkRc13.Checked = Convert.ToBoolean((int)(num2 >> 13 & 1));
-					this.chkRc14.Checked = Convert.ToBoolean((int)(num2 >> 14 & 1));
-					this.chkRc15.Checked = Convert.ToBoolean((int)(num2 >> 15 & 1));
-					flag = false;
+					ushort status = dataFeeder.ReadUInt16(50199);
+					this.chkRc0.Checked = Convert.ToBoolean((int)(status & 1));
+					this.chkRc1.Checked = Convert.ToBoolean((int)(status >> 1 & 1));
+					this.chkRc2.Checked = Convert.ToBoolean((int)(status >> 2 & 1));
+					this.chkRc3.Checked = Convert.ToBoolean((int)(status >> 3 & 1));
+					this.chkRc7.Checked = Convert.ToBoolean((int)(status >> 7 & 1));
+					this.chkRc8.Checked = Convert.ToBoolean((int)(status >> 8 & 1));
+					this.chkRc9.Checked = Convert.ToBoolean((int)(status >> 9 & 1));
+					this.chkRc10.Checked = Convert.ToBoolean((int)(status >> 10 & 1));
+					this.chkRc11.Checked = Convert.ToBoolean((int)(status >> 11 & 1));
+					this.chkRc13.Checked = Convert.ToBoolean((int)(status >> 13 & 1));
+					this.chkRc14.Checked = Convert.ToBoolean((int)(status >> 14 & 1));
+					this.chkRc15.Checked = Convert.ToBoolean((int)(status >> 15 & 1));
+					failed = false;
 				}
 				catch (Exception ex)
 				{
@@ -527,7 +527,7 @@ namespace Configurator
 				}
 				dataFeeder.Uninit();
 			}
-			return flag;
+			return failed;
 		}
 
 		/// <summary>
@@ -576,8 +576,8 @@ namespace Configurator
 		private void rbCheckedChanged(object sender, MouseEventArgs e)
 		{
 			Control control = (Control)sender;
-			XmlElement xmlElement = this.listElements[7];
-			int num = 0;
+			XmlElement sourceItem = this.listElements[7];
+			int source = 0;
 			string name = control.Name;
 			if (name != null)
 			{
@@ -593,38 +593,38 @@ namespace Configurator
 								{
 									if (name == "rbLPO1")
 									{
-										num = 21;
+										source = 21;
 									}
 								}
 								else
 								{
-									num = 11;
+									source = 11;
 								}
 							}
 							else
 							{
-								num = 7;
+								source = 7;
 							}
 						}
 						else
 						{
-							num = 2;
+							source = 2;
 						}
 					}
 					else
 					{
-						num = 1;
+						source = 1;
 					}
 				}
 				else
 				{
-					num = 0;
+					source = 0;
 				}
 			}
-			DataFeeder.SetItemAttribute(xmlElement, "write", num.ToString());
+			DataFeeder.SetItemAttribute(sourceItem, "write", source.ToString());
 			this.write(new XmlElement[]
 			{
-				xmlElement
+				sourceItem
 			});
 		}
 
