@@ -501,18 +501,18 @@ namespace Configurator
 					// Each checkbox mirrors one bit of the status word; bits 4 to 6 and 12 are not
 					// shown. For example, 0x0803 checks chkRc0, chkRc1 and chkRc11.
 					ushort status = dataFeeder.ReadUInt16(50199);
-					this.chkRc0.Checked = Convert.ToBoolean((int)(status & 1));
-					this.chkRc1.Checked = Convert.ToBoolean((int)(status >> 1 & 1));
-					this.chkRc2.Checked = Convert.ToBoolean((int)(status >> 2 & 1));
-					this.chkRc3.Checked = Convert.ToBoolean((int)(status >> 3 & 1));
-					this.chkRc7.Checked = Convert.ToBoolean((int)(status >> 7 & 1));
-					this.chkRc8.Checked = Convert.ToBoolean((int)(status >> 8 & 1));
-					this.chkRc9.Checked = Convert.ToBoolean((int)(status >> 9 & 1));
-					this.chkRc10.Checked = Convert.ToBoolean((int)(status >> 10 & 1));
-					this.chkRc11.Checked = Convert.ToBoolean((int)(status >> 11 & 1));
-					this.chkRc13.Checked = Convert.ToBoolean((int)(status >> 13 & 1));
-					this.chkRc14.Checked = Convert.ToBoolean((int)(status >> 14 & 1));
-					this.chkRc15.Checked = Convert.ToBoolean((int)(status >> 15 & 1));
+					this.chkRc0.Checked = Convert.ToBoolean(status & 1);
+					this.chkRc1.Checked = Convert.ToBoolean(status >> 1 & 1);
+					this.chkRc2.Checked = Convert.ToBoolean(status >> 2 & 1);
+					this.chkRc3.Checked = Convert.ToBoolean(status >> 3 & 1);
+					this.chkRc7.Checked = Convert.ToBoolean(status >> 7 & 1);
+					this.chkRc8.Checked = Convert.ToBoolean(status >> 8 & 1);
+					this.chkRc9.Checked = Convert.ToBoolean(status >> 9 & 1);
+					this.chkRc10.Checked = Convert.ToBoolean(status >> 10 & 1);
+					this.chkRc11.Checked = Convert.ToBoolean(status >> 11 & 1);
+					this.chkRc13.Checked = Convert.ToBoolean(status >> 13 & 1);
+					this.chkRc14.Checked = Convert.ToBoolean(status >> 14 & 1);
+					this.chkRc15.Checked = Convert.ToBoolean(status >> 15 & 1);
 					failed = false;
 				}
 				catch (Exception ex)
@@ -536,7 +536,6 @@ namespace Configurator
 		/// </summary>
 		private bool write(XmlElement[] listElements)
 		{
-			bool flag = false;
 			DataFeeder dataFeeder = cfg.OpenFeeder(null);
 			if (dataFeeder != null)
 			{
@@ -548,7 +547,7 @@ namespace Configurator
 				dataFeeder.WriteXmlData(listElements);
 				dataFeeder.Uninit();
 			}
-			return flag;
+			return false;
 		}
 
 		/// <summary>
