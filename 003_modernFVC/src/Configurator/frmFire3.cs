@@ -18,21 +18,21 @@ namespace Configurator
 		{
 			// The timer is paused during the device exchange and restored to its earlier state, so
 			// a timer that was off stays off.
-			var flag = timer.Enabled;
+			var timerWasEnabled = timer.Enabled;
 			timer.Enabled = false;
 			ReadFireData();
 			UpdateStatusBar();
-			timer.Enabled = flag;
+			timer.Enabled = timerWasEnabled;
 			
 		}
 
 		private void writeToolStripButton_Click(object sender, EventArgs e)
 		{
-			var flag = timer.Enabled;
+			var timerWasEnabled = timer.Enabled;
 			timer.Enabled = false;
 			WriteFireData();
 			UpdateStatusBar();
-			timer.Enabled = flag;
+			timer.Enabled = timerWasEnabled;
 		}
 
 		protected override void OnLoad(EventArgs e)
