@@ -12,7 +12,7 @@ namespace Configurator
     public partial class frmTask3 : BaseForm
     {
         private byte ucTask, ucTask1, ucTask2;
-        private byte temp1;
+        private byte selectedTask;
 
         public frmTask3()
         {
@@ -354,10 +354,10 @@ namespace Configurator
         /// </summary>
         private void cbInput_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (cbInput.SelectedIndex == 0) temp1 = ucTask;
-            if (cbInput.SelectedIndex == 1) temp1 = ucTask1;
-            if (cbInput.SelectedIndex == 2) temp1 = ucTask2;
-            switch (temp1)
+            if (cbInput.SelectedIndex == 0) selectedTask = ucTask;
+            if (cbInput.SelectedIndex == 1) selectedTask = ucTask1;
+            if (cbInput.SelectedIndex == 2) selectedTask = ucTask2;
+            switch (selectedTask)
             {
                 case 0x01:
                     rbFlap53.Checked = true;
