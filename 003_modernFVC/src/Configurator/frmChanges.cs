@@ -81,9 +81,9 @@ namespace Configurator
 		{
 			XmlNodeList nodes = item.SelectNodes("value");
 			for( int i = 0; i < nodes.Count; i++ ) {
-				string num = ((XmlElement)nodes[i]).GetAttribute("raw");
-				if( string.Compare(value, num, true) == 0 ) {
-					return "[" + num + "]-" + ((XmlElement)nodes[i]).GetAttribute("value");
+				string raw = ((XmlElement)nodes[i]).GetAttribute("raw");
+				if( string.Compare(value, raw, true) == 0 ) {
+					return "[" + raw + "]-" + ((XmlElement)nodes[i]).GetAttribute("value");
 				}
 			}
 			return value;
@@ -97,8 +97,8 @@ namespace Configurator
 		{
 			XmlNodeList nodes = item.SelectNodes("value");
 			for( int i = 0; i < nodes.Count; i++ ) {
-				string num = ((XmlElement)nodes[i]).GetAttribute("value");
-				if( string.Compare(value, num, true) == 0 ) {
+				string label = ((XmlElement)nodes[i]).GetAttribute("value");
+				if( string.Compare(value, label, true) == 0 ) {
 					return ((XmlElement)nodes[i]).GetAttribute("raw");
 				}
 			}
@@ -133,10 +133,10 @@ namespace Configurator
 				cmbValue.Items.Clear();
 				int selInd = 0;
 				for( int i = 0; i < values.Count; i++ ) {
-					string num = ((XmlElement)values[i]).GetAttribute("raw");
-					if( string.Compare(val, num, true) == 0 )
+					string raw = ((XmlElement)values[i]).GetAttribute("raw");
+					if( string.Compare(val, raw, true) == 0 )
 						selInd = i;
-					cmbValue.Items.Add("[" + num + "]-" + ((XmlElement)values[i]).GetAttribute("value"));
+					cmbValue.Items.Add("[" + raw + "]-" + ((XmlElement)values[i]).GetAttribute("value"));
 				}
 				cmbValue.SelectedIndex = selInd;
 				lvData.StartEditing(cmbValue, e.Item, e.SubItem);
@@ -152,15 +152,15 @@ namespace Configurator
 					// The combo text "[3]-Fast" splits into "[3" and "Fast". The pieces after the
 					// first separator are joined back into the label, and ConvertToReal maps the
 					// label to "3".
-					string[] idx = value.Split(new string[] { "]-" }, StringSplitOptions.None);
-					if( idx.Length > 1 ) {
+					string[] parts = value.Split(new string[] { "]-" }, StringSplitOptions.None);
+					if( parts.Length > 1 ) {
 						value = "";
-						for( int i = 1; i < idx.Length; i++ )
-							value += idx[i];
+						for( int i = 1; i < parts.Length; i++ )
+							value += parts[i];
 					}
 				}
-				string valueN = ConvertToReal(listElements[e.Item.Index], value);
-				DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", valueN);
+				string raw = ConvertToReal(listElements[e.Item.Index], value);
+				DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", raw);
 			}
 		}
 
@@ -180,20 +180,20 @@ namespace Configurator
 			//Создание дерева
 			foreach( XmlElement itemGroup in nodesGroup ) {
 				if( itemGroup.GetAttribute("id").Length == 0 ) {
-					TreeNode groame = new TreeNode(itemGroup.Attributes["name"].Value.ToString());
-					groame.Tag = itemGroup;
+					TreeNode groupNode = new TreeNode(itemGroup.Attributes["name"].Value.ToString());
+					groupNode.Tag = itemGroup;
 					XmlNodeList nodesItem = itemGroup.SelectNodes("item");
-					bool flag = false;
+					bool hasChanges = false;
 					foreach( XmlElement item in nodesItem ) {
-						TreeNode name = new TreeNode(item.Attributes["name"].Value.ToString());
-						name.Tag = item;
+						TreeNode itemNode = new TreeNode(item.Attributes["name"].Value.ToString());
+						itemNode.Tag = item;
 						if( AreDifferent(item, "read", "default") ) {
-							groame.Nodes.Add(name);
-							flag = true;
+							groupNode.Nodes.Add(itemNode);
+							hasChanges = true;
 						}
 					}
-					if( flag )
-						root.Nodes.Add(groame);
+					if( hasChanges )
+						root.Nodes.Add(groupNode);
 				}
 			}
 			root.Expand();
@@ -288,12 +288,12 @@ namespace Configurator
 				XmlNodeList nodesItem = item.SelectNodes("item");
 				List<XmlElement> sel = new List<XmlElement>();
 				if( nodesItem.Count != 0 ) {
-					foreach( XmlElement item1 in nodesItem ) {
-						if( AreDifferent(item1, "read", "default") ) {
-							ListViewItem lvi = new ListViewItem(new string[] { DataFeeder.GetItemAttribute(item1, "number"), DataFeeder.GetItemAttribute(item1, "name"), ConvertToWorld(item1, DataFeeder.GetItemAttribute(item1, "read")), ConvertToWorld(item1, DataFeeder.GetItemAttribute(item1, "write")), DataFeeder.GetItemAttribute(item1, "range"), ConvertToWorld(item1, DataFeeder.GetItemAttribute(item1, "default")) });
+					foreach( XmlElement child in nodesItem ) {
+						if( AreDifferent(child, "read", "default") ) {
+							ListViewItem lvi = new ListViewItem(new string[] { DataFeeder.GetItemAttribute(child, "number"), DataFeeder.GetItemAttribute(child, "name"), ConvertToWorld(child, DataFeeder.GetItemAttribute(child, "read")), ConvertToWorld(child, DataFeeder.GetItemAttribute(child, "write")), DataFeeder.GetItemAttribute(child, "range"), ConvertToWorld(child, DataFeeder.GetItemAttribute(child, "default")) });
 							lvi.ForeColor = System.Drawing.Color.Green;
 							lvData.Items.Add(lvi);
-							sel.Add(item1);
+							sel.Add(child);
 						}
 					}
 				} else if( AreDifferent(item, "read", "default") ) {
@@ -444,14 +444,14 @@ namespace Configurator
 				par.Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
 				par.Range.InsertParagraphAfter();
 				//Добавим таблицу в тот же документ
-				Microsoft.Office.Interop.Word.Table couresetable = wordDoc.Tables.Add(par.Range, 1, 5, ref missing, ref missing);
+				Microsoft.Office.Interop.Word.Table table = wordDoc.Tables.Add(par.Range, 1, 5, ref missing, ref missing);
 				//Выберем стиль таблицы
-				couresetable.Borders.Enable = 1;
-				couresetable.Cell(1, 1).Range.Text = "№";
-				couresetable.Cell(1, 2).Range.Text = "Имя параметра";
-				couresetable.Cell(1, 3).Range.Text = "Значение";
-				couresetable.Cell(1, 4).Range.Text = "Диапазон";
-				couresetable.Cell(1, 5).Range.Text = "Заводское значение";
+				table.Borders.Enable = 1;
+				table.Cell(1, 1).Range.Text = "№";
+				table.Cell(1, 2).Range.Text = "Имя параметра";
+				table.Cell(1, 3).Range.Text = "Значение";
+				table.Cell(1, 4).Range.Text = "Диапазон";
+				table.Cell(1, 5).Range.Text = "Заводское значение";
 
 				XmlNodeList nodesGroup = cfg.settings.SelectNodes("root/item");
 
@@ -460,23 +460,23 @@ namespace Configurator
 						XmlNodeList nodesItem = itemGroup.SelectNodes("item");
 						foreach( XmlElement item in nodesItem ) {
 							if( AreDifferent(item, "read", "default") ) {
-								Microsoft.Office.Interop.Word.Rows rows = couresetable.Rows;
+								Microsoft.Office.Interop.Word.Rows rows = table.Rows;
 								int count;
 								object obj = Type.Missing;
 								rows.Add(ref obj);
 								// The row just added is the last one, so its index is the row
 								// count.
-								count = couresetable.Rows.Count;
-								couresetable.Cell(count, 1).Range.Text = item.Attributes["number"].Value.ToString();
-								couresetable.Cell(count, 2).Range.Text = item.Attributes["name"].Value.ToString();
-								couresetable.Cell(count, 3).Range.Text = ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read"));
-								couresetable.Cell(count, 4).Range.Text = item.Attributes["range"].Value.ToString();
-								couresetable.Cell(count, 5).Range.Text = ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default"));
+								count = table.Rows.Count;
+								table.Cell(count, 1).Range.Text = item.Attributes["number"].Value.ToString();
+								table.Cell(count, 2).Range.Text = item.Attributes["name"].Value.ToString();
+								table.Cell(count, 3).Range.Text = ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "read"));
+								table.Cell(count, 4).Range.Text = item.Attributes["range"].Value.ToString();
+								table.Cell(count, 5).Range.Text = ConvertToWorld(item, DataFeeder.GetItemAttribute(item, "default"));
 							}
 						}
 					}
 				}
-				foreach( Microsoft.Office.Interop.Word.Row row in couresetable.Rows ) {
+				foreach( Microsoft.Office.Interop.Word.Row row in table.Rows ) {
 					foreach( Microsoft.Office.Interop.Word.Cell cell in row.Cells ) {
 						//Center *all* the Cells
 						cell.Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
