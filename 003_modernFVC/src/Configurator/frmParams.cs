@@ -117,8 +117,8 @@ namespace Configurator {
             XmlNodeList nodes = item.SelectNodes("value");
             for (int i = 0; i < nodes.Count; i++) {
 
-                string _value = ((XmlElement)nodes[i]).GetAttribute("value");
-                if (String.Compare(value, _value, true) == 0) {
+                string label = ((XmlElement)nodes[i]).GetAttribute("value");
+                if (String.Compare(value, label, true) == 0) {
                     return ((XmlElement)nodes[i]).GetAttribute("raw");
                 }
             }
@@ -174,15 +174,15 @@ namespace Configurator {
                     // everything after the first piece leaves the label: "[2]-X" becomes "X",
                     // which ConvertToReal then maps back to "2". Free text has no "]-" and passes
                     // through unchanged.
-                    string[] tmptext = text.Split(new string[] {"]-" }, StringSplitOptions.None);
-                    if (tmptext.Length > 1) {
+                    string[] parts = text.Split(new string[] {"]-" }, StringSplitOptions.None);
+                    if (parts.Length > 1) {
                         text = "";
-                        for(int i = 1; i < tmptext.Length; i++) text += tmptext[i];
+                        for(int i = 1; i < parts.Length; i++) text += parts[i];
                     }
                 }
 
-                string _text = ConvertToReal(listElements[e.Item.Index], text);
-                DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", _text);
+                string raw = ConvertToReal(listElements[e.Item.Index], text);
+                DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", raw);
             }
         }
 
