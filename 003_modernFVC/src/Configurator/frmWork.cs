@@ -114,7 +114,7 @@ namespace Configurator
         {
             if (listElements != null)
             {
-                int f = 0;
+                int row = 0;
                 foreach (XmlElement element in listElements)
                 {
                     ListViewItem item = new ListViewItem(new string[]{DataFeeder.GetItemAttribute(element,"number"),
@@ -128,8 +128,8 @@ namespace Configurator
                     {
                         item.ForeColor = Color.Green;
                     }
-                    lvData.Items[f] = item;
-                    f++;
+                    lvData.Items[row] = item;
+                    row++;
                 }
             }
         }
@@ -163,8 +163,8 @@ namespace Configurator
             XmlNodeList list = item.SelectNodes("value");
             for (int i = 0; i < list.Count; i++)
             {
-                string val = ((XmlElement)list[i]).GetAttribute("value");
-                if (string.Compare(value, val, true) == 0)
+                string label = ((XmlElement)list[i]).GetAttribute("value");
+                if (string.Compare(value, label, true) == 0)
                 {
                     return ((XmlElement)list[i]).GetAttribute("raw");
                 }
@@ -224,24 +224,24 @@ namespace Configurator
             // Index -1 means the edited row no longer belongs to the list, so nothing is stored.
             if (e.Item.Index != -1)
             {
-                string str = e.DisplayText;
+                string text = e.DisplayText;
                 if (listElements[e.Item.Index].SelectNodes("value").Count != 0 &&
-                    !string.IsNullOrEmpty(str))
+                    !string.IsNullOrEmpty(text))
                 {
                     // Strips the "[raw]-" prefix added by the drop-down, so "[2]-Auto" becomes
                     // "Auto" before ConvertToReal turns it back into "2".
-                    string[] s = str.Split(new string[] { "]-" }, StringSplitOptions.None);
-                    if (s.Length > 1)
+                    string[] parts = text.Split(new string[] { "]-" }, StringSplitOptions.None);
+                    if (parts.Length > 1)
                     {
-                        str = "";
-                        for (int i = 1; i < s.Length; i++)
+                        text = "";
+                        for (int i = 1; i < parts.Length; i++)
                         {
-                            str += s[i];
+                            text += parts[i];
                         }
                     }
                 }
-                string val = ConvertToReal(listElements[e.Item.Index], str);
-                DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", val);
+                string raw = ConvertToReal(listElements[e.Item.Index], text);
+                DataFeeder.SetItemAttribute(listElements[e.Item.Index], "write", raw);
             }
         }
 
@@ -254,28 +254,28 @@ namespace Configurator
         {
             tvData.Nodes.Clear();
             lvData.Items.Clear();
-            XmlNodeList _list = cfg.settings.SelectNodes("root/item");
-            TreeNode _root = new TreeNode();
-            foreach (XmlElement xe in _list)
+            XmlNodeList items = cfg.settings.SelectNodes("root/item");
+            TreeNode root = new TreeNode();
+            foreach (XmlElement xe in items)
             {
                 if (xe.Attributes["name"].Value.Contains("16"))
                 {
-                    _root.Text = xe.Attributes["name"].Value;
+                    root.Text = xe.Attributes["name"].Value;
 
-                    tvData.Nodes.Add(_root);
-                    _root.Tag = xe;
+                    tvData.Nodes.Add(root);
+                    root.Tag = xe;
                     foreach (XmlElement child in xe.SelectNodes("item"))
                     {
-                        TreeNode _child = new TreeNode(child.Attributes["name"].Value.ToString());
-                        _child.Tag = child;
-                        _root.Nodes.Add(_child);
+                        TreeNode childNode = new TreeNode(child.Attributes["name"].Value.ToString());
+                        childNode.Tag = child;
+                        root.Nodes.Add(childNode);
                     }
                     break;
                 }
             }
             // Selecting the root raises tvData_AfterSelect, which fills the table.
-            tvData.SelectedNode = _root;
-            _root.Expand();
+            tvData.SelectedNode = root;
+            root.Expand();
         }
 
         /// <summary>
@@ -398,13 +398,13 @@ namespace Configurator
                     writeAllToolStripButton.Enabled = false;
                 }
                 lvData.Items.Clear();
-                XmlNodeList lst = element.SelectNodes("item");
-                List<XmlElement> l = new List<XmlElement>();
+                XmlNodeList children = element.SelectNodes("item");
+                List<XmlElement> rowElements = new List<XmlElement>();
                 // A group node gives one row per child item. A leaf node gives a single row for
                 // itself. listElements is filled in the same order as the rows.
-                if (lst.Count != 0)
+                if (children.Count != 0)
                 {
-                    foreach (XmlElement child in lst)
+                    foreach (XmlElement child in children)
                     {
                         ListViewItem item = new ListViewItem(new string[] {DataFeeder.GetItemAttribute(child,"number"),
                                                                                      DataFeeder.GetItemAttribute(child,"name"),
@@ -418,12 +418,12 @@ namespace Configurator
                            item.ForeColor = Color.Green;
                        }
                         lvData.Items.Add(item);
-                        l.Add(child);
+                        rowElements.Add(child);
                     }
                 }
                 else
                 {
-                    ListViewItem it = new ListViewItem(new string[] {DataFeeder.GetItemAttribute(element,"number"),
+                    ListViewItem item = new ListViewItem(new string[] {DataFeeder.GetItemAttribute(element,"number"),
                                                                                      DataFeeder.GetItemAttribute(element,"name"),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"read")),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"write")),
@@ -432,14 +432,14 @@ namespace Configurator
                     });
                     if (AreDifferent(element, "read", "default"))
                        {
-                           it.ForeColor = Color.Green;
+                           item.ForeColor = Color.Green;
                        }
 
-                    lvData.Items.Add(it);
-                    l.Add(element);
+                    lvData.Items.Add(item);
+                    rowElements.Add(element);
                 }
 
-                listElements = l.ToArray();
+                listElements = rowElements.ToArray();
             }
         }
 
@@ -549,10 +549,10 @@ namespace Configurator
         {
             if (listElements != null)
             {
-                int f = 0;
+                int row = 0;
                 foreach (XmlElement element in listElements)
                 {
-                    string[] itemstr = new string[]{DataFeeder.GetItemAttribute(element,"number"),
+                    string[] values = new string[]{DataFeeder.GetItemAttribute(element,"number"),
                                                                                      DataFeeder.GetItemAttribute(element,"name"),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"read")),
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"read")),
@@ -560,13 +560,13 @@ namespace Configurator
                                                                                      ConvertToWorld(element,DataFeeder.GetItemAttribute(element,"default"))
                     };
                     DataFeeder.SetItemAttribute(element, "write", DataFeeder.GetItemAttribute(element, "read"));
-                    ListViewItem item = new ListViewItem(itemstr);
+                    ListViewItem item = new ListViewItem(values);
                     if (AreDifferent(element, "read", "default"))
                     {
                         item.ForeColor = Color.Green;
                     }
-                    lvData.Items[f] = item;
-                    f++;
+                    lvData.Items[row] = item;
+                    row++;
                 }
             }
         }
