@@ -86,11 +86,11 @@ namespace Configurator
                     port.WriteTimeout = timeout;
                     port.Open();
 
-                    using (IModbusSerialMaster m = ModbusSerialMaster.CreateRtu(port))
+                    using (IModbusSerialMaster master = ModbusSerialMaster.CreateRtu(port))
                     {
                         // Convert.ToByte throws when the address is outside 0..255. The catch
                         // below then shows the message and returns false.
-                        m.WriteSingleCoil(Convert.ToByte(address), 0x40, true);
+                        master.WriteSingleCoil(Convert.ToByte(address), 0x40, true);
                     }
 
                     return true;
@@ -163,28 +163,28 @@ namespace Configurator
         /// </summary>
         public static string GetItemAttribute(XmlElement element, string attribute)
         {
-            var tmp = element;
-            var refnum = tmp.GetAttribute("ref");
+            var target = element;
+            var refnum = target.GetAttribute("ref");
             if (!string.IsNullOrEmpty(refnum))
             {
-                var xref = (XmlElement)tmp.OwnerDocument.SelectSingleNode("//item[@number='" + refnum + "']");
+                var xref = (XmlElement)target.OwnerDocument.SelectSingleNode("//item[@number='" + refnum + "']");
                 if(xref!=null)
-                    tmp = xref;
+                    target = xref;
             }
-            return tmp.GetAttribute(attribute);    
+            return target.GetAttribute(attribute);    
         }
 
         public static void SetItemAttribute(XmlElement element, string attribute, string value)
         {
-            var tmp = element;
-            var refnum = tmp.GetAttribute("ref");
+            var target = element;
+            var refnum = target.GetAttribute("ref");
             if (!string.IsNullOrEmpty(refnum))
             {
-                var xref = (XmlElement)tmp.OwnerDocument.SelectSingleNode("//item[@number='" + refnum + "']");
+                var xref = (XmlElement)target.OwnerDocument.SelectSingleNode("//item[@number='" + refnum + "']");
                 if (xref != null)
-                    tmp = xref;
+                    target = xref;
             }
-            tmp.SetAttribute(attribute, value);
+            target.SetAttribute(attribute, value);
         }
 
         /// <summary>
