@@ -176,34 +176,34 @@ namespace Configurator
                 newPort = true;
             }
             // адрес устройства
-            int _address = 0;
-            if (int.TryParse(txtAddress.Text, out _address))
-                address = _address;
+            int parsedAddress = 0;
+            if (int.TryParse(txtAddress.Text, out parsedAddress))
+                address = parsedAddress;
             else
             {
                 MessageBox.Show("Адрес устройства не задан", "Ошибка", 
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            int timeo = 300;
-            if (Int32.TryParse(txtTimeout.Text, out timeo))
-                timeout = timeo;
+            int parsedTimeout = 300;
+            if (Int32.TryParse(txtTimeout.Text, out parsedTimeout))
+                timeout = parsedTimeout;
             else
             {
                 MessageBox.Show("Таймаут не задан", "Ошибка", 
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            int i = -1;
+            int editedIndex = -1;
             if (cfgExist != null)
             {
                 // The device being edited is skipped in the duplicate check below. If it belongs
-                // to another port, i stays -1 and every device on this port is checked.
-                i = port.devices.IndexOf(cfgExist);
+                // to another port, editedIndex stays -1 and every device on this port is checked.
+                editedIndex = port.devices.IndexOf(cfgExist);
             }
             for (int n = 0; n < port.devices.Count; n++)
             {
-                if (port.devices[n].address == _address && n != i)
+                if (port.devices[n].address == parsedAddress && n != editedIndex)
                 {
                     MessageBox.Show("Это устройство уже подключено", "Ошибка", 
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -247,7 +247,7 @@ namespace Configurator
                 isSuccessfull = true;
             }
             else if (feeder.Init(port.portname, port.baud, port.parity, port.databits, port.stopbits, 
-                _address, timeo, false))
+                parsedAddress, parsedTimeout, false))
             {
                  try
                  {
@@ -277,9 +277,9 @@ namespace Configurator
             {
                 // добавляем устройство в collection порта
                     Config config = new Config();
-                    config.address = _address;
+                    config.address = parsedAddress;
                     config.port = port;
-                    config.timeout = timeo;
+                    config.timeout = parsedTimeout;
                     // Only the third type sets version3. The second type is stored like the first
                     // and gets the ordinary template.
                     if (comboType.SelectedIndex == 2)
@@ -305,7 +305,7 @@ namespace Configurator
                 port.xml = xmlPort;
                 // получаем ноду устройства в файле конфигурации
                 XmlElement xmlDevice = (XmlElement)xmlPort.SelectSingleNode("device[@address='" + 
-                    _address.ToString() + "']");
+                    parsedAddress.ToString() + "']");
                 bool isNew = false;
                 if (xmlDevice == null) // если нет устройства, создаем его в xml
                 {
@@ -314,8 +314,8 @@ namespace Configurator
                     xmlPort.AppendChild(xmlDevice);
                 }
                 xmlDevice.SetAttribute("type", comboType.Text);
-                xmlDevice.SetAttribute("address", _address.ToString());
-                xmlDevice.SetAttribute("timeout", timeo.ToString());      
+                xmlDevice.SetAttribute("address", parsedAddress.ToString());
+                xmlDevice.SetAttribute("timeout", parsedTimeout.ToString());      
                 // Settings carry over only when the device stays in the same family. A switch to
                 // or from version3 starts from the matching template.
                 if (cfgExist != null && config.version3 == cfgExist.version3)
