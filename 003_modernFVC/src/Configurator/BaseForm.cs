@@ -99,13 +99,13 @@ namespace Configurator
         public int DropDownWidth(ComboBox myCombo)
         {
             int maxWidth = 0;
-            int temp = 0;
+            int textWidth = 0;
             foreach (var obj in myCombo.Items)
             {
-                temp = TextRenderer.MeasureText(obj.ToString(), myCombo.Font).Width;
-                if (temp > maxWidth)
+                textWidth = TextRenderer.MeasureText(obj.ToString(), myCombo.Font).Width;
+                if (textWidth > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = textWidth;
                 }
             }
             // Add room for a scroll bar only when the list scrolls. For example, 12 items with
