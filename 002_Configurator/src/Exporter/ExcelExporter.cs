@@ -287,16 +287,16 @@ namespace Configurator.Exporter
 
             //  CellStyleFormats
             stylesPart.Stylesheet.CellStyleFormats = new CellStyleFormats();
-            // Both font ids depend on font1 (bold) being appended before font2 (regular): fontId =
-            // 1 is regular and fontIdNarrow = 0 is bold. Reordering the fonts or the formats
-            // silently changes which rows are bold.
-            UInt32Value fontId = System.Convert.ToUInt32(stylesPart.Stylesheet.Fonts.ChildElements.Count - 1);
-            UInt32Value fontIdNarrow = System.Convert.ToUInt32(stylesPart.Stylesheet.Fonts.ChildElements.Count - 2);
+            // Both font ids depend on font1 (bold) being appended before font2 (regular):
+            // regularFontId = 1 and boldFontId = 0. Reordering the fonts or the formats silently
+            // changes which rows are bold.
+            UInt32Value regularFontId = System.Convert.ToUInt32(stylesPart.Stylesheet.Fonts.ChildElements.Count - 1);
+            UInt32Value boldFontId = System.Convert.ToUInt32(stylesPart.Stylesheet.Fonts.ChildElements.Count - 2);
 
             var cellStyFormatDate = new CellFormat()
             {
                 NumberFormatId = 164,
-                FontId = fontId,
+                FontId = regularFontId,
                 FillId = 0,
                 BorderId = 0,
                 ApplyFont = true, //  применить (наследовать) стиль
@@ -305,23 +305,23 @@ namespace Configurator.Exporter
             var cellStyFormatNum = new CellFormat()
             {
                 NumberFormatId = 165,
-                FontId = fontId,
+                FontId = regularFontId,
                 FillId = 0,
                 BorderId = 0,
                 ApplyFont = true, //  применить (наследовать) стиль
                 ApplyNumberFormat = true //  применить (наследовать) стиль
             };
-            var cellStyFormatNum_Narrow = new CellFormat()
+            var cellStyFormatBold = new CellFormat()
             {
                 NumberFormatId = 0,
-                FontId = fontIdNarrow,   //Bold
+                FontId = boldFontId,   //Bold
                 FillId = 0,
                 BorderId = 0,
                 ApplyFont = true, //  применить (наследовать) стиль
             };
-            var cellStyFormatBold = new CellFormat()
+            var cellStyFormatRegular = new CellFormat()
             {
-                FontId = fontId,
+                FontId = regularFontId,
                 FillId = 0,
                 BorderId = 0,
                 ApplyFont = true, //  применить (наследовать) стиль
@@ -329,8 +329,8 @@ namespace Configurator.Exporter
             //Append to CellStyleFormats 
             stylesPart.Stylesheet.CellStyleFormats.Append(cellStyFormatDate);
             stylesPart.Stylesheet.CellStyleFormats.Append(cellStyFormatNum);
-            stylesPart.Stylesheet.CellStyleFormats.Append(cellStyFormatNum_Narrow);
             stylesPart.Stylesheet.CellStyleFormats.Append(cellStyFormatBold);
+            stylesPart.Stylesheet.CellStyleFormats.Append(cellStyFormatRegular);
 
             stylesPart.Stylesheet.Save();
             // -------- CellStyleFormats end
@@ -342,8 +342,8 @@ namespace Configurator.Exporter
             // since one element cannot have two parents.
             stylesPart.Stylesheet.CellFormats.Append(cellStyFormatDate.CloneNode(true));
             stylesPart.Stylesheet.CellFormats.Append(cellStyFormatNum.CloneNode(true));
-            stylesPart.Stylesheet.CellFormats.Append(cellStyFormatNum_Narrow.CloneNode(true));
             stylesPart.Stylesheet.CellFormats.Append(cellStyFormatBold.CloneNode(true));
+            stylesPart.Stylesheet.CellFormats.Append(cellStyFormatRegular.CloneNode(true));
 
             stylesPart.Stylesheet.Save();
             // -------- CellFormats end
@@ -585,13 +585,13 @@ namespace Configurator.Exporter
             }
 
             // Count - 1 is index 3. That format's FontId is Fonts.Count - 1 = 1, the regular font,
-            // so data rows are not bold despite the variable name.
-            uint boldStyleIndex = (uint)(stylesPart.Stylesheet.CellFormats.ChildElements.Count - 1);
+            // so data rows are not bold.
+            uint regularStyleIndex = (uint)(stylesPart.Stylesheet.CellFormats.ChildElements.Count - 1);
             return new Row(
-                            ConstructCell(data.Number, boldStyleIndex),
-                            ConstructCell(data.Name, boldStyleIndex),
-                            ConstructCell(data.Setup1, boldStyleIndex),
-                            ConstructCell(data.Setup2, boldStyleIndex)
+                            ConstructCell(data.Number, regularStyleIndex),
+                            ConstructCell(data.Name, regularStyleIndex),
+                            ConstructCell(data.Setup1, regularStyleIndex),
+                            ConstructCell(data.Setup2, regularStyleIndex)
                                   );
         }
 
