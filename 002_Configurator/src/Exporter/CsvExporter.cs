@@ -176,13 +176,7 @@ namespace Configurator.Exporter
                 {
                     return new DALResult(res.Error.Code, res.Error.Message);
                 }
-                var retRes = Export(data, conf);
-                if (retRes.IsError)
-                {
-                    return retRes;
-                }
-
-                return retRes;
+                return Export(data, conf);
             }
             catch (Exception ex)
             {
@@ -392,9 +386,7 @@ namespace Configurator.Exporter
                 }
             }
 
-            var s = string.Join(string.Empty, rows);
-
-            sw.Write(s);
+            sw.Write(string.Join(string.Empty, rows));
         }
     }
 }

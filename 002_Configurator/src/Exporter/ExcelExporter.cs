@@ -73,8 +73,7 @@ namespace Configurator.Exporter
             }
             catch (Exception exc)
             {
-                var msg = exc.Message;
-                return new Result<bool, DALError>(DALError.ExcelOpenError, msg);
+                return new Result<bool, DALError>(DALError.ExcelOpenError, exc.Message);
             }
         }
 
