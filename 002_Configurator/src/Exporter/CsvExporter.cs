@@ -134,10 +134,10 @@ namespace Configurator.Exporter
                 // stays non-null and IsClosed keeps reporting it as open.
                 using (StreamWriter sw = new StreamWriter(fileStream, Text.UTF8))
                 {
-                    var re = InnerExport(sw, data, conf);
-                    if (re.IsError)
+                    var result = InnerExport(sw, data, conf);
+                    if (result.IsError)
                     {
-                        return re;
+                        return result;
                     }
                 }
 
@@ -170,11 +170,11 @@ namespace Configurator.Exporter
                     return new DALResult(DALError.CsvWriteIncorrectDataError, "Данные на запись в файл не корректны");
                 }
 
-                var res = Open(path);
+                var openResult = Open(path);
 
-                if (res.IsError)
+                if (openResult.IsError)
                 {
-                    return new DALResult(res.Error.Code, res.Error.Message);
+                    return new DALResult(openResult.Error.Code, openResult.Error.Message);
                 }
                 return Export(data, conf);
             }
@@ -200,10 +200,10 @@ namespace Configurator.Exporter
                 }
                 StreamWriter sw = new StreamWriter(stream, Text.UTF8);
                 
-                var re = InnerExport(sw, data, conf);
-                if (re.IsError)
+                var result = InnerExport(sw, data, conf);
+                if (result.IsError)
                 {
-                    return re;
+                    return result;
                 }
                 sw.Flush();
                 // Position counts bytes from the start of the stream, not only this call's output,
@@ -230,10 +230,10 @@ namespace Configurator.Exporter
                     FileName = "data." + Type;
                 }
                 
-                var re = InnerExport(sw, data, conf);
-                if (re.IsError)
+                var result = InnerExport(sw, data, conf);
+                if (result.IsError)
                 {
-                    return re;
+                    return result;
                 }
                 sw.Flush();
                 return new DALResult((int)sw.BaseStream.Position);
