@@ -285,9 +285,9 @@ namespace Configurator
             // Setup 1 values live in the "read" attribute and setup 2 values in "read1" of the
             // same item element.
             var readAttr = isSetup1 ? "read" : "read1";
-            var str = isSetup1 ? "Набор 1:" : "Набор 2:";
+            var setupCaption = isSetup1 ? "Набор 1:" : "Набор 2:";
             if (enableWriteSetupNumber == false)
-                str = "";
+                setupCaption = "";
 
             try
             {
@@ -417,7 +417,7 @@ namespace Configurator
                         message += "\r\n";
                         message += "\r\n";
                     }
-                    MessageBox.Show(message, str + " Ошибки чтения", MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(message, setupCaption + " Ошибки чтения", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
                 // Returns true even when some items failed; false only when an error escapes the
@@ -518,14 +518,14 @@ namespace Configurator
         /// </summary>
         public static UInt16 ReplaceFirstDigitIfZero(ushort input)
         {
-            string str = input.ToString("X4");
+            string hex = input.ToString("X4");
 
             // Only a leading zero digit is replaced; for addresses passing UpdateAddress's check
             // that digit is always 0, so 0x0E00 becomes 0x1E00.
-            if (str[0] == '0')
-                str = '1' + str.Substring(1);
+            if (hex[0] == '0')
+                hex = '1' + hex.Substring(1);
 
-            return Convert.ToUInt16(str, 16);
+            return Convert.ToUInt16(hex, 16);
         }
 
         /// <summary>
@@ -592,9 +592,9 @@ namespace Configurator
         {
             int Step = 0;
             var readAttr = isSetup1 ? "read" : "read1";
-            var str = isSetup1 ? "Набор 1:" : "Набор 2:";
+            var setupCaption = isSetup1 ? "Набор 1:" : "Набор 2:";
             if (enableWriteSetupNumber == false)
-                str = "";
+                setupCaption = "";
             try
             {
                 List<Exception> exceptions = new List<Exception>();
@@ -611,11 +611,11 @@ namespace Configurator
                     for (int i = 0; i < Retries; i++)
                     {
                         var element = item;
-                        string s = "";
+                        string valueText = "";
                         try
                         {
-                            s = element.GetAttribute(readAttr);
-                            buf = s;
+                            valueText = element.GetAttribute(readAttr);
+                            buf = valueText;
                             // Items marked "НЕТ" in "modify" are skipped without writing, pausing
                             // or reporting progress.
                             if (element.GetAttribute("modify") == "НЕТ")                            
@@ -695,7 +695,7 @@ namespace Configurator
                                 // Failures on parameter 265 are left out of the report when the
                                 // value being written contains "50".
                                 if ((dec != 265) || (!buf.Contains("50")))
-                                    exceptions.Add(new Exception("Параметр: " + item.GetAttribute("number") + "\r\nЗаписываемое значение: " + s + "\r\n" + e.Message));
+                                    exceptions.Add(new Exception("Параметр: " + item.GetAttribute("number") + "\r\nЗаписываемое значение: " + valueText + "\r\n" + e.Message));
                             }
                             else Thread.Sleep(WaitToRetry);
                         }
@@ -711,7 +711,7 @@ namespace Configurator
                         message += "\r\n";
                         message += "\r\n";
                     }
-                    MessageBox.Show(message, str + " Ошибки записи", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(message, setupCaption + " Ошибки записи", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 return true;
             }
