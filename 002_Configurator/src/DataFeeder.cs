@@ -326,8 +326,6 @@ namespace Configurator
                             // A missing or non-numeric "dec" throws here and is reported as an
                             // error for this parameter only; the loop goes on with the next item.
                             ushort dec = ushort.Parse(ItemToRead.GetAttribute("dec"));
-                            string reg = ItemToRead.GetAttribute("reg");
-
                             var regidx = ItemToRead.GetAttribute("regidx");
 
                             token.ThrowIfCancellationRequested();
@@ -606,7 +604,6 @@ namespace Configurator
                 foreach (XmlElement item in list)
                 {
                     ushort dec = 0;
-                    var buf = "";
                     token.ThrowIfCancellationRequested();
                     for (int i = 0; i < Retries; i++)
                     {
@@ -615,7 +612,6 @@ namespace Configurator
                         try
                         {
                             valueText = element.GetAttribute(readAttr);
-                            buf = valueText;
                             // Items marked "НЕТ" in "modify" are skipped without writing, pausing
                             // or reporting progress.
                             if (element.GetAttribute("modify") == "НЕТ")                            
@@ -648,7 +644,6 @@ namespace Configurator
                                     doubleValue /= fMul;
                                 }
 
-                                string reg = element.GetAttribute("reg");
                                 var regidx = element.GetAttribute("regidx");
                                 token.ThrowIfCancellationRequested();
                                 byte index;
@@ -675,12 +670,10 @@ namespace Configurator
                                     WriteInt32(dec, Convert.ToInt32(doubleValue), index);
                                 }
 
-                                byte index2;
-                                byte.TryParse(regidx, out index2);
                                 // The optional extra action runs after each written value, and the
                                 // wait observes the token so cancellation can interrupt it.
                                 if (action != null)
-                                    action.Do(dec, index2).Wait(token);
+                                    action.Do(dec, index).Wait(token);
                             }
 
                             System.Threading.Thread.Sleep(pauseTime);
@@ -694,7 +687,7 @@ namespace Configurator
                             {
                                 // Failures on parameter 265 are left out of the report when the
                                 // value being written contains "50".
-                                if ((dec != 265) || (!buf.Contains("50")))
+                                if ((dec != 265) || (!valueText.Contains("50")))
                                     exceptions.Add(new Exception("Параметр: " + item.GetAttribute("number") + "\r\nЗаписываемое значение: " + valueText + "\r\n" + e.Message));
                             }
                             else Thread.Sleep(WaitToRetry);
