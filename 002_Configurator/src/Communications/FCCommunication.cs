@@ -177,7 +177,7 @@ namespace Configurator.Communications
         {
             // Passes 50199 without the (addr + 1) / 10 mapping. The status is taken from offset 0
             // of the second tuple item.
-            var t = Task.Run(() => _fc.ReadParameterWithStatus((byte)slaveAddress, (byte)0, 50199, false));
+            var t = Task.Run(() => _fc.ReadParameterWithStatus((byte)slaveAddress, 0, 50199, false));
             t.Wait();
             return BitConverter.ToUInt16((t.Result.Item2 ?? new Byte[0]), 0);
         }
