@@ -377,10 +377,10 @@ namespace Configurator {
         /// readAllSetup: the values read are common to all setups (polls of actual values), so no
         /// setup number is written before a transfer.
         /// </summary>
-        public virtual DataFeeder OpenFeeder(DataFeeder d = null, bool readAllSetup = false) {
+        public virtual DataFeeder OpenFeeder(DataFeeder existingFeeder = null, bool readAllSetup = false) {
             // A passed-in feeder is reused rather than replaced, so an EEPROM-enabled instance is
             // the one that gets initialized.
-            var feeder = d ?? new DataFeeder();
+            var feeder = existingFeeder ?? new DataFeeder();
             if (port.isOffline) return null;
             // The link uses TimeOut, Delay, Retry and RetryDelay (defaults 500, 5, 2 and 200). The
             // lowercase timeout is not passed. Callers must handle null, which means offline or a
