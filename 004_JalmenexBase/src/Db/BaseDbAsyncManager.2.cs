@@ -20,79 +20,79 @@ namespace Jalmenex.Base.Db
             {
                 // If Open fails, the error code and message are copied into a result of the call's
                 // own type and the operation is never run.
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<IEnumerable<T>>(oR.ErrorCode, oR.Message);
-                Result<IEnumerable<T>> r = DbManager.GetAll();
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<IEnumerable<T>>(openResult.ErrorCode, openResult.Message);
+                Result<IEnumerable<T>> result = DbManager.GetAll();
                 // Close runs only on the normal path; if the operation throws, the connection is
                 // left open and the exception surfaces through the awaited task.
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<T>> Get(TId id)
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<T>(oR.ErrorCode, oR.Message);
-                Result<T> r = DbManager.Get(id);
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<T>(openResult.ErrorCode, openResult.Message);
+                Result<T> result = DbManager.Get(id);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<TId>> Create(T model)
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<TId>(oR.ErrorCode, oR.Message);
-                Result<TId> r = DbManager.Create(model);
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<TId>(openResult.ErrorCode, openResult.Message);
+                Result<TId> result = DbManager.Create(model);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<int>> Create(IEnumerable<T> data)
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<int>(oR.ErrorCode, oR.Message);
-                Result<int> r = DbManager.Create(data);
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<int>(openResult.ErrorCode, openResult.Message);
+                Result<int> result = DbManager.Create(data);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<TId>> Edit(T model)
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<TId>(oR.ErrorCode, oR.Message);
-                Result<TId> r = DbManager.Edit(model);
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<TId>(openResult.ErrorCode, openResult.Message);
+                Result<TId> result = DbManager.Edit(model);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<int>> Remove(TId id)
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<int>(oR.ErrorCode, oR.Message);
-                Result<int> r = DbManager.Remove(id);
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<int>(openResult.ErrorCode, openResult.Message);
+                Result<int> result = DbManager.Remove(id);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<int>> RemoveAll()
         {
             return await Task.Run(() =>
             {
-                Result<bool> oR = DbManager.Open();
-                if (oR.IsError) return new Result<int>(oR.ErrorCode, oR.Message);
-                Result<int> r = DbManager.RemoveAll();
+                Result<bool> openResult = DbManager.Open();
+                if (openResult.IsError) return new Result<int>(openResult.ErrorCode, openResult.Message);
+                Result<int> result = DbManager.RemoveAll();
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         /// <summary>
@@ -103,39 +103,39 @@ namespace Jalmenex.Base.Db
         {
             return await Task.Run(() =>
             {
-                Result<bool> r = DbManager.Open();
+                Result<bool> result = DbManager.Open();
                 // The open result already has the return type, so it is passed back unchanged.
-                if (r.IsError) return r;
+                if (result.IsError) return result;
                 // The action's result replaces the open result; any transaction it begins must be
                 // committed or cancelled inside the action, since Close follows directly.
-                r = action(DbManager);
+                result = action(DbManager);
                 DbManager.Close();
-                return r;
+                return result;
             });
         }
         public async Task<Result<T>> Do(Func<IDbRWManager<T, TId>, Result<T>> action)
         {
             return await Task.Run(() =>
             {
-                Result<bool> r = DbManager.Open();
+                Result<bool> openResult = DbManager.Open();
                 // The open error is converted into a Result of T, carrying the failure rather than
                 // a value.
-                if (r.IsError) return Result<T>.ConvertErrorResult(r);
-                Result<T> _r = action(DbManager);
+                if (openResult.IsError) return Result<T>.ConvertErrorResult(openResult);
+                Result<T> actionResult = action(DbManager);
                 DbManager.Close();
-                return _r;
+                return actionResult;
             });
         }
         public async Task<Result<IEnumerable<T>>> Do(Func<IDbRWManager<T, TId>, Result<IEnumerable<T>>> action)
         {
             return await Task.Run(() =>
             {
-                Result<bool> r = DbManager.Open();
+                Result<bool> openResult = DbManager.Open();
                 // The list-typed overload needs its own conversion helper for the open error.
-                if (r.IsError) return Result<T>.ConvertListErrorResult(r);
-                Result<IEnumerable<T>> _r = action(DbManager);
+                if (openResult.IsError) return Result<T>.ConvertListErrorResult(openResult);
+                Result<IEnumerable<T>> actionResult = action(DbManager);
                 DbManager.Close();
-                return _r;
+                return actionResult;
             });
         }
     }
