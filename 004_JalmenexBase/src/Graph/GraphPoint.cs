@@ -20,9 +20,9 @@ namespace Jalmenex.Base.Graph
             {
                 return false;
             }
-            // X must match exactly, while Y is compared through IsEqual with a 1e-07 tolerance
-            // rather than exact equality.
-            return X == data.X && (Y.IsEqual(data.Y, 1e-07));
+            // X must match exactly, while Y is compared through IsEqual with the DOUBLE_THRESHOLD
+            // (1e-07) tolerance rather than exact equality.
+            return X == data.X && (Y.IsEqual(data.Y, DoubleExtension.DOUBLE_THRESHOLD));
         }
 
         public static bool operator ==(GraphPoint p1, GraphPoint p2)
