@@ -163,8 +163,8 @@ namespace Jalmenex.Base.Graph
                 }
                 else if (lastValidValue.Y.IsEqual(gp.Y))
                 {
-                    int i = index + 1;
-                    if (i >= validValuesCount)
+                    int nextIndex = index + 1;
+                    if (nextIndex >= validValuesCount)
                     {
                         //直线端点
                         if (deleteValidValues.Any())
@@ -178,7 +178,7 @@ namespace Jalmenex.Base.Graph
                     }
                     else
                     {
-                        IGraphPoint nextValue = validValues[i];
+                        IGraphPoint nextValue = validValues[nextIndex];
                         if (nextValue.Y.IsEqual(lastValidValue.Y))
                         {
                             // Interior points of a run are buffered only when some may be
@@ -250,7 +250,7 @@ namespace Jalmenex.Base.Graph
             deleteValidValues.Clear();
         }
 
-        private IList<IGraphPoint> SmoothParamValues(double rangeX_, double rangeY_, IList<IGraphPoint> validValues)
+        private IList<IGraphPoint> SmoothParamValues(double spanX, double spanY, IList<IGraphPoint> validValues)
         {
             int validValuesCount = validValues.Count;
             if (validValuesCount < 3)
@@ -260,8 +260,8 @@ namespace Jalmenex.Base.Graph
 
             // Thresholds are one pixel's worth, rounded to whole units, so a range smaller than
             // half a pixel count gives 0 and disables merging.
-            long rangeX = (long) Math.Round(rangeX_ / graphWidth);
-            long rangeY = (long) Math.Round(rangeY_ / graphHeight);
+            long rangeX = (long) Math.Round(spanX / graphWidth);
+            long rangeY = (long) Math.Round(spanY / graphHeight);
             List<IGraphPoint> graphValues = new List<IGraphPoint>();
             IGraphPoint lastValidValue = null;
             List<IGraphPoint> deleteValidValues = new List<IGraphPoint>();
@@ -275,8 +275,8 @@ namespace Jalmenex.Base.Graph
                 }
                 else
                 {
-                    int i1 = i + 1;
-                    if (i1 >= validValuesCount)
+                    int nextIndex = i + 1;
+                    if (nextIndex >= validValuesCount)
                     {
                         // The final point is always kept.
                         graphValues.Add(gp);
@@ -287,7 +287,7 @@ namespace Jalmenex.Base.Graph
                     {
                         //搜集重复值
                         int j;
-                        for (j = i1; j < validValuesCount; j++)
+                        for (j = nextIndex; j < validValuesCount; j++)
                         {
                             IGraphPoint valueItem = validValues[j];
                             if (valueItem.X - gp.X >= rangeX)
@@ -334,16 +334,16 @@ namespace Jalmenex.Base.Graph
                 return;
             }
 
-            int validValuesCount = deleteValidValues.Count;
+            int deletedCount = deleteValidValues.Count;
             // A single point is kept as is; two keep only the later one, as does retaining none.
-            if (validValuesCount == 1)
+            if (deletedCount == 1)
             {
                 optValidValues.Add(deleteValidValues.First());
                 deleteValidValues.Clear();
                 return;
             }
 
-            if (validValuesCount == 2 || 0 == RetainDeletedPointCount)
+            if (deletedCount == 2 || 0 == RetainDeletedPointCount)
             {
                 optValidValues.Add(deleteValidValues.Last());
                 deleteValidValues.Clear();
