@@ -59,8 +59,7 @@ namespace Jalmenex.Base.Graph
             var validValues = RemoveRepeatParamValues(points);
             // For a time span in ticks over width 1024, one pixel covers span/1024 ticks, and
             // points closer than that are merged.
-            var result = SmoothParamValues(endDate - startDate, maxValue - minValue, validValues);
-            return result;
+            return SmoothParamValues(endDate - startDate, maxValue - minValue, validValues);
         }
 
         public async Task<IList<IGraphPoint>> FilterAsync(
@@ -96,8 +95,7 @@ namespace Jalmenex.Base.Graph
                 return validValues;
             }
 
-            var result = SmoothParamValues(endDate - startDate, maxValue - minValue, validValues);
-            return result;
+            return SmoothParamValues(endDate - startDate, maxValue - minValue, validValues);
         }
 
         public async Task<IList<IGraphPoint>> FilterAsync(IGraphPoint[] points,
