@@ -48,15 +48,15 @@ namespace Jalmenex.Base
         public static object CallMethod(Object obj, String methodName, String[] parameterTypes, Object[] parameterValues)
         {
             var count = parameterTypes.Length;
-            var pc = new Type[count];
+            var parameterClasses = new Type[count];
             for (var i = 0; i < count; i++)
             {
                 // Each entry is a type name resolved like the class name above, and the order must
                 // match the method signature for overload selection.
-                pc[i] = Type.GetType(parameterTypes[i]);
+                parameterClasses[i] = Type.GetType(parameterTypes[i]);
             }
 
-            return obj.GetType().GetMethod(methodName, pc).Invoke(obj, parameterValues);
+            return obj.GetType().GetMethod(methodName, parameterClasses).Invoke(obj, parameterValues);
         }
     }
 }
