@@ -134,10 +134,10 @@ namespace Configurator.Exporter
                 // stays non-null and IsClosed keeps reporting it as open.
                 using (StreamWriter sw = new StreamWriter(fileStream, Text.UTF8))
                 {
-                    var re = InnerExport(sw, data, conf);
-                    if (re.IsError)
+                    var result = InnerExport(sw, data, conf);
+                    if (result.IsError)
                     {
-                        return re;
+                        return result;
                     }
                 }
 
@@ -170,19 +170,13 @@ namespace Configurator.Exporter
                     return new DALResult(DALError.CsvWriteIncorrectDataError, "Данные на запись в файл не корректны");
                 }
 
-                var res = Open(path);
+                var openResult = Open(path);
 
-                if (res.IsError)
+                if (openResult.IsError)
                 {
-                    return new DALResult(res.Error.Code, res.Error.Message);
+                    return new DALResult(openResult.Error.Code, openResult.Error.Message);
                 }
-                var retRes = Export(data, conf);
-                if (retRes.IsError)
-                {
-                    return retRes;
-                }
-
-                return retRes;
+                return Export(data, conf);
             }
             catch (Exception ex)
             {
@@ -206,10 +200,10 @@ namespace Configurator.Exporter
                 }
                 StreamWriter sw = new StreamWriter(stream, Text.UTF8);
                 
-                var re = InnerExport(sw, data, conf);
-                if (re.IsError)
+                var result = InnerExport(sw, data, conf);
+                if (result.IsError)
                 {
-                    return re;
+                    return result;
                 }
                 sw.Flush();
                 // Position counts bytes from the start of the stream, not only this call's output,
@@ -236,10 +230,10 @@ namespace Configurator.Exporter
                     FileName = "data." + Type;
                 }
                 
-                var re = InnerExport(sw, data, conf);
-                if (re.IsError)
+                var result = InnerExport(sw, data, conf);
+                if (result.IsError)
                 {
-                    return re;
+                    return result;
                 }
                 sw.Flush();
                 return new DALResult((int)sw.BaseStream.Position);
@@ -392,9 +386,7 @@ namespace Configurator.Exporter
                 }
             }
 
-            var s = string.Join(string.Empty, rows);
-
-            sw.Write(s);
+            sw.Write(string.Join(string.Empty, rows));
         }
     }
 }
