@@ -82,16 +82,15 @@ namespace modernFVC.Models
                 });
             }
 
-            List<ItemValue> list = lst;
-            int index1 = 0;
-            ItemValue[] array = new ItemValue[list.Count];
-            foreach (ItemValue obj in list)
+            int index = 0;
+            ItemValue[] items = new ItemValue[lst.Count];
+            foreach (ItemValue itemValue in lst)
             {
-                array[index1] = obj;
-                ++index1;
+                items[index] = itemValue;
+                ++index;
             }
 
-            return array;
+            return items;
         }
     }
 }
