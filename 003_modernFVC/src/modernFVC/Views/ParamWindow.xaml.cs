@@ -451,7 +451,7 @@ namespace modernFVC.Views
         {
             var box = (TextBox)sender;
             string text = box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, e.Text);
-            double num;
+            double parsed;
 
             var value = text.Replace(',', '.');
             // An empty box or a lone minus sign is let through so a negative number can be
@@ -468,7 +468,7 @@ namespace modernFVC.Views
                 return;
             }
 
-            e.Handled = !double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out num);
+            e.Handled = !double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out parsed);
         }
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
@@ -495,10 +495,10 @@ namespace modernFVC.Views
         /// </summary>
         public bool Check(string value)
         {
-            string _value = "";
+            string text = "";
             if (!string.IsNullOrEmpty(value))
             {
-                _value = value;
+                text = value;
             }
 
             NumberStyles style = NumberStyles.Any;
@@ -506,13 +506,13 @@ namespace modernFVC.Views
 
             if (Mul >= 1)
             {
-                bool hasPoint = _value.Contains('.') || _value.Contains(',');
-                bool isInt = int.TryParse(_value, style, provider, out int m);
+                bool hasPoint = text.Contains('.') || text.Contains(',');
+                bool isInt = int.TryParse(text, style, provider, out int parsedInt);
                 return !hasPoint && isInt;
             }
             else
             {
-                return double.TryParse(_value, style, provider, out double m);
+                return double.TryParse(text, style, provider, out double parsedDouble);
             }
         }
     }
