@@ -339,9 +339,7 @@ namespace modernFVC.Views
 		}
 		private string DecToHexString(int value)
 		{
-            int num = value;
-            string result = "0x" + num.ToString("X4");
-            return result;
+            return "0x" + value.ToString("X4");
         }
 
 		/// <summary>
@@ -642,9 +640,9 @@ namespace modernFVC.Views
 		/// </summary>
 		private void SaveToConfig()
 		{
-			var b = System.Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
-			Console.WriteLine(b);
-			Configurator.DataFeeder.SetItemAttribute(item, setupTag, b.ToString());
+			var storedValue = System.Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
+			Console.WriteLine(storedValue);
+			Configurator.DataFeeder.SetItemAttribute(item, setupTag, storedValue.ToString());
 		}
 
 		public static bool IsLinked(System.Xml.XmlElement item)
