@@ -375,28 +375,28 @@ namespace modernFVC.Views
 
         public static Tuple<double, double> GetRange(XmlElement item)
         {
-            string str = item.GetAttribute("range");
+            string range = item.GetAttribute("range");
             // Ranges given in hex or as a ';'-separated list are not parsed and give (0, 0).
-            if ((str.IndexOf("0x", StringComparison.OrdinalIgnoreCase) >= 0) || (str.Contains(";")))
+            if ((range.IndexOf("0x", StringComparison.OrdinalIgnoreCase) >= 0) || (range.Contains(";")))
                 return new Tuple<double, double>(0, 0);
 
             //normalizing symbols
-            str = str.Replace('–', '-').Replace('—', '-');
-            str = str.Replace(',', '.');
+            range = range.Replace('–', '-').Replace('—', '-');
+            range = range.Replace(',', '.');
             // For "0-100" the split gives ["0", "100"]. A negative minimum such as "-1-5" splits
             // into ["", "1", "5"], hence the leading '-' restored below.
-            var a = str.Split('-'); //a[0]  a[1] - min, a[2] - max
+            var parts = range.Split('-'); //parts[0]  parts[1] - min, parts[2] - max
             var minString = "";
             var maxString = "";
-            if (a.Length == 2)
+            if (parts.Length == 2)
             {
-                minString = a[0];
-                maxString = a[1];
+                minString = parts[0];
+                maxString = parts[1];
             }
-            else if (a.Length >= 3) //wrong splitting of '-1:0'
+            else if (parts.Length >= 3) //wrong splitting of '-1:0'
             {
-                minString = "-" + a[1];
-                maxString = a[2];
+                minString = "-" + parts[1];
+                maxString = parts[2];
             }
             minString = NumbersOnly(minString);
             maxString = NumbersOnly(maxString);
@@ -460,21 +460,21 @@ namespace modernFVC.Views
         }
         void Default_OnClick(object sender, RoutedEventArgs e)
         {
-            var s = item.GetAttribute("default");
-            if (string.IsNullOrEmpty(s))
+            var defaultRaw = item.GetAttribute("default");
+            if (string.IsNullOrEmpty(defaultRaw))
                 return;
             // A hex default such as "0x1A2B" is turned into decimal ("6699") first, because the
             // next step always parses decimal.
-            if (s.Contains("0x"))
-                s = Convert.ToInt32(s, 16).ToString();
+            if (defaultRaw.Contains("0x"))
+                defaultRaw = Convert.ToInt32(defaultRaw, 16).ToString();
             // The value is padded to four hex digits, so 4660 gives "1234": the first two digits
             // pick the high byte "12", the next two the low byte "34".
-            var s2 = DecToHexString(int.Parse(s)).Replace("0x", "");
-            var value1 = String.Join("", Enumerable.Take(s2, 2));
-            var value2 = String.Join("", Enumerable.Take(Enumerable.Skip(s2, 2), 2));
+            var hex = DecToHexString(int.Parse(defaultRaw)).Replace("0x", "");
+            var highByte = String.Join("", Enumerable.Take(hex, 2));
+            var lowByte = String.Join("", Enumerable.Take(Enumerable.Skip(hex, 2), 2));
             // A digit pair with no matching entry falls back to the first entry, "00".
-            this.SelectedItemValue = this.ItemValues.FirstOrDefault(x => x.Value == value1) ?? this.ItemValues.First();
-            this.SelectedItemValue1 = this.ItemValues1.FirstOrDefault(x => x.Value == value2) ?? this.ItemValues1.First();
+            this.SelectedItemValue = this.ItemValues.FirstOrDefault(x => x.Value == highByte) ?? this.ItemValues.First();
+            this.SelectedItemValue1 = this.ItemValues1.FirstOrDefault(x => x.Value == lowByte) ?? this.ItemValues1.First();
         }
         private string DecToHexString(int value)
         {
