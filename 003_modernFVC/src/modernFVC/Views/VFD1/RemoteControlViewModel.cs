@@ -633,7 +633,7 @@ namespace modernFVC.Views.VFD1
                     // word, the same word tbRc_MouseUp writes.
                     df.ReadXmlData(new[] { listElements[6] }, default(CancellationToken), true);
 
-                    ushort valueSlider = (ushort)df.ReadUInt16(0x1000, 0);
+                    ushort valueSlider = df.ReadUInt16(0x1000, 0);
                     SliderValue = valueSlider;
                 }
                 catch (Exception)
@@ -776,7 +776,7 @@ namespace modernFVC.Views.VFD1
                         // result then stays false, and the write-back below still runs.
                         try
                         {
-                            ushort statusWord = (ushort)df.ReadUInt16(0x3000, 0);
+                            ushort statusWord = df.ReadUInt16(0x3000, 0);
                             InverterStatus = new InverterStatus(statusWord);
                             // An M01 drive reports bits here, read by its own decoder (fault = bit 4).
                             var error = cfg.DeviceType == DeviceType.VFD1_m01 ? InverterStatus.Error : new m01.InverterStatus(statusWord).IsFaulty;
