@@ -737,11 +737,11 @@ namespace modernFVC.Views.VFD1
                                         var startSignalSourceValue = Convert.ToUInt16(DataFeeder.GetItemAttribute(xmlElement, "read"));
                                         if (!UserTasks.Any())
                                         {
-                                            var frequenceItem = StartSignalSources.FirstOrDefault(x => x.RawValue == startSignalSourceValue);
-                                            if (frequenceItem != null)
+                                            var startSignalItem = StartSignalSources.FirstOrDefault(x => x.RawValue == startSignalSourceValue);
+                                            if (startSignalItem != null)
                                             {
-                                                StartSignalSources.ForEach(x => x.IsSelected = x == frequenceItem);
-                                                ShowFromDevice(() => SelectedStartSignalSource = frequenceItem);
+                                                StartSignalSources.ForEach(x => x.IsSelected = x == startSignalItem);
+                                                ShowFromDevice(() => SelectedStartSignalSource = startSignalItem);
                                             }
                                         }
 
@@ -752,12 +752,12 @@ namespace modernFVC.Views.VFD1
                                     var channelXSourceValue = Convert.ToUInt16(DataFeeder.GetItemAttribute(xmlElement, "read"));
                                     if (!UserTasks.Any())
                                     {
-                                        var freqencyItem = ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == channelXSourceValue);
-                                        if (freqencyItem != null)
+                                        var channelXItem = ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == channelXSourceValue);
+                                        if (channelXItem != null)
                                         {
-                                            ChannelXFrequencyReferenceSources.ForEach(x => x.IsSelected = x == freqencyItem);
+                                            ChannelXFrequencyReferenceSources.ForEach(x => x.IsSelected = x == channelXItem);
 
-                                            ShowFromDevice(() => SelectedChannelXSource = freqencyItem);
+                                            ShowFromDevice(() => SelectedChannelXSource = channelXItem);
                                         }
 
                                     }
