@@ -444,7 +444,7 @@ namespace modernFVC.Views.VFD1
 
             // The slider value is written on mouse-up rather than on every move, so dragging sends
             // one write.
-            MouseUpCommnad = new ActionCommand((o) => UserTasks.Enqueue(tbRc_MouseUp), true);
+            MouseUpCommnad = new ActionCommand((o) => UserTasks.Enqueue(WriteSliderValue), true);
 
             ShowErrorInfo = new ActionCommand((obj) =>
             {
@@ -526,7 +526,7 @@ namespace modernFVC.Views.VFD1
 
             FillParams(xmlDocument);
 
-            // These first reads run during the first UpdateTick, after update2 has filled the
+            // These first reads run during the first UpdateTick, after PollDevice has filled the
             // "read" attributes, so ReadSpeedSettings sees device values.
             UserTasks.Enqueue(ReadSlider);
             UserTasks.Enqueue(ReadSpeedSettings);
@@ -578,7 +578,7 @@ namespace modernFVC.Views.VFD1
         {
             var list = new List<XmlElement>();
 
-            // listElements follows this order, and the update2 switch and the [n] indexes depend
+            // listElements follows this order, and the PollDevice switch and the [n] indexes depend
             // on it: 0 is 0.01, 1 is 0.03, 2 is D0.05 and so on up to 10 for E0.00. Items not
             // found are skipped, not left as gaps, so every later index moves down by one for each
             // missing item.
@@ -605,12 +605,12 @@ namespace modernFVC.Views.VFD1
             if (sliderValueChanged)
             {
                 sliderValueChanged = false;
-                UserTasks.Enqueue(tbRc_MouseUp);
+                UserTasks.Enqueue(WriteSliderValue);
             }
 
             // The poll runs before the queue, so queued tasks see freshly read attributes.
             // txtChanged is consumed here, so a pending write-back happens once.
-            var update = update2(txtChanged, token);
+            var update = PollDevice(txtChanged, token);
 
             txtChanged = false;
 
@@ -630,7 +630,7 @@ namespace modernFVC.Views.VFD1
                 try
                 {
                     // The D0.00 item is read first. The slider position then comes from the 0x1000
-                    // word, the same word tbRc_MouseUp writes.
+                    // word, the same word WriteSliderValue writes.
                     df.ReadXmlData(new[] { listElements[6] }, default(CancellationToken), true);
 
                     ushort valueSlider = df.ReadUInt16(0x1000, 0);
@@ -656,7 +656,7 @@ namespace modernFVC.Views.VFD1
 
         DataFeeder df;
 
-        private bool update2(bool fullUpdate, CancellationToken token)
+        private bool PollDevice(bool fullUpdate, CancellationToken token)
         {
             var result = false;
             df = cfg.OpenFeeder(null, true);
@@ -848,7 +848,7 @@ namespace modernFVC.Views.VFD1
             }
         }
 
-        private void tbRc_MouseUp()
+        private void WriteSliderValue()
         {
             df = cfg.OpenFeeder(null, true);
             if (df != null)
