@@ -901,7 +901,7 @@ namespace modernFVC.Views.VFD1
         }
 
 
-        public void TextBoxesChanged(string value1, string value2)
+        public void TextBoxesChanged(string startTimeText, string stopTimeText)
         {
             // Set before validation, so even unparsable input makes the next tick write
             // listElements back.
@@ -909,8 +909,8 @@ namespace modernFVC.Views.VFD1
 
             // Either decimal separator is accepted: "1,5" becomes "1.5" and is parsed with the
             // invariant culture. The normalized text, not the parsed double, is what gets stored.
-            var starTime = value1.Replace(',', '.');
-            var stopTime = value2.Replace(',', '.');
+            var starTime = startTimeText.Replace(',', '.');
+            var stopTime = stopTimeText.Replace(',', '.');
             var cultureInfo = CultureInfo.InvariantCulture;
             // Both values must parse. If either fails, neither is queued.
             if (!double.TryParse(starTime, NumberStyles.Float, cultureInfo, out double start) ||
