@@ -34,7 +34,7 @@ namespace modernFVC
             typeof(bool), typeof(Node), new UIPropertyMetadata(false));
 
         private Device _device;
-        private XmlElement[] _element;
+        private XmlElement[] _group;
         private bool _isPort;
         private Port _port;
         private Node parentNode;
@@ -57,15 +57,15 @@ namespace modernFVC
 
         public XmlElement[] Group
         {
-            get => _element;
+            get => _group;
             set
             {
-                if (Equals(_element, value))
+                if (Equals(_group, value))
                 {
                     return;
                 }
 
-                _element = value;
+                _group = value;
                 NotifyPropertyChanged();
             }
         }
