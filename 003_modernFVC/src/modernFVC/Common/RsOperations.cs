@@ -24,8 +24,8 @@ namespace modernFVC.Common
             var transaction =
                 SentrySdk.StartTransaction("RsOperations", "Read");
 
-            var urlCall = transaction.StartChild("read");
-            bool detectfw1 = false;
+            var readSpan = transaction.StartChild("read");
+            bool allSetups = false;
             // The types with one setup are given false: only setup 1 is read and written.
             // Every other type gets true.
             switch (dev.DeviceType)
@@ -37,14 +37,14 @@ namespace modernFVC.Common
                 case DeviceType.fvc3_m01:
                 case DeviceType.fvc0_m01:
                 case DeviceType.VFD1_m01:
-                    detectfw1 = false;
+                    allSetups = false;
                     break;
                 default:
-                    detectfw1 = true;
+                    allSetups = true;
                     break;
             }
 
-            var dialog = new ProgressWindow("Считывание параметров", detectfw1, dev, listElements, isRead: true,
+            var dialog = new ProgressWindow("Считывание параметров", allSetups, dev, listElements, isRead: true,
                 new System.Threading.CancellationTokenSource())
             {
                 Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
@@ -60,7 +60,7 @@ namespace modernFVC.Common
                 dialog.ShowDialog();
             }
 
-            urlCall.Finish();
+            readSpan.Finish();
 
             transaction.Finish();
         }
@@ -98,7 +98,7 @@ namespace modernFVC.Common
             }
 
 
-            bool detectfw1 = false;
+            bool allSetups = false;
             switch (dev.DeviceType)
             {
                 case DeviceType.PR100:
@@ -108,14 +108,14 @@ namespace modernFVC.Common
                 case DeviceType.fvc3_m01:
                 case DeviceType.fvc0_m01:
                 case DeviceType.VFD1_m01:
-                    detectfw1 = false;
+                    allSetups = false;
                     break;
                 default:
-                    detectfw1 = true;
+                    allSetups = true;
                     break;
             }
 
-            var dialog = new ProgressWindow("Запись параметров", detectfw1, dev, listElements, isRead: false,
+            var dialog = new ProgressWindow("Запись параметров", allSetups, dev, listElements, isRead: false,
                 new System.Threading.CancellationTokenSource())
             {
                 Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
