@@ -120,17 +120,17 @@ namespace modernFVC.Common
         /// </summary>
         private XmlDocument ChangeValuesInConfig(XDocument setup1, XDocument setup2, XmlDocument doc)
         {
-            foreach (var item in setup1.Root.Elements())
-                foreach (var item2 in item.Elements())
+            foreach (var group in setup1.Root.Elements())
+                foreach (var param in group.Elements())
                 {
-                    var params1 = XmlConfig.GetParams(XmlConfig.GetParamNumber(item2), setup2);
+                    var setup2Params = XmlConfig.GetParams(XmlConfig.GetParamNumber(param), setup2);
                     // Prefers the setup2 entry with the same array index. Otherwise it falls back
                     // to the first entry with that parameter number.
-                    var param1 = params1.FirstOrDefault(x => XmlConfig.GetIndexOfArray(x) == XmlConfig.GetIndexOfArray(item2));
-                    if (param1 == null)
-                        param1 = params1.FirstOrDefault();
-                    if (param1 != null)
-                        item2.SetAttributeValue("write1", XmlConfig.GetParamValue(param1));
+                    var setup2Param = setup2Params.FirstOrDefault(x => XmlConfig.GetIndexOfArray(x) == XmlConfig.GetIndexOfArray(param));
+                    if (setup2Param == null)
+                        setup2Param = setup2Params.FirstOrDefault();
+                    if (setup2Param != null)
+                        param.SetAttributeValue("write1", XmlConfig.GetParamValue(setup2Param));
                 }
             foreach (var item in doc.SelectNodes("root/item"))
             {
