@@ -235,8 +235,6 @@ namespace modernFVC.Project
                                 // Setup2 and the constructor arguments don't share one tree.
                                 string mc300Template = Resources.MCtemplate;
                                 string mc304Template = Resources.MCtemplate3;
-                                var doc1 = System.Xml.Linq.XDocument.Parse(mc300Template);
-                                var doc2 = System.Xml.Linq.XDocument.Parse(mc304Template);
                                 device.McFvc = new FVC(System.Xml.Linq.XDocument.Parse(mc300Template),
                                     System.Xml.Linq.XDocument.Parse(mc304Template), null)
                                 {
@@ -288,7 +286,6 @@ namespace modernFVC.Project
         /// </summary>
         private void SetDefaultValues(Device dev, XmlDocument doc)
         {
-            List<XmlElement> nodes = new List<XmlElement>();
             XmlNodeList list = doc.SelectNodes("root/item");
             foreach (XmlElement root_node in list)
             {
@@ -314,7 +311,6 @@ namespace modernFVC.Project
         }
         private void SetDescriptionValues(XmlDocument doc, XmlDocument template)
         {
-            List<XmlElement> nodes = new List<XmlElement>();
             XmlNodeList list = doc.SelectNodes("root/item");
             foreach (XmlElement root_node in list)
             {
