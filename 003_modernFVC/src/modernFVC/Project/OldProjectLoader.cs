@@ -287,43 +287,43 @@ namespace modernFVC.Project
         private void SetDefaultValues(Device dev, XmlDocument doc)
         {
             XmlNodeList list = doc.SelectNodes("root/item");
-            foreach (XmlElement root_node in list)
+            foreach (XmlElement group in list)
             {
                 // Only top-level items without an id are walked as groups.
-                if (root_node.GetAttribute("id").Length != 0) continue;
-                XmlElement[] groups = MainWindow.NodeToArray(root_node.SelectNodes("item"));
-                if (groups.Length == 0) continue;
-                foreach (XmlElement group in groups)
+                if (group.GetAttribute("id").Length != 0) continue;
+                XmlElement[] items = MainWindow.NodeToArray(group.SelectNodes("item"));
+                if (items.Length == 0) continue;
+                foreach (XmlElement item in items)
                 {
                     // Items marked "НЕТ" in modify keep their values untouched.
-                    if (DataFeeder.GetItemAttribute(group, "modify") == "НЕТ") continue;
-                    string default_value = DataFeeder.GetItemAttribute(group, "default");
-                    string write_value = DataFeeder.GetItemAttribute(group, "write");
+                    if (DataFeeder.GetItemAttribute(item, "modify") == "НЕТ") continue;
+                    string default_value = DataFeeder.GetItemAttribute(item, "default");
+                    string write_value = DataFeeder.GetItemAttribute(item, "write");
                     if (!string.IsNullOrEmpty(write_value))
                     {
-                     DataFeeder.SetItemAttribute(group, "read", write_value);
-                     DataFeeder.SetItemAttribute(group, "write", "");
+                     DataFeeder.SetItemAttribute(item, "read", write_value);
+                     DataFeeder.SetItemAttribute(item, "write", "");
                     }
-                    if (!string.IsNullOrEmpty(default_value) && string.IsNullOrEmpty(DataFeeder.GetItemAttribute(group, "read")))
-                        DataFeeder.SetItemAttribute(group, "read", default_value);
+                    if (!string.IsNullOrEmpty(default_value) && string.IsNullOrEmpty(DataFeeder.GetItemAttribute(item, "read")))
+                        DataFeeder.SetItemAttribute(item, "read", default_value);
                 }
             }
         }
         private void SetDescriptionValues(XmlDocument doc, XmlDocument template)
         {
             XmlNodeList list = doc.SelectNodes("root/item");
-            foreach (XmlElement root_node in list)
+            foreach (XmlElement group in list)
             {
-                if (root_node.GetAttribute("id").Length != 0) continue;
-                XmlElement[] groups = MainWindow.NodeToArray(root_node.SelectNodes("item"));
-                if (groups.Length == 0) continue;
-                foreach (XmlElement group in groups)
+                if (group.GetAttribute("id").Length != 0) continue;
+                XmlElement[] items = MainWindow.NodeToArray(group.SelectNodes("item"));
+                if (items.Length == 0) continue;
+                foreach (XmlElement item in items)
                 {
                     try
                     {
-                        XmlElement t = XmlConfigHelper.GetParam(template, XmlConfigHelper.GetNumber(group), XmlConfigHelper.GetArrayIndex(group));
-                        if (t != null)
-                            DataFeeder.SetItemAttribute(group, "description", DataFeeder.GetItemAttribute(t, "description"));
+                        XmlElement templateItem = XmlConfigHelper.GetParam(template, XmlConfigHelper.GetNumber(item), XmlConfigHelper.GetArrayIndex(item));
+                        if (templateItem != null)
+                            DataFeeder.SetItemAttribute(item, "description", DataFeeder.GetItemAttribute(templateItem, "description"));
                     }
                     catch(Exception e) { Console.WriteLine(e); }
                 }
