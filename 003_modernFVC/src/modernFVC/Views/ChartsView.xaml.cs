@@ -63,17 +63,17 @@ namespace modernFVC.Views
 
 
             // Axes are in XAML order: [0] is the DateTimeAxis and [1] the LinearAxis, so the wheel
-            // zooms the value axis despite the local names.
-            var xAxis = plot.ActualModel.Axes[1];
-            var yAxis = plot.ActualModel.Axes[0];
+            // zooms the value axis.
+            var valueAxis = plot.ActualModel.Axes[1];
+            var timeAxis = plot.ActualModel.Axes[0];
             // ограничим (поэтому будем вычислять диапазоны по КООРДИНАТАМ канвы) 
-            double xMax = Math.Abs(xAxis.ScreenMax.X - xAxis.ScreenMin.X);
+            double xMax = Math.Abs(valueAxis.ScreenMax.X - valueAxis.ScreenMin.X);
             if (e.GetPosition(plot).X > 0 && e.GetPosition(plot).X < xMax)
             {
                 // The factor builds up across notches and the total is passed each time: two
                 // notches up give 1.0201, and one up then one down gives 0.9999, not 1.
                 yZoom *= e.Delta > 0 ? 1.01 : 0.99;
-                xAxis.Zoom(yZoom);
+                valueAxis.Zoom(yZoom);
                 plot.InvalidatePlot(false);
             }
             // Marked handled even outside the span, so the wheel never bubbles to parents.
