@@ -65,7 +65,6 @@ namespace modernFVC.Views
             // Axes are in XAML order: [0] is the DateTimeAxis and [1] the LinearAxis, so the wheel
             // zooms the value axis.
             var valueAxis = plot.ActualModel.Axes[1];
-            var timeAxis = plot.ActualModel.Axes[0];
             // ограничим (поэтому будем вычислять диапазоны по КООРДИНАТАМ канвы) 
             double xMax = Math.Abs(valueAxis.ScreenMax.X - valueAxis.ScreenMin.X);
             if (e.GetPosition(plot).X > 0 && e.GetPosition(plot).X < xMax)
