@@ -84,9 +84,9 @@ namespace modernFVC.Views.VFD1 {
             var list = new List<FrequencySource>();
             // Only the first "segment" child is read. If there is none, Item(0) gives null and an
             // empty list is returned.
-            var elements = element.SelectNodes("segment").Item(0) as XmlElement;
-            if(elements == null) return list;
-            foreach (XmlNode node in elements.SelectNodes("value")) {
+            var segment = element.SelectNodes("segment").Item(0) as XmlElement;
+            if(segment == null) return list;
+            foreach (XmlNode node in segment.SelectNodes("value")) {
                 var raw = node.Attributes["raw"].Value;
                 var val = node.Attributes["value"].Value;
                 list.Add(new FrequencySource(int.Parse(raw), val, selected));
@@ -133,9 +133,9 @@ namespace modernFVC {
             _action(parameter);
         }
 
-        public ActionCommand(System.Action<object> p)
+        public ActionCommand(System.Action<object> action)
         {
-            _action = p;
+            _action = action;
             _canExecute = true;
         }
     }
