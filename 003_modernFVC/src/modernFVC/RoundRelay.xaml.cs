@@ -111,12 +111,12 @@ namespace modernFVC
 
 
             var ctrl = (RoundRelay)depObj;
-            var state = ctrl.Border;
-            var val = (int)args.NewValue;
+            var border = ctrl.Border;
+            var size = (int)args.NewValue;
 
-            state.Width = val;
-            state.Height = val;
-            state.CornerRadius = new CornerRadius(val, val, val, val);
+            border.Width = size;
+            border.Height = size;
+            border.CornerRadius = new CornerRadius(size, size, size, size);
 
         }
     }
