@@ -12,9 +12,9 @@ namespace modernFVC.Common
         /// A missing or unparsable attribute yields 0, because TryParse leaves the result at its
         /// default.
         /// </summary>
-        public static int IntDeserializer(XmlElement element, string s)
+        public static int IntDeserializer(XmlElement element, string attribute)
         {
-            var value = DataFeeder.GetItemAttribute(element, s);
+            var value = DataFeeder.GetItemAttribute(element, attribute);
             int.TryParse(value, out var result);
             return result;
         }
@@ -29,16 +29,16 @@ namespace modernFVC.Common
         /// <summary>
         /// Invariant culture keeps "1.5" readable regardless of the user's locale; failures give 0.
         /// </summary>
-        public static double DoubleDeserializer(XmlElement element, string s)
+        public static double DoubleDeserializer(XmlElement element, string attribute)
         {
-            var value = DataFeeder.GetItemAttribute(element, s);
+            var value = DataFeeder.GetItemAttribute(element, attribute);
             double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var result);
             return result;
         }
 
-        public static string StringDeserializer(XmlElement element, string s)
+        public static string StringDeserializer(XmlElement element, string attribute)
         {
-            return DataFeeder.GetItemAttribute(element, s);
+            return DataFeeder.GetItemAttribute(element, attribute);
         }
 
         public static XmlElement StringSerializer(string value, XmlElement element, string writeTag)
@@ -62,9 +62,9 @@ namespace modernFVC.Common
         /// The stored attribute holds the item's real value, which is mapped back to the element's
         /// own number.
         /// </summary>
-        public static int ComboDeserializer(XmlElement element, string s)
+        public static int ComboDeserializer(XmlElement element, string attribute)
         {
-            var txt = DataFeeder.GetItemAttribute(element, s);
+            var txt = DataFeeder.GetItemAttribute(element, attribute);
             return BaseViewModel.GetRealNumber(element, txt);
         }
 
@@ -75,9 +75,9 @@ namespace modernFVC.Common
         public static XmlElement ComboSerializer(int value, XmlElement element, string writeTag)
         {
             var values = BaseViewModel.GetItemValues(element);
-            var val = values[value];
-            var num = BaseViewModel.ConvertToReal(element, val);
-            DataFeeder.SetItemAttribute(element, writeTag, num);
+            var valueText = values[value];
+            var realValue = BaseViewModel.ConvertToReal(element, valueText);
+            DataFeeder.SetItemAttribute(element, writeTag, realValue);
             return element;
 
         }
