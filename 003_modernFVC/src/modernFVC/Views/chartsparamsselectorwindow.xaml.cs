@@ -92,8 +92,8 @@ namespace modernFVC.Views
             }
 
             //несохраненные изменения требуют запроса
-            var v = MessageWindow.Show("Сохранить изменения?", "Подтверждение", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
-            switch (v)
+            var answer = MessageWindow.Show("Сохранить изменения?", "Подтверждение", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+            switch (answer)
             {
                 case MessageBoxResult.Yes:
                     trands = viewModel.Trands.Where(it => it.Enable);
