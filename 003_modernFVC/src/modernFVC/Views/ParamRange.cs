@@ -18,14 +18,14 @@ namespace modernFVC.Views
         public static Tuple<double, double> Parse(string range, Func<string, string> getParamRead)
         {
             var none = new Tuple<double, double>(0, 0);
-            var m = Pattern.Match(range ?? "");
-            if (!m.Success)
+            var match = Pattern.Match(range ?? "");
+            if (!match.Success)
             {
                 return none;
             }
 
-            double? lo = Bound(m.Groups["lo"].Value, getParamRead);
-            double? hi = Bound(m.Groups["hi"].Value, getParamRead);
+            double? lo = Bound(match.Groups["lo"].Value, getParamRead);
+            double? hi = Bound(match.Groups["hi"].Value, getParamRead);
             return lo.HasValue && hi.HasValue ? new Tuple<double, double>(lo.Value, hi.Value) : none;
         }
 
