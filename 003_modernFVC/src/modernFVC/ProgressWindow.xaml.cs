@@ -201,7 +201,7 @@ namespace modernFVC
                     try
                     {
 
-                        var da = new DelayAction();
+                        var delayAction = new DelayAction();
 
                         if (isRead)
                         {
@@ -217,7 +217,7 @@ namespace modernFVC
 
                             if (!_allSetups)
                             {
-                                df.WriteXmlData(_listElements, new Progress<int>(i => Value = i), true, token, da);
+                                df.WriteXmlData(_listElements, new Progress<int>(i => Value = i), true, token, delayAction);
                                 df.ReadXmlData(
                                             _listElements,
                                             new Progress<int>(i => Value = i + MaxValue * 1.0 / 2),
@@ -227,11 +227,11 @@ namespace modernFVC
                             else
                             {
 
-                                df.WriteXmlData(_listElements, new Progress<int>(i => Value = i), true, token, da);
+                                df.WriteXmlData(_listElements, new Progress<int>(i => Value = i), true, token, delayAction);
                                 df.WriteXmlData(
                                             _listElements,
                                             new Progress<int>(i => Value = i + MaxValue * 1.0 / 4)
-                                            , false, token, da);
+                                            , false, token, delayAction);
 
                                 df.ReadXmlData(_listElements, new Progress<int>(i => Value = i + MaxValue * 2.0 / 4), true, token, false);
                                 df.ReadXmlData(_listElements, new Progress<int>(i => Value = i + MaxValue * 3.0 / 4), false, token, false);
