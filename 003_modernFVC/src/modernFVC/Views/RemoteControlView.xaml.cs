@@ -32,14 +32,14 @@ namespace modernFVC.Views
             base.BaseView_OnLoaded(sender, e);
             var cancelToken = new CancellationTokenSource();
             new ProgressWindow("Получение данных", 0, 7,
-                    async c =>
+                    async window =>
                     {
                         // Polls once a second until the view model reports its first data. Each
                         // pass adds one to the progress value, so it counts elapsed seconds
                         // against the range 0–7.
                         while (!((ViewModel as RemoteControlViewModel)!.FirstDataLoaded))
                         {
-                            c.Value++;
+                            window.Value++;
                             await Task.Delay(1000);
                         }
                     }, cancelToken)

@@ -34,20 +34,20 @@ namespace modernFVC.Views.m01
         protected override void BaseView_OnLoaded(object sender, EventArgs e)
         {
             base.BaseView_OnLoaded(sender, e);
-            var _cts = new CancellationTokenSource();
-            var prw = new ProgressWindow("Получение данных", 0, 7, async s =>
+            var cts = new CancellationTokenSource();
+            var progressWindow = new ProgressWindow("Получение данных", 0, 7, async window =>
             {
                 // Polls once a second until the first data arrives.
                 while (!(ViewModel as RemoteControlViewModel).FirstDataLoaded)
                 {
-                    s.Value += 1;
+                    window.Value += 1;
                     await Task.Delay(1000);
                 }
 
 
-            }, _cts)
+            }, cts)
             {Owner = Window.GetWindow(this)};
-            prw.ShowDialog(App.GetLastWindow());
+            progressWindow.ShowDialog(App.GetLastWindow());
         }
 
 
