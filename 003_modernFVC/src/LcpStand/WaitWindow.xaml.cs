@@ -41,13 +41,13 @@ namespace LcpStand
 
             this.action = action;
             InitializeComponent();
-            Loaded += ProgressWindow_Loaded;       
+            Loaded += WaitWindow_Loaded;       
             DataContext = this;
             Topmost = true;
 
         }
 
-        private async void ProgressWindow_Loaded(object sender, RoutedEventArgs e)
+        private async void WaitWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // The spinner starts before the task is awaited, so it animates during the whole task.
             // Cancel stops it once the task ends.
