@@ -9,9 +9,8 @@ namespace mcfvc.Models.Validation
             if (value == null)
                 return false;
 
-            string emailField = value;
             System.Text.RegularExpressions.Regex regEx = new System.Text.RegularExpressions.Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,10})+)$");
-            System.Text.RegularExpressions.Match match = regEx.Match(emailField);
+            System.Text.RegularExpressions.Match match = regEx.Match(value);
             return match.Success;
         }
     }

@@ -131,7 +131,6 @@ namespace mcfvc.Models.Validation
         {
             get
             {
-                string result = string.Empty;
                 foreach (IValidationRule<T> v in Validations)
                 {
                     if (!v.Check(Value))
@@ -139,7 +138,7 @@ namespace mcfvc.Models.Validation
                         return v.ValidationMessage;
                     }
                 }
-                return result;
+                return string.Empty;
             }
         }
 
