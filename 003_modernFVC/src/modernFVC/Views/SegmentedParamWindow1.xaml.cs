@@ -325,13 +325,13 @@ namespace modernFVC.Views
 			if (int.TryParse(attrib, out int value))
 			{
 				var hex = DecToHexString(value).Replace("0x","");
-				var p1 = string.Join("", hex.Take(2));
-				var p2 = string.Join("", hex.Skip(2).Take(2));
+				var groupCode = string.Join("", hex.Take(2));
+				var variableCode = string.Join("", hex.Skip(2).Take(2));
 				// The group must be set first, because its setter rebuilds ItemValues1. If no
 				// group matches, ItemValues1 keeps its previous contents and the variable lookup
 				// can return null.
-				SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == p1);
-				SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == p2);
+				SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == groupCode);
+				SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == variableCode);
 				return;
 			}
 			SelectedItemValue = ItemValues.FirstOrDefault();
@@ -620,10 +620,10 @@ namespace modernFVC.Views
 				defaultRaw = Convert.ToInt32(defaultRaw, 16).ToString();
 			}
 			var hex = DecToHexString(int.Parse(defaultRaw)).Replace("0x", "");
-			var p1 = string.Join("", hex.Take(2));
-			var p2 = string.Join("", hex.Skip(2).Take(2));
-			SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == p1) ?? ItemValues.First();
-			SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == p2) ?? ItemValues1.First();
+			var groupCode = string.Join("", hex.Take(2));
+			var variableCode = string.Join("", hex.Skip(2).Take(2));
+			SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == groupCode) ?? ItemValues.First();
+			SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == variableCode) ?? ItemValues1.First();
 		}
 
 		private void Cancel_OnClick(object sender, RoutedEventArgs e)
