@@ -880,7 +880,6 @@ namespace modernFVC.Views.VFD1
         /// </summary>
         private bool write(XmlElement[] listElements, CancellationToken token)
         {
-            var result = false;
             df = cfg.OpenFeeder(null, true);
             if (df != null)
             {
@@ -897,7 +896,7 @@ namespace modernFVC.Views.VFD1
                 }
             }
 
-            return result;
+            return false;
         }
 
 
