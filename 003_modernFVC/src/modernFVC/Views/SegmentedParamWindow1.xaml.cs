@@ -325,13 +325,13 @@ namespace modernFVC.Views
 			if (int.TryParse(attrib, out int value))
 			{
 				var hex = DecToHexString(value).Replace("0x","");
-				var p1 = string.Join("", hex.Take(2));
-				var p2 = string.Join("", hex.Skip(2).Take(2));
+				var groupCode = string.Join("", hex.Take(2));
+				var variableCode = string.Join("", hex.Skip(2).Take(2));
 				// The group must be set first, because its setter rebuilds ItemValues1. If no
 				// group matches, ItemValues1 keeps its previous contents and the variable lookup
 				// can return null.
-				SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == p1);
-				SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == p2);
+				SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == groupCode);
+				SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == variableCode);
 				return;
 			}
 			SelectedItemValue = ItemValues.FirstOrDefault();
@@ -339,9 +339,7 @@ namespace modernFVC.Views
 		}
 		private string DecToHexString(int value)
 		{
-            int num = value;
-            string result = "0x" + num.ToString("X4");
-            return result;
+            return "0x" + value.ToString("X4");
         }
 
 		/// <summary>
@@ -622,10 +620,10 @@ namespace modernFVC.Views
 				defaultRaw = Convert.ToInt32(defaultRaw, 16).ToString();
 			}
 			var hex = DecToHexString(int.Parse(defaultRaw)).Replace("0x", "");
-			var p1 = string.Join("", hex.Take(2));
-			var p2 = string.Join("", hex.Skip(2).Take(2));
-			SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == p1) ?? ItemValues.First();
-			SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == p2) ?? ItemValues1.First();
+			var groupCode = string.Join("", hex.Take(2));
+			var variableCode = string.Join("", hex.Skip(2).Take(2));
+			SelectedItemValue = ItemValues.FirstOrDefault(x => x.Value == groupCode) ?? ItemValues.First();
+			SelectedItemValue1 = ItemValues1.FirstOrDefault(x => x.Value == variableCode) ?? ItemValues1.First();
 		}
 
 		private void Cancel_OnClick(object sender, RoutedEventArgs e)
@@ -642,9 +640,9 @@ namespace modernFVC.Views
 		/// </summary>
 		private void SaveToConfig()
 		{
-			var b = System.Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
-			Console.WriteLine(b);
-			Configurator.DataFeeder.SetItemAttribute(item, setupTag, b.ToString());
+			var storedValue = System.Convert.ToInt32("0x" + SelectedItemValue.Value + SelectedItemValue1.Value, 16);
+			Console.WriteLine(storedValue);
+			Configurator.DataFeeder.SetItemAttribute(item, setupTag, storedValue.ToString());
 		}
 
 		public static bool IsLinked(System.Xml.XmlElement item)

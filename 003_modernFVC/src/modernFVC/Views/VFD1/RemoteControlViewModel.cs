@@ -444,7 +444,7 @@ namespace modernFVC.Views.VFD1
 
             // The slider value is written on mouse-up rather than on every move, so dragging sends
             // one write.
-            MouseUpCommnad = new ActionCommand((o) => UserTasks.Enqueue(tbRc_MouseUp), true);
+            MouseUpCommnad = new ActionCommand((o) => UserTasks.Enqueue(WriteSliderValue), true);
 
             ShowErrorInfo = new ActionCommand((obj) =>
             {
@@ -526,7 +526,7 @@ namespace modernFVC.Views.VFD1
 
             FillParams(xmlDocument);
 
-            // These first reads run during the first UpdateTick, after update2 has filled the
+            // These first reads run during the first UpdateTick, after PollDevice has filled the
             // "read" attributes, so ReadSpeedSettings sees device values.
             UserTasks.Enqueue(ReadSlider);
             UserTasks.Enqueue(ReadSpeedSettings);
@@ -578,7 +578,7 @@ namespace modernFVC.Views.VFD1
         {
             var list = new List<XmlElement>();
 
-            // listElements follows this order, and the update2 switch and the [n] indexes depend
+            // listElements follows this order, and the PollDevice switch and the [n] indexes depend
             // on it: 0 is 0.01, 1 is 0.03, 2 is D0.05 and so on up to 10 for E0.00. Items not
             // found are skipped, not left as gaps, so every later index moves down by one for each
             // missing item.
@@ -605,12 +605,12 @@ namespace modernFVC.Views.VFD1
             if (sliderValueChanged)
             {
                 sliderValueChanged = false;
-                UserTasks.Enqueue(tbRc_MouseUp);
+                UserTasks.Enqueue(WriteSliderValue);
             }
 
             // The poll runs before the queue, so queued tasks see freshly read attributes.
             // txtChanged is consumed here, so a pending write-back happens once.
-            var update = update2(txtChanged, token);
+            var update = PollDevice(txtChanged, token);
 
             txtChanged = false;
 
@@ -630,10 +630,10 @@ namespace modernFVC.Views.VFD1
                 try
                 {
                     // The D0.00 item is read first. The slider position then comes from the 0x1000
-                    // word, the same word tbRc_MouseUp writes.
+                    // word, the same word WriteSliderValue writes.
                     df.ReadXmlData(new[] { listElements[6] }, default(CancellationToken), true);
 
-                    ushort valueSlider = (ushort)df.ReadUInt16(0x1000, 0);
+                    ushort valueSlider = df.ReadUInt16(0x1000, 0);
                     SliderValue = valueSlider;
                 }
                 catch (Exception)
@@ -656,7 +656,7 @@ namespace modernFVC.Views.VFD1
 
         DataFeeder df;
 
-        private bool update2(bool fullUpdate, CancellationToken token)
+        private bool PollDevice(bool fullUpdate, CancellationToken token)
         {
             var result = false;
             df = cfg.OpenFeeder(null, true);
@@ -737,11 +737,11 @@ namespace modernFVC.Views.VFD1
                                         var startSignalSourceValue = Convert.ToUInt16(DataFeeder.GetItemAttribute(xmlElement, "read"));
                                         if (!UserTasks.Any())
                                         {
-                                            var frequenceItem = StartSignalSources.FirstOrDefault(x => x.RawValue == startSignalSourceValue);
-                                            if (frequenceItem != null)
+                                            var startSignalItem = StartSignalSources.FirstOrDefault(x => x.RawValue == startSignalSourceValue);
+                                            if (startSignalItem != null)
                                             {
-                                                StartSignalSources.ForEach(x => x.IsSelected = x == frequenceItem);
-                                                ShowFromDevice(() => SelectedStartSignalSource = frequenceItem);
+                                                StartSignalSources.ForEach(x => x.IsSelected = x == startSignalItem);
+                                                ShowFromDevice(() => SelectedStartSignalSource = startSignalItem);
                                             }
                                         }
 
@@ -752,12 +752,12 @@ namespace modernFVC.Views.VFD1
                                     var channelXSourceValue = Convert.ToUInt16(DataFeeder.GetItemAttribute(xmlElement, "read"));
                                     if (!UserTasks.Any())
                                     {
-                                        var freqencyItem = ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == channelXSourceValue);
-                                        if (freqencyItem != null)
+                                        var channelXItem = ChannelXFrequencyReferenceSources.FirstOrDefault(x => x.RawValue == channelXSourceValue);
+                                        if (channelXItem != null)
                                         {
-                                            ChannelXFrequencyReferenceSources.ForEach(x => x.IsSelected = x == freqencyItem);
+                                            ChannelXFrequencyReferenceSources.ForEach(x => x.IsSelected = x == channelXItem);
 
-                                            ShowFromDevice(() => SelectedChannelXSource = freqencyItem);
+                                            ShowFromDevice(() => SelectedChannelXSource = channelXItem);
                                         }
 
                                     }
@@ -776,7 +776,7 @@ namespace modernFVC.Views.VFD1
                         // result then stays false, and the write-back below still runs.
                         try
                         {
-                            ushort statusWord = (ushort)df.ReadUInt16(0x3000, 0);
+                            ushort statusWord = df.ReadUInt16(0x3000, 0);
                             InverterStatus = new InverterStatus(statusWord);
                             // An M01 drive reports bits here, read by its own decoder (fault = bit 4).
                             var error = cfg.DeviceType == DeviceType.VFD1_m01 ? InverterStatus.Error : new m01.InverterStatus(statusWord).IsFaulty;
@@ -848,7 +848,7 @@ namespace modernFVC.Views.VFD1
             }
         }
 
-        private void tbRc_MouseUp()
+        private void WriteSliderValue()
         {
             df = cfg.OpenFeeder(null, true);
             if (df != null)
@@ -880,7 +880,6 @@ namespace modernFVC.Views.VFD1
         /// </summary>
         private bool write(XmlElement[] listElements, CancellationToken token)
         {
-            var result = false;
             df = cfg.OpenFeeder(null, true);
             if (df != null)
             {
@@ -897,11 +896,11 @@ namespace modernFVC.Views.VFD1
                 }
             }
 
-            return result;
+            return false;
         }
 
 
-        public void TextBoxesChanged(string value1, string value2)
+        public void TextBoxesChanged(string startTimeText, string stopTimeText)
         {
             // Set before validation, so even unparsable input makes the next tick write
             // listElements back.
@@ -909,8 +908,8 @@ namespace modernFVC.Views.VFD1
 
             // Either decimal separator is accepted: "1,5" becomes "1.5" and is parsed with the
             // invariant culture. The normalized text, not the parsed double, is what gets stored.
-            var starTime = value1.Replace(',', '.');
-            var stopTime = value2.Replace(',', '.');
+            var starTime = startTimeText.Replace(',', '.');
+            var stopTime = stopTimeText.Replace(',', '.');
             var cultureInfo = CultureInfo.InvariantCulture;
             // Both values must parse. If either fails, neither is queued.
             if (!double.TryParse(starTime, NumberStyles.Float, cultureInfo, out double start) ||
