@@ -354,7 +354,7 @@ namespace modernFVC.ViewModels
 
 			// Reached even when no feeder could be opened. In that case points are added from the
 			// previous values and false is returned.
-			uiThread?.Invoke(new Action(() =>
+			uiThread?.Invoke(() =>
 			{
 				AddPoint(TaskPoints, DateTime.Now, ActualValues[0].Value);
 				AddPoint(ReferencePoints, DateTime.Now, ActualValues[1].Value);
@@ -367,7 +367,7 @@ namespace modernFVC.ViewModels
 						AutoScroll(plot.ActualModel.Axes[0]);
 					}
 				}
-			}));
+			});
 			return retVal;
 		}
 
@@ -421,7 +421,7 @@ namespace modernFVC.ViewModels
 					}
 					// Actual values and settings are read in one call so that a single progress
 					// report covers both.
-					feeder.ReadXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.Setup1, token, false);
+					feeder.ReadXmlData(items.ToArray(), progress, setupNumber == SetupN.Setup1, token, false);
 
 					foreach (var item in ActualValues)
 					{
@@ -471,7 +471,7 @@ namespace modernFVC.ViewModels
 						// sent. Only Settings are written, never ActualValues.
 						item.Serialize(setupTag);
 					}
-					feeder.WriteXmlData(items.ToArray(), (IProgress<int>)progress, setupNumber == SetupN.Setup1, token, (ISpecificAction)null);
+					feeder.WriteXmlData(items.ToArray(), progress, setupNumber == SetupN.Setup1, token, null);
 				}
 				catch (Exception ex)
 				{

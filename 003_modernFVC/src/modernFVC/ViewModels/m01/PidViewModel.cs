@@ -635,7 +635,7 @@ namespace modernFVC.ViewModels.m01
             // This also runs when no feeder could be opened, so the chart gets a point with the
             // last deserialized values. It is skipped only when the read threw, because the catch
             // blocks return before this point.
-            uiThread?.Invoke((Action) (() =>
+            uiThread?.Invoke(() =>
             {
                 // The chart relies on the order built in InitActualValues: index 0 (C0.00) feeds
                 // TaskPoints and index 1 (C0.09) feeds ReferencePoints. Reordering that list swaps
@@ -650,7 +650,7 @@ namespace modernFVC.ViewModels.m01
                     if (TaskPoints.Count > 2)
                         AutoScroll(plot.ActualModel.Axes[0]);
                 }
-            }));
+            });
 
             return res;
         }
@@ -667,11 +667,11 @@ namespace modernFVC.ViewModels.m01
             // again.
             if (!visible)
             {
-                uiThread?.Invoke((Action) (() =>
+                uiThread?.Invoke(() =>
                 {
                     TaskPoints.Clear();
                     ReferencePoints.Clear();
-                }));
+                });
             }
         }
 
@@ -696,12 +696,12 @@ namespace modernFVC.ViewModels.m01
 
             // Notes is bound to the view, so it is rebuilt on the UI thread. HasNotes is raised by
             // hand because filling the collection does not raise it.
-            uiThread?.Invoke((Action) (() =>
+            uiThread?.Invoke(() =>
             {
                 Notes.Clear();
                 foreach (PidNote note in built) Notes.Add(note);
                 OnPropertyChanged("HasNotes");
-            }));
+            });
 
             int setpointMode = (int)ParameterValue(SetpointModeAddress);
             CanWriteSetpoint = PidAdvice.CanWriteSetpoint(setpointMode);
@@ -871,7 +871,7 @@ namespace modernFVC.ViewModels.m01
                             // keep whatever the project already holds.
                             if (string.Compare(itemXml.GetAttribute("readable"), "НЕТ", true) == 0) continue;
 
-                            int raw = (int)feeder.ReadUInt16((ushort)address);
+                            int raw = feeder.ReadUInt16((ushort)address);
                             // The raw register value goes through the item's "mul" attribute
                             // before it is stored. ParameterValue later reads it back as a number
                             // from the tag of the current settings set.
