@@ -178,8 +178,8 @@ namespace modernFVC.ViewModels
                         PlotRelay.ExtendedSettings.Frequency1 = df.ReadUInt16(5549);
                         PlotRelay.ExtendedSettings.Frequency2 = df.ReadUInt16(5559);
                         // The registers hold thousandths, so 1500 becomes 1.5.
-                        PlotRelay.ExtendedSettings.Setup1 = (double)df.ReadInt32(5569) * 0.001;
-                        PlotRelay.ExtendedSettings.Setup2 = (double)df.ReadInt32(5579) * 0.001;
+                        PlotRelay.ExtendedSettings.Setup1 = df.ReadInt32(5569) * 0.001;
+                        PlotRelay.ExtendedSettings.Setup2 = df.ReadInt32(5579) * 0.001;
                     }
                 }
                 catch (Exception ex)
@@ -229,8 +229,8 @@ namespace modernFVC.ViewModels
                     {
                         PlotRelay.ExtendedSettings.Frequency1 = df.ReadUInt16(5549);
                         PlotRelay.ExtendedSettings.Frequency2 = df.ReadUInt16(5559);
-                        PlotRelay.ExtendedSettings.Setup1 = (double)df.ReadInt32(5569) * 0.001;
-                        PlotRelay.ExtendedSettings.Setup2 = (double)df.ReadInt32(5579) * 0.001;
+                        PlotRelay.ExtendedSettings.Setup1 = df.ReadInt32(5569) * 0.001;
+                        PlotRelay.ExtendedSettings.Setup2 = df.ReadInt32(5579) * 0.001;
                     }
                 }
                 catch (Exception ex)

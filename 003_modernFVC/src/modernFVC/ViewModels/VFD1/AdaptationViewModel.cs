@@ -35,15 +35,15 @@ namespace modernFVC.ViewModels.VFD1
             Command1 = new ActionCommand(param =>
             {
                 // Each command differs only in the word written to address 0x2001.
-                WriteCommandWord((UInt16)0x0101);
+                WriteCommandWord(0x0101);
             }, true);
             Command2 = new ActionCommand(param =>
             {
-                WriteCommandWord((UInt16)0x0102);
+                WriteCommandWord(0x0102);
             }, true);
             Command3 = new ActionCommand(param =>
             {
-                WriteCommandWord((UInt16)0x0103);
+                WriteCommandWord(0x0103);
             }, true);
         }
 
@@ -101,8 +101,7 @@ namespace modernFVC.ViewModels.VFD1
             {
                 try
                 {
-                    var address = (UInt16)0x2001;
-                    feeder.WriteUInt16(address, value);
+                    feeder.WriteUInt16(0x2001, value);
                 }
                 catch (Exception ex)
                 {
