@@ -256,8 +256,7 @@ namespace modernFVC.ViewModels
             if (item.GetAttribute("errorcodes") == "vfd1" && int.TryParse(value, out int value1))
             {
                 var er = Views.VFD1.Errors.GetErrorInfo(value1);
-                var st = FaultCodeText.Format(value, er.Description);
-                return st;
+                return FaultCodeText.Format(value, er.Description);
             }
             else if (SegmentedParamHelper.CheckSegmentedParameter(item))
             {
@@ -367,7 +366,6 @@ namespace modernFVC.ViewModels
             var rst = new List<string>();
             for (int i = 0; i < values.Count; i++)
             {
-                var r = ((XmlElement)values[i]).GetAttribute("raw");
                 var v = ((XmlElement)values[i]).GetAttribute("value");
                 rst.Add(v);
             }

@@ -873,7 +873,7 @@ namespace modernFVC.ViewModels
         {
             _updaterTokenSource = new System.Threading.CancellationTokenSource();
             var token = _updaterTokenSource.Token;
-            var updaterTask = System.Threading.Tasks.Task.Factory.StartNew(async () =>
+            System.Threading.Tasks.Task.Factory.StartNew(async () =>
             {
                 while (!token.IsCancellationRequested)
                 {

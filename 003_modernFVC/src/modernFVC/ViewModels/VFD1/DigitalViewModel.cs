@@ -72,8 +72,7 @@ namespace modernFVC.ViewModels.VFD1
             InitRelays();
             WriteComboItemCommand = new ActionCommand(obj =>
             {
-                var relayModel1 = obj as RelayModel1;
-                WriteData(relayModel1);
+                WriteData(obj as RelayModel1);
             }, true);
 
             // These hold the raw input and output words read on every update tick.
@@ -466,8 +465,7 @@ namespace modernFVC.ViewModels.VFD1
                     for (var i = 0; i < list.Count; i++)
                     {
                         var model = Relays[i];
-                        var model1 = model;
-                        model1.XmlElement.SetAttribute(attrib, model1.SelectedItem?.Value.ToString());
+                        model.XmlElement.SetAttribute(attrib, model.SelectedItem?.Value.ToString());
                     }
                     df.WriteXmlData(list.ToArray(), default(CancellationToken), progress, setupNumber == SetupN.Setup1);
 

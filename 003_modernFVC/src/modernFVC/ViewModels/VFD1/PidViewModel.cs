@@ -357,14 +357,13 @@ namespace modernFVC.ViewModels.VFD1
             var element = cfg.settings.SelectSingleNode("//item[@id='DIDO']") as XmlElement;
             var item = element.SelectSingleNode("//item[@number='" + paramNumber + "']") as XmlElement;
 
-            var param = new XmlProperty<double>
+            return new XmlProperty<double>
             {
                 XmlElement = item,
                 Title = item.GetAttribute("name"),
                 Serializer = XmlSerializers.DoubleSerializer,
                 Deserializer = XmlSerializers.DoubleDeserializer,
             };
-            return param;
         }
 
         private void PIDControllerSetPoint_PropertyChanged(object sender, PropertyChangedEventArgs e)
