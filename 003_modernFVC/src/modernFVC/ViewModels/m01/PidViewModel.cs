@@ -461,8 +461,7 @@ namespace modernFVC.ViewModels.m01
 
             // Items are looked up by their number attribute. A missing item leaves XmlElement
             // null. The order of additions is the display order.
-            XmlNode xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.00']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.00']") as XmlElement;
             _settings.Add(new XmlPropertyCombo(GetItemValues1(itemXml))
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -471,8 +470,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.ComboDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.01']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.01']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -481,8 +479,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.03']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.03']") as XmlElement;
             _settings.Add(new XmlPropertyCombo(GetItemValues1(itemXml))
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -491,8 +488,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.ComboDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.04']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.04']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -501,8 +497,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.05']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.05']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -511,8 +506,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.06']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.06']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -521,8 +515,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.11']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.11']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -531,8 +524,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.12']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.12']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -541,8 +533,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.13']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.13']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -562,8 +553,7 @@ namespace modernFVC.ViewModels.m01
 
             // The first two entries are plotted, so C0.00 and C0.09 must stay at indexes 0 and 1.
             // C0.01 is listed only.
-            XmlNode xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.00']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.00']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -572,8 +562,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.09']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.09']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -582,8 +571,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.01']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.01']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
