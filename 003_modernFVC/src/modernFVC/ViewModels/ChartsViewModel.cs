@@ -367,9 +367,9 @@ namespace modernFVC.ViewModels
         {
             // Start and stop are only allowed when the start-signal source value is 2. Any other
             // source disables both commands.
-            var val = StartSignalSource.SelectedItem.Value == 2;
-            IsStartCommandEnable = val;
-            IsStopCommandEnable = val;
+            var isEnable = StartSignalSource.SelectedItem.Value == 2;
+            IsStartCommandEnable = isEnable;
+            IsStopCommandEnable = isEnable;
         }
 
         protected virtual ObservableCollection<Trand<double>> InitTrands(List<Color> Colors)
@@ -463,8 +463,8 @@ namespace modernFVC.ViewModels
                 // Polling is halted first so the start command does not run alongside a background
                 // read from the device.
                 _UpdaterStop();
-                DataFeeder m = cfg.OpenFeeder();
-                if (m != null)
+                DataFeeder feeder = cfg.OpenFeeder();
+                if (feeder != null)
                 {
                     try
                     {
@@ -472,15 +472,15 @@ namespace modernFVC.ViewModels
                         // 1 to 0x2001, KTM writes 1 to 0x2000, and other devices get command word
                         // 1148.
                         if (cfg.DeviceType == DeviceType.KFK | cfg.DeviceType==DeviceType.KFK_LN)
-                            m.WriteUInt16(0x2001, 1);
+                            feeder.WriteUInt16(0x2001, 1);
                         else
                             if (cfg.DeviceType == DeviceType.KTF)
-                            m.WriteUInt16(0x2001, 1);
+                            feeder.WriteUInt16(0x2001, 1);
                         else
                             if (cfg.DeviceType == DeviceType.KTM)
-                            m.WriteUInt16(0x2000, 1);
+                            feeder.WriteUInt16(0x2000, 1);
                         else
-                            m.WriteCommandWord(1148, 0);
+                            feeder.WriteCommandWord(1148, 0);
                     }
                     catch (System.Exception ex)
                     {
@@ -489,7 +489,7 @@ namespace modernFVC.ViewModels
                     finally
                     {
                         // The feeder is released whether or not the write failed.
-                        m.Uninit();
+                        feeder.Uninit();
                     }
                 }
                 // The poll delay is reset from WritePeriod before polling resumes.
@@ -523,23 +523,23 @@ namespace modernFVC.ViewModels
             return new ActionCommand(v =>
             {
                 _UpdaterStop();
-                DataFeeder m = cfg.OpenFeeder();
-                if (m != null)
+                DataFeeder feeder = cfg.OpenFeeder();
+                if (feeder != null)
                 {
                     try
                     {
                         // The stop codes mirror the start codes: 6 to 0x2001 for KFK, KFK_LN and
                         // KTF, 5 to 0x2000 for KTM, and command word 1132 otherwise.
                         if (cfg.DeviceType == DeviceType.KFK | cfg.DeviceType == DeviceType.KFK_LN)
-                            m.WriteUInt16(0x2001, 6);
+                            feeder.WriteUInt16(0x2001, 6);
                         else 
                             if (cfg.DeviceType == DeviceType.KTF)
-                            m.WriteUInt16(0x2001, 6);
+                            feeder.WriteUInt16(0x2001, 6);
                         else 
                             if (cfg.DeviceType == DeviceType.KTM)
-                            m.WriteUInt16(0x2000, 5);
+                            feeder.WriteUInt16(0x2000, 5);
                         else
-                            m.WriteCommandWord(1132, 0);
+                            feeder.WriteCommandWord(1132, 0);
                     }
                     catch (System.Exception ex)
                     {
@@ -547,7 +547,7 @@ namespace modernFVC.ViewModels
                     }
                     finally
                     {
-                        m.Uninit();
+                        feeder.Uninit();
                     }
                 }
                 // Polling resumes after the stop command, so readings keep arriving while the
