@@ -234,11 +234,11 @@ namespace modernFVC.ViewModels
                 y = SegmentedParamHelper.NormalizeSegmentedDefault(y, element != null && element.GetAttribute("valuetype") == "dec");
             }
 
-            string s = Regex.Replace(x, @"[^\d.,-]", string.Empty);
-            string s0 = Regex.Replace(y, @"[^\d.,-]", string.Empty);
+            string xNumber = Regex.Replace(x, @"[^\d.,-]", string.Empty);
+            string yNumber = Regex.Replace(y, @"[^\d.,-]", string.Empty);
 
-            if (double.TryParse(s.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out var a) &&
-                double.TryParse(s0.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out var b))
+            if (double.TryParse(xNumber.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out var a) &&
+                double.TryParse(yNumber.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out var b))
             {
                 return Math.Abs(a - b) > 0.0001;
             }
@@ -253,10 +253,10 @@ namespace modernFVC.ViewModels
         /// </summary>
         public static string _ConvertToWorld(XmlElement item, string value)
         {
-            if (item.GetAttribute("errorcodes") == "vfd1" && int.TryParse(value, out int value1))
+            if (item.GetAttribute("errorcodes") == "vfd1" && int.TryParse(value, out int errorCode))
             {
-                var er = Views.VFD1.Errors.GetErrorInfo(value1);
-                return FaultCodeText.Format(value, er.Description);
+                var error = Views.VFD1.Errors.GetErrorInfo(errorCode);
+                return FaultCodeText.Format(value, error.Description);
             }
             else if (SegmentedParamHelper.CheckSegmentedParameter(item))
             {
