@@ -272,15 +272,15 @@ namespace modernFVC.ViewModels
 			List<XmlElement> list = new List<XmlElement>();
 			var items = dev.settings.SelectNodes("root/item");
 			// The first group clears DataList and later groups append to it.
-			bool needClear = false;
+			bool cleared = false;
 			foreach (XmlElement item in items)
 			{
 				// Top-level items without an id are treated as groups of parameters.
 				if (item.GetAttribute("id").Length == 0)
 				{
 					var groupItems = item.SelectNodes("item");
-					list.AddRange(ShowItems(MainWindow.NodeToArray(groupItems), WriteFilter, !needClear));
-					needClear = true;
+					list.AddRange(ShowItems(MainWindow.NodeToArray(groupItems), WriteFilter, !cleared));
+					cleared = true;
 				}
 			}
 

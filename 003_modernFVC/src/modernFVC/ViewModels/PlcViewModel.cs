@@ -266,10 +266,10 @@ namespace modernFVC.ViewModels
 
                 // After inserting, the new block sits at the given block's number plus one; it is
                 // scrolled into view so the user sees where it went.
-                PlcBlock firstPlcBlock = Blocks.LastOrDefault(x => x.Number == block.Number + 1);
-                if (firstPlcBlock != null)
+                PlcBlock insertedBlock = Blocks.LastOrDefault(x => x.Number == block.Number + 1);
+                if (insertedBlock != null)
                 {
-                    lv.ScrollIntoView(firstPlcBlock);
+                    lv.ScrollIntoView(insertedBlock);
                 }
                 
             }, true);

@@ -35,21 +35,21 @@ namespace modernFVC.ViewModels
         /// Items past the end of a list reuse its first code, so a ninth timer gets event 30 and
         /// action 29; an empty list leaves those ids as the base set them.
         /// </summary>
-        private void UpdateIds(ILogic[] arr, int[] eventIds, int[] actionIds)
+        private void UpdateIds(ILogic[] logics, int[] eventIds, int[] actionIds)
         {
-            for (var i = 0; i < arr.Length; i++)
+            for (var i = 0; i < logics.Length; i++)
             {
                 if (actionIds.Length != 0)
                     if (i < actionIds.Length)
-                        arr[i].ActionId = actionIds[i];
+                        logics[i].ActionId = actionIds[i];
                     else
-                        arr[i].ActionId = actionIds[0];
+                        logics[i].ActionId = actionIds[0];
 
                 if (eventIds.Length != 0)
                     if (i < eventIds.Length)
-                        arr[i].EventId = eventIds[i];
+                        logics[i].EventId = eventIds[i];
                     else
-                        arr[i].EventId = eventIds[0];
+                        logics[i].EventId = eventIds[0];
             }
         }
     }

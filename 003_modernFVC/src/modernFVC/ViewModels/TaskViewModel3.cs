@@ -25,13 +25,13 @@ namespace modernFVC.ViewModels
         }
 
         protected override ObservableCollection<Source>
-            ValueToSource(int i, ObservableCollection<Source> sources)
+            ValueToSource(int value, ObservableCollection<Source> sources)
         {
             // Cleared first so exactly one option ends up selected.
             foreach (var s in sources)
                 s.IsSelected = false;
 
-            switch (i)
+            switch (value)
             {
                 case 1:
                     sources[0].IsSelected = true;
