@@ -219,21 +219,21 @@ namespace modernFVC.ViewModels.VFD1
                     // BitArray numbers bits from the lowest bit of the first byte, so index i is
                     // bit i of the word. For example, input = 5 (binary 101) turns relays 0 and 2
                     // on and relay 1 off.
-                    var relay1State = new BitArray(System.BitConverter.GetBytes(input));
-                    var relay2State = new BitArray(System.BitConverter.GetBytes(output));
+                    var inputBits = new BitArray(System.BitConverter.GetBytes(input));
+                    var outputBits = new BitArray(System.BitConverter.GetBytes(output));
                     
-                    Relays.ElementAt(0).State = relay1State[0];
-                    Relays.ElementAt(1).State = relay1State[1];
-                    Relays.ElementAt(2).State = relay1State[2];
-                    Relays.ElementAt(3).State = relay1State[3];
-                    Relays.ElementAt(4).State = relay1State[4];
-                    Relays.ElementAt(5).State = relay1State[5];
-                    Relays.ElementAt(6).State = relay1State[6];
-                    Relays.ElementAt(7).State = relay2State[0];
-                    Relays.ElementAt(8).State = relay2State[1];
-                    Relays.ElementAt(9).State = relay2State[2];
+                    Relays.ElementAt(0).State = inputBits[0];
+                    Relays.ElementAt(1).State = inputBits[1];
+                    Relays.ElementAt(2).State = inputBits[2];
+                    Relays.ElementAt(3).State = inputBits[3];
+                    Relays.ElementAt(4).State = inputBits[4];
+                    Relays.ElementAt(5).State = inputBits[5];
+                    Relays.ElementAt(6).State = inputBits[6];
+                    Relays.ElementAt(7).State = outputBits[0];
+                    Relays.ElementAt(8).State = outputBits[1];
+                    Relays.ElementAt(9).State = outputBits[2];
                     // The last relay takes bit 5 of the output word. Bits 3 and 4 are not shown.
-                    Relays.ElementAt(10).State = relay2State[5];
+                    Relays.ElementAt(10).State = outputBits[5];
 
                     result = true;
                 }
@@ -369,7 +369,7 @@ namespace modernFVC.ViewModels.VFD1
         /// Writes one relay's selection to parameter set 1 only. SetupNumber is set to Setup1
         /// first, so the None check below does not return.
         /// </summary>
-        public async Task WriteData(RelayModel1 relayModel1)
+        public async Task WriteData(RelayModel1 relay)
         {
             UpdaterStop();
             SetupNumber = SetupN.Setup1;
@@ -401,10 +401,10 @@ namespace modernFVC.ViewModels.VFD1
                     }
                     
                     const string attrib = "read";
-                    relayModel1.XmlElement.SetAttribute(attrib, relayModel1.SelectedItem?.Value.ToString());
+                    relay.XmlElement.SetAttribute(attrib, relay.SelectedItem?.Value.ToString());
                     
                     
-                    df.WriteXmlData(new [] { relayModel1.XmlElement }, default(CancellationToken), new Progress<int>(), true);
+                    df.WriteXmlData(new [] { relay.XmlElement }, default(CancellationToken), new Progress<int>(), true);
                 }
                 catch (System.Exception ex)
                 {
