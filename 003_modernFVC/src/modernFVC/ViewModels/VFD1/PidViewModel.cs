@@ -103,24 +103,24 @@ namespace modernFVC.ViewModels.VFD1
 
         public ObservableCollection<DataPoint> TaskPoints
         {
-            get => task;
+            get => taskPoints;
             set
             {
-                if (Equals(task, value))
+                if (Equals(taskPoints, value))
                     return;
-                task = value;
+                taskPoints = value;
                 OnPropertyChanged(nameof(TaskPoints));
             }
         }
 
         public ObservableCollection<DataPoint> ReferencePoints
         {
-            get => reference;
+            get => referencePoints;
             set
             {
-                if (Equals(reference, value))
+                if (Equals(referencePoints, value))
                     return;
-                reference = value;
+                referencePoints = value;
                 OnPropertyChanged(nameof(ReferencePoints));
             }
         }
@@ -185,8 +185,8 @@ namespace modernFVC.ViewModels.VFD1
             }
         }
 
-        private ObservableCollection<DataPoint> task = new ObservableCollection<DataPoint>();
-        private ObservableCollection<DataPoint> reference = new ObservableCollection<DataPoint>();
+        private ObservableCollection<DataPoint> taskPoints = new ObservableCollection<DataPoint>();
+        private ObservableCollection<DataPoint> referencePoints = new ObservableCollection<DataPoint>();
         private ObservableCollection<XmlProperty<double>> actualValues;
         private ObservableCollection<object> settings;
         private bool isStartCommandEnable;
@@ -589,16 +589,16 @@ namespace modernFVC.ViewModels.VFD1
         {
             // Settings are refreshed from the values already stored in the project, without
             // touching the device, using the tag of the current setup.
-            string setupNumber = ParamWrite.SetupTag(this.SetupNumber == SetupN.Setup1);
+            string setupTag = ParamWrite.SetupTag(this.SetupNumber == SetupN.Setup1);
 
             foreach (object setting in this.Settings)
             {
                 if (setting is XmlProperty<int>)
-                    (setting as XmlProperty<int>).Deserialize(setupNumber);
+                    (setting as XmlProperty<int>).Deserialize(setupTag);
                 else
                 {
                     if (setting is XmlProperty<double>)
-                        (setting as XmlProperty<double>).Deserialize(setupNumber);
+                        (setting as XmlProperty<double>).Deserialize(setupTag);
                 }
             }
         }
