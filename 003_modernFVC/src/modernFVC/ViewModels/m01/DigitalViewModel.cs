@@ -94,12 +94,12 @@ namespace modernFVC.ViewModels.m01
         /// </summary>
         private void SetRelayState(string number, bool state)
         {
-            foreach (var platform in Relays)
+            foreach (var relay in Relays)
             {
-                if (platform.XmlElement == null ||
-                    platform.XmlElement.GetAttribute("number") != number)
+                if (relay.XmlElement == null ||
+                    relay.XmlElement.GetAttribute("number") != number)
                     continue;
-                platform.State = state;
+                relay.State = state;
                 break;
             }
         }
@@ -163,14 +163,15 @@ namespace modernFVC.ViewModels.m01
 
         /// <summary>
         /// Rebuilds the two-point line from the current curve values. If ExtendedSettings is null,
-        /// each Add is skipped before its arguments are evaluated, so item is never dereferenced.
+        /// each Add is skipped before its arguments are evaluated, so settings is never
+        /// dereferenced.
         /// </summary>
         private void UpdatePoints()
         {
             PlotRelay?.ExtendedSettings?.Points.Clear();
-            var item = PlotRelay?.ExtendedSettings;
-            PlotRelay?.ExtendedSettings?.Points.Add(new DataPoint(item.Frequency1, item.Setup1));
-            PlotRelay?.ExtendedSettings?.Points.Add(new DataPoint(item.Frequency2, item.Setup2));
+            var settings = PlotRelay?.ExtendedSettings;
+            PlotRelay?.ExtendedSettings?.Points.Add(new DataPoint(settings.Frequency1, settings.Setup1));
+            PlotRelay?.ExtendedSettings?.Points.Add(new DataPoint(settings.Frequency2, settings.Setup2));
         }
 
         /// <summary>
@@ -368,7 +369,7 @@ namespace modernFVC.ViewModels.m01
         /// <summary>
         /// Writes the selection of one relay (setup 1).
         /// </summary>
-        public void WriteData(RelayModel1 relayModel1)
+        public void WriteData(RelayModel1 relay)
         {
             UpdaterStop();
             SetupNumber = SetupN.Setup1;
@@ -382,8 +383,8 @@ namespace modernFVC.ViewModels.m01
                         return;
                     }
                     // A missing selection is stored as an empty string, not as null.
-                    relayModel1.XmlElement.SetAttribute("read", relayModel1.SelectedItem?.Value.ToString() ?? "");
-                    df.WriteXmlData(new[] { relayModel1.XmlElement }, default(CancellationToken), new Progress<int>(), true);
+                    relay.XmlElement.SetAttribute("read", relay.SelectedItem?.Value.ToString() ?? "");
+                    df.WriteXmlData(new[] { relay.XmlElement }, default(CancellationToken), new Progress<int>(), true);
                 }
                 catch (Exception ex)
                 {
