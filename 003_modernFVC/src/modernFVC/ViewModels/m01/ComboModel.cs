@@ -73,16 +73,16 @@ namespace modernFVC.ViewModels.m01
 
             XmlNodeList list = item.SelectNodes("value");
 
-            List<ItemValue> l = new List<ItemValue>();
+            List<ItemValue> options = new List<ItemValue>();
             for (int i = 0; i < list.Count; i++)
             {
                 string valueString = ((XmlElement)list[i]).GetAttribute("raw");
                 string labelString = ((XmlElement)list[i]).GetAttribute("value");
                 // "raw" must parse as an integer or Int32.Parse throws; "value" is only the label
                 // shown.
-                l.Add(new ItemValue { Value = Int32.Parse(valueString), Text = labelString });
+                options.Add(new ItemValue { Value = Int32.Parse(valueString), Text = labelString });
             }
-            return l.ToArray();
+            return options.ToArray();
         }
     }
 }

@@ -971,7 +971,7 @@ namespace modernFVC.ViewModels.m01
             UpdaterStop();
             SetupNumber = setupNumber;
             DataFeeder feeder = cfg.OpenFeeder();
-            string param = setupNumber == SetupN.Setup1 ? "read" : "read1";
+            string setupRead = setupNumber == SetupN.Setup1 ? "read" : "read1";
             if (feeder != null)
             {
                 try
@@ -984,12 +984,12 @@ namespace modernFVC.ViewModels.m01
 
                     // Every setting is serialized into its XML element before the write, but only
                     // the edited item is sent to the device.
-                    foreach (var ite in Settings)
+                    foreach (var setting in Settings)
                     {
-                        if (ite is XmlProperty<int> p)
-                            p.Serialize(param);
-                        else if (ite is XmlProperty<double> pd)
-                            pd.Serialize(param);
+                        if (setting is XmlProperty<int> p)
+                            p.Serialize(setupRead);
+                        else if (setting is XmlProperty<double> pd)
+                            pd.Serialize(setupRead);
                     }
                     CommandMode.Serialize("read");
                     FrequenceSourceMode.Serialize("read");
