@@ -380,7 +380,7 @@ namespace modernFVC.ViewModels.m01
 
         private void CommandMode_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            bool res = (CommandMode.SelectedItem.Value == 2) && (FrequenceSourceMode.SelectedItem.Value == 8);
+            bool res = (CommandMode.SelectedItem.Value == PidAdvice.StartSourceRs485) && (FrequenceSourceMode.SelectedItem.Value == PidAdvice.FrequencySourcePid);
             IsStartCommandEnable = res;
             IsStopCommandEnable = res;
         }
@@ -738,7 +738,7 @@ namespace modernFVC.ViewModels.m01
                     // Setpoint mode 6 takes the setpoint from register 12296 instead of the panel
                     // setpoint register 3329. The mode is read again from the project at the
                     // moment of writing, not taken from the last RefreshHints.
-                    if (sourceMode == 6)
+                    if (sourceMode == PidAdvice.SetpointFromRs485)
                         feeder.WriteUInt16(SetpointAlternateAddress, raw);
                     else
                         feeder.WriteUInt16(PanelSetpointAddress, raw);
