@@ -896,7 +896,7 @@ namespace modernFVC.ViewModels
                     _updaterTask.RunSynchronously();
                     // A successful poll waits UpdateTime and a failed one waits two seconds;
                     // cancelling the token cuts the wait short and ends the loop.
-                    await System.Threading.Tasks.Task.Delay(success ? UpdateTime : TimeSpan.FromSeconds(2), token);
+                    await System.Threading.Tasks.Task.Delay(success ? UpdateTime : RetryAfterFailure, token);
                 }
             }, token);
         }
