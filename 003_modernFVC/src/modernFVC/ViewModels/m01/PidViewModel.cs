@@ -380,7 +380,7 @@ namespace modernFVC.ViewModels.m01
 
         private void CommandMode_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            bool res = (CommandMode.SelectedItem.Value == 2) && (FrequenceSourceMode.SelectedItem.Value == 8);
+            bool res = (CommandMode.SelectedItem.Value == PidAdvice.StartSourceRs485) && (FrequenceSourceMode.SelectedItem.Value == PidAdvice.FrequencySourcePid);
             IsStartCommandEnable = res;
             IsStopCommandEnable = res;
         }
@@ -461,8 +461,7 @@ namespace modernFVC.ViewModels.m01
 
             // Items are looked up by their number attribute. A missing item leaves XmlElement
             // null. The order of additions is the display order.
-            XmlNode xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.00']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.00']") as XmlElement;
             _settings.Add(new XmlPropertyCombo(GetItemValues1(itemXml))
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -471,8 +470,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.ComboDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.01']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.01']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -481,8 +479,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.03']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.03']") as XmlElement;
             _settings.Add(new XmlPropertyCombo(GetItemValues1(itemXml))
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -491,8 +488,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.ComboDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.04']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.04']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -501,8 +497,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.05']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.05']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -511,8 +506,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.06']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.06']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -521,8 +515,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.11']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.11']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -531,8 +524,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.12']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.12']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -541,8 +533,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='13.13']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='13.13']") as XmlElement;
             _settings.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -562,8 +553,7 @@ namespace modernFVC.ViewModels.m01
 
             // The first two entries are plotted, so C0.00 and C0.09 must stay at indexes 0 and 1.
             // C0.01 is listed only.
-            XmlNode xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.00']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.00']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -572,8 +562,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.09']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.09']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -582,8 +571,7 @@ namespace modernFVC.ViewModels.m01
                 Deserializer = XmlSerializers.DoubleDeserializer
             });
 
-            xmlnode = cfg.settings.SelectSingleNode("//item[@number='C0.01']");
-            itemXml = xmlnode as XmlElement;
+            itemXml = cfg.settings.SelectSingleNode("//item[@number='C0.01']") as XmlElement;
             _actualValues.Add(new XmlProperty<double>()
             {
                 Title = DataFeeder.GetItemAttribute(itemXml, "name"),
@@ -635,7 +623,7 @@ namespace modernFVC.ViewModels.m01
             // This also runs when no feeder could be opened, so the chart gets a point with the
             // last deserialized values. It is skipped only when the read threw, because the catch
             // blocks return before this point.
-            uiThread?.Invoke((Action) (() =>
+            uiThread?.Invoke(() =>
             {
                 // The chart relies on the order built in InitActualValues: index 0 (C0.00) feeds
                 // TaskPoints and index 1 (C0.09) feeds ReferencePoints. Reordering that list swaps
@@ -650,7 +638,7 @@ namespace modernFVC.ViewModels.m01
                     if (TaskPoints.Count > 2)
                         AutoScroll(plot.ActualModel.Axes[0]);
                 }
-            }));
+            });
 
             return res;
         }
@@ -667,11 +655,11 @@ namespace modernFVC.ViewModels.m01
             // again.
             if (!visible)
             {
-                uiThread?.Invoke((Action) (() =>
+                uiThread?.Invoke(() =>
                 {
                     TaskPoints.Clear();
                     ReferencePoints.Clear();
-                }));
+                });
             }
         }
 
@@ -696,12 +684,12 @@ namespace modernFVC.ViewModels.m01
 
             // Notes is bound to the view, so it is rebuilt on the UI thread. HasNotes is raised by
             // hand because filling the collection does not raise it.
-            uiThread?.Invoke((Action) (() =>
+            uiThread?.Invoke(() =>
             {
                 Notes.Clear();
                 foreach (PidNote note in built) Notes.Add(note);
                 OnPropertyChanged("HasNotes");
-            }));
+            });
 
             int setpointMode = (int)ParameterValue(SetpointModeAddress);
             CanWriteSetpoint = PidAdvice.CanWriteSetpoint(setpointMode);
@@ -750,7 +738,7 @@ namespace modernFVC.ViewModels.m01
                     // Setpoint mode 6 takes the setpoint from register 12296 instead of the panel
                     // setpoint register 3329. The mode is read again from the project at the
                     // moment of writing, not taken from the last RefreshHints.
-                    if (sourceMode == 6)
+                    if (sourceMode == PidAdvice.SetpointFromRs485)
                         feeder.WriteUInt16(SetpointAlternateAddress, raw);
                     else
                         feeder.WriteUInt16(PanelSetpointAddress, raw);
@@ -871,7 +859,7 @@ namespace modernFVC.ViewModels.m01
                             // keep whatever the project already holds.
                             if (string.Compare(itemXml.GetAttribute("readable"), "НЕТ", true) == 0) continue;
 
-                            int raw = (int)feeder.ReadUInt16((ushort)address);
+                            int raw = feeder.ReadUInt16((ushort)address);
                             // The raw register value goes through the item's "mul" attribute
                             // before it is stored. ParameterValue later reads it back as a number
                             // from the tag of the current settings set.
@@ -983,7 +971,7 @@ namespace modernFVC.ViewModels.m01
             UpdaterStop();
             SetupNumber = setupNumber;
             DataFeeder feeder = cfg.OpenFeeder();
-            string param = setupNumber == SetupN.Setup1 ? "read" : "read1";
+            string setupRead = setupNumber == SetupN.Setup1 ? "read" : "read1";
             if (feeder != null)
             {
                 try
@@ -996,12 +984,12 @@ namespace modernFVC.ViewModels.m01
 
                     // Every setting is serialized into its XML element before the write, but only
                     // the edited item is sent to the device.
-                    foreach (var ite in Settings)
+                    foreach (var setting in Settings)
                     {
-                        if (ite is XmlProperty<int> p)
-                            p.Serialize(param);
-                        else if (ite is XmlProperty<double> pd)
-                            pd.Serialize(param);
+                        if (setting is XmlProperty<int> p)
+                            p.Serialize(setupRead);
+                        else if (setting is XmlProperty<double> pd)
+                            pd.Serialize(setupRead);
                     }
                     CommandMode.Serialize("read");
                     FrequenceSourceMode.Serialize("read");
