@@ -4,7 +4,7 @@ using System.Reflection;
 namespace modernFVC.Properties
 {
     /// <summary>
-    /// The parameter templates, embedded from 003_modernFVC/src/Templates (one file each).
+    /// The parameter templates, embedded from modernFVC/src/Templates (one file each).
     /// </summary>
     internal static class Resources
     {
