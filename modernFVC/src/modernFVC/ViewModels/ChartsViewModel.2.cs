@@ -787,7 +787,7 @@ namespace modernFVC.ViewModels
                 return;
             }
 
-            UpdaterStop();
+            _UpdaterStop();
 
             SetupNumber = setupNumber;
 
@@ -809,7 +809,7 @@ namespace modernFVC.ViewModels
                 feeder.Uninit();
             }
 
-            UpdaterStart(UpdateTime);
+            _UpdaterStart();
         }
 
         public void WriteData(SetupN setupNumber, Progress<int> progress, CancellationToken token)
@@ -819,7 +819,7 @@ namespace modernFVC.ViewModels
                 return;
             }
 
-            UpdaterStop();
+            _UpdaterStop();
 
             SetupNumber = setupNumber;
 
@@ -835,7 +835,7 @@ namespace modernFVC.ViewModels
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
                         feeder.Uninit();
-                        UpdaterStart(UpdateTime);
+                        _UpdaterStart();
                         return;
                     }
 
@@ -852,12 +852,12 @@ namespace modernFVC.ViewModels
                 feeder.Uninit();
             }
 
-            UpdaterStart(UpdateTime);
+            _UpdaterStart();
         }
 
         public void WriteComboItem(ComboModel item, SetupN setupNumber, Progress<int> progress, CancellationToken token)
         {
-            UpdaterStop();
+            _UpdaterStop();
 
             SetupNumber = setupNumber;
 
@@ -871,7 +871,7 @@ namespace modernFVC.ViewModels
                     if (DeviceHelper.CheckAndHandleRunningState(cfg, feeder))
                     {
                         feeder.Uninit();
-                        UpdaterStart(UpdateTime);
+                        _UpdaterStart();
                         return;
                     }
 
@@ -891,7 +891,7 @@ namespace modernFVC.ViewModels
 
                 // Polling resumes only when a feeder was obtained. If the open fails, polling
                 // stays stopped.
-                UpdaterStart(UpdateTime);
+                _UpdaterStart();
             }
         }
     }

@@ -29,9 +29,7 @@ namespace modernFVC.ViewModels.VFD1
             // The command word is written to register 0x2001 once per click.
             Command1 = new ActionCommand(obj => WriteCommandWord(0x0101), true);
             Command2 = new ActionCommand(obj => WriteCommandWord(0x0102), true);
-            // This replaces the Command2 assigned just above, so Command2 sends 0x0103 and 0x0102
-            // is sent by no command.
-            Command2 = new ActionCommand(obj => WriteCommandWord(0x0103), true);
+            Command3 = new ActionCommand(obj => WriteCommandWord(0x0103), true);
         }
 
 
@@ -60,6 +58,8 @@ namespace modernFVC.ViewModels.VFD1
                 OnPropertyChanged();
             }
         }
+
+        public ICommand Command3 { get; private set; }
 
         private void WriteCommandWord(ushort value)
         {
